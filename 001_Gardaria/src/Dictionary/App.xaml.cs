@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Dictionary.Models;
+using Dictionary.Res.Values;
+
+namespace Dictionary
+{
+    public partial class App : Application
+    {
+        /// <summary>
+        /// Performs no setup; App.xaml declares no resources to load here.
+        /// </summary>
+        public App()
+        {
+        }
+    }
+}

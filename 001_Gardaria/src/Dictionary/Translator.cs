@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace dictionary
+{
+    public class Translator
+    {
+        private static string dictionaryFile = "Словарь.md";
+
+        /// <summary>
+        /// Returns the matching words and their glosses as two parallel lists. A leading "+" asks
+        /// for an exact match on a key or gloss; otherwise a substring match is used.
+        /// </summary>
+        public Tuple<List<string>, List<string>> FindTranslations(string word, Dictionary<string, string> dictionary, bool doEmotions)
+        {
+            Toolbox tb = new Toolbox();
+            List<string> zekResults = new List<string>();
+            List<string> humanResults = new List<string>();
+            bool exactMatch = false;
+
+            if (word.StartsWith("+"))
+            {
+                exactMatch = true;
+                word = word.Substring(1); // Удаляем '+' из строки
+            }
+            int index = 1;
+            foreach (var entry in dictionary)
+            {
+                string key = entry.Key;
+                string value = entry.Value.ToLower();
+                List<Tuple<string, string>> emotVar = null;
+                // Splits off a leading intensity word such as "сильный", giving the label and the
+                // rest; with none, both are the whole input.
+                string freeWord = ExtractBaseWord(word, out string freeWordProc);
+                // Emotional variants are built only for keys that contain "c", and only when
+                // doEmotions is set.
+                if (key.Contains("c") && doEmotions)
+                {
+                     emotVar = tb.GenerateEmotionVariants(key);
+                }
+
+                if (exactMatch)
+                {
+                    if (key == word || value == word)
+                    {
+                        humanResults.Add(entry.Value);
+                        zekResults.Add(entry.Key);
+                        index++;
+                    }
+                    if (emotVar != null)
+                    {
+                        foreach (Tuple<string,string> embposh in emotVar) {
+                            var emot = embposh;
+                            var e1 = emot.Item1;
+                            var e2 = emot.Item2;
+                            if ((e1 == word) || ($"{e2} {entry.Value}" == $"{freeWordProc} {freeWord}"))
+                            {
+                                humanResults.Add($"{e2} {entry.Value}");
+                                zekResults.Add(e1);
+                                index++;
+                            }
+                        }
+                    }
+
+                }
+                else
+                {
+                    // Keys are matched against the stripped base word and glosses against the
+                    // intensity label, which equals the input when no label is present.
+                    if (key.Contains(freeWord) || value.Contains(freeWordProc))
+                    {
+                        humanResults.Add(entry.Value);
+                        zekResults.Add(entry.Key);
+                        index++;
+                    }
+                    if (emotVar != null)
+                    {
+                        foreach (Tuple<string, string> embposh in emotVar)
+                        {
+                            var emot = embposh;
+                            var e1 = emot.Item1;
+                            var e2 = emot.Item2;
+                            if (e1.Contains(word) || ($"{e2} {entry.Value}".Contains(freeWordProc) && $"{e2} {entry.Value}".Contains(freeWord)))
+                            {
+                                humanResults.Add($"{e2} {entry.Value}");
+                                zekResults.Add(e1);
+                                index++;
+                            }
+                        }
+                    }
+                }
+            }
+
+            return Tuple.Create(zekResults, humanResults);
+        }
+
+        /// <summary>
+        /// Each space-separated word becomes a backslash followed by its parts in a fixed order:
+        /// (prefixes) [cases] [cause] &lt;ending&gt; *root*, then a part-of-speech tag for
+        /// emotional roots, then {attitude}.
+        /// </summary>
+        public string TranslatePhrase(string zekPhrase) // Перевод фразы с нейм на естественный язык
+        {
+            Toolbox tb = new Toolbox();
+            Edit e = new Edit();
+            Dictionary<string, string> dictionary = e.LoadDictionary(dictionaryFile);
+            Morpheme.Extract mext = new Morpheme.Extract();
+            Morpheme.Translate mtrans = new Morpheme.Translate();
+            string[] zekStrings = zekPhrase.Split(' ');
+            List<string> humanStrings = new List<string>(); ;
+            foreach (string s in zekStrings)
+            {
+                var calc = mext.ExtractAffixes(s, dictionary);
+                var zekrut = calc.Item1;
+                var prefixes = calc.Item2;
+                var cases = calc.Item3;
+                var zek1 = calc.Item4;
+                var zek2 = calc.Item5;
+                var zek3 = calc.Item6;
+                string prefixesTrans = mtrans.TranslatePrefixes(prefixes);
+                bool isEmotionalRoot = false;
+                string zekrutTrans = mtrans.TranslateRoot(zekrut, zek2, dictionary, out isEmotionalRoot);
+                string causalTrans = mtrans.TranslateCuasal(zek1);
+                string relationTrans = mtrans.TranslateRelation(zek3);
+                var casesData = mtrans.TranslateCaseSuffixes(cases);
+                string endingsTrans = mtrans.TranslateEnding(zek2);
+                string humString = ($"");
+                if (!string.IsNullOrEmpty(prefixesTrans)) humString += $"({prefixesTrans}) ";
+                if (!string.IsNullOrEmpty(casesData.Item1)) humString += $"[{casesData.Item1}] ";
+                if (!string.IsNullOrEmpty(causalTrans)) humString += $"[{causalTrans}] ";
+                if (!string.IsNullOrEmpty(endingsTrans)) humString += $"<{endingsTrans}> ";
+                humString += $"*{zekrutTrans}* ";
+                if (isEmotionalRoot)
+                {
+                    // The "DEBUG" prefix lengthens the string past one character, so only the
+                    // ending decides the class and the pronoun branch is never taken.
+                    var emotPart = tb.DeterminePartOfSpeech("DEBUG"+zek2, dictionary);
+                    switch (emotPart)
+                    {
+                        case "существительное":
+                        case "существительное (имя собственное)":
+                            emotPart = "сущ."; 
+                            break;
+                        case "глагол":
+                            emotPart = "глаг.";
+                            break;
+                        case "прилагательное":
+                            emotPart = "прил.";
+                            break;
+                    }
+                    humString += $"({emotPart}) ";
+                }
+                if (!string.IsNullOrEmpty(relationTrans)) humString += $"{{{relationTrans}}} ";
+                string toAdd = @"\ " + humString;
+                humanStrings.Add(toAdd);
+            }
+            string humanPhrase = string.Join("", humanStrings);
+            return humanPhrase;
+        }
+
+
+        /// <summary>
+        /// Uses the first form whose regex matches, so "очень ..." phrases must be checked before
+        /// the plain forms that their text could otherwise satisfy.
+        /// </summary>
+        private static string ExtractBaseWord(string word, out string str)
+        {
+            Dictionary<string, string> emotTypes = new Dictionary<string, string>
+            {
+                {"слабая", "слаб."},
+                {"слабое", "слаб."},
+                {"слабый", "слаб."},
+                {"сильная", "сильн."},
+                {"сильное", "сильн."},
+                {"сильный", "сильн."},
+                {"очень слабая", "очень слаб."},
+                {"очень слабое", "очень слаб."},
+                {"очень слабый", "очень слаб."},
+                {"очень сильная", "очень сильн."},
+                {"очень сильное", "очень сильн."},
+                {"очень сильный", "очень сильн."}
+            };
+
+            foreach (var emotionalForm in emotTypes)
+            {
+                if (Regex.IsMatch(word, $"^{emotionalForm.Key}\\s+"))
+                {
+                    str = emotionalForm.Value;
+                    word = Regex.Replace(word, $"^{emotionalForm.Key}\\s+", "").Trim();
+                    return word;
+                }
+            }
+
+            str = word;
+            return word;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace Gardaria.Dictionary.Core
+{
+    public interface IBaseNotifier
+    {
+        /// <summary>
+        /// Shows a short platform toast message without blocking the caller.
+        /// </summary>
+        void ShowToast(string message);
+    }
+}
