@@ -456,6 +456,7 @@ class Program
                         }
 
                     }
+                    zekerisWord = prozessedWord;
                 }
                 // Cancelling returns to the word prompt without saving anything.
                 if (isCanceled) { continue; }
@@ -945,12 +946,12 @@ class Program
                     if ((tempWordRootStart.All(c => c == '#') && tempWordRootEnd.All(c => c == '#')) || (tempWordRootStart == "" && tempWordRootEnd == ""))
                     {
                         string returnRoot;
-                        if (dictionary.ContainsKey(lowerRootKey + suffixesRoot + causalSuffixRoot + speachEnd + relationEnd + "*") || dictionary.ContainsKey(lowerRootKey + suffixesRoot + causalSuffixRoot + speachEnd + relationEnd))
+                        if (dictionary.ContainsKey(lowerRootKey + string.Join("", suffixesRoot) + causalSuffixRoot + speachEnd + relationEnd + "*") || dictionary.ContainsKey(lowerRootKey + string.Join("", suffixesRoot) + causalSuffixRoot + speachEnd + relationEnd))
                         {
 
-                            returnRoot = $"{lowerRootKey}{suffixesRoot}{causalSuffixRoot}{speachEnd}{relationEnd}";
+                            returnRoot = $"{lowerRootKey}{string.Join("", suffixesRoot)}{causalSuffixRoot}{speachEnd}{relationEnd}";
 
-                            suffixesRoot = null;
+                            suffixesRoot = new List<string>();
                             causalSuffixRoot = "";
                             relationEnd = "";
                             speachEnd = "";
@@ -1278,6 +1279,7 @@ class Program
                         break;
                     }
                 }
+                if (headerByte) { updatedLines.AddRange(newLines[i]); }
             }
         }
 

@@ -296,9 +296,9 @@ namespace dictionary
             else if (pos == "прилагательное")
             {
                 // Stripping two characters assumes a two-letter Russian adjective ending. A
-                // translation shorter than that makes Remove throw.
+                // translation not longer than that is kept whole.
                 string stem = word.Remove(word.Length - 1);
-                string stemTranslate = translate.Remove(translate.Length - 2);
+                string stemTranslate = translate.Length > 2 ? translate.Remove(translate.Length - 2) : translate;
                 TryAddNew(stem + "e", stemTranslate + "ить (требуется ручной перевод)", dictionary, out err);
                 TryAddNew(stem, stemTranslate + " (требуется ручной перевод)", dictionary, out err);
             }
@@ -306,8 +306,8 @@ namespace dictionary
             {
                 string stem = word.Remove(word.Length - 1);
                 // Three characters are dropped as a verb infinitive ending. Shorter translations
-                // throw.
-                string stemTranslate = translate.Remove(translate.Length - 3);
+                // are kept whole.
+                string stemTranslate = translate.Length > 3 ? translate.Remove(translate.Length - 3) : translate;
                 TryAddNew(stem, stemTranslate + " (требуется ручной перевод)", dictionary, out err);
                 TryAddNew(stem + "a", stemTranslate + "ный (требуется ручной перевод)", dictionary, out err);
             }

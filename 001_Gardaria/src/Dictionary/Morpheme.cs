@@ -163,14 +163,14 @@ namespace dictionary
 
                             // если словарь содержит корень + "*"
                             // то это наименование, которое не требует глагольных и причастных окончаний
-                            if (dictionary.ContainsKey(zekerisRoot + extractedCaseSuffixesF + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix + "*") ||
-                                dictionary.ContainsKey(zekerisRoot + extractedCaseSuffixesF + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix))
+                            if (dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix + "*") ||
+                                dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix))
                             {
-                                newValue2 = zekerisRoot + extractedCaseSuffixesF + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
+                                newValue2 = zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
                                 // When the combined form is itself a dictionary key, the suffixes
                                 // are folded into the returned word, so the case-suffix list comes
-                                // back null rather than empty.
-                                extractedCaseSuffixesF = null;
+                                // back empty.
+                                extractedCaseSuffixesF = new List<string>();
                                 extractedCausalSuffixF = "";
                                 extractedSpeachEnd = "";
                                 extractedRelationSuffix = "";

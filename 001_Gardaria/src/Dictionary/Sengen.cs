@@ -99,7 +99,7 @@ namespace dictionary
                         yourWord += "a";
                     }
                     else
-                        yourWord += AppendOrderedSubsetEqualChance(cases, amt, rnd);
+                        yourWord += AppendOrderedSubsetEqualChance(cases, amt, rnd) + "a";
                     break;
                 case "глагол":
                     // Removes the last character before a cause and an ending are attached.

@@ -112,7 +112,7 @@ namespace dictionary
             List<string> humanStrings = new List<string>(); ;
             foreach (string s in zekStrings)
             {
-                var calc = mext.ExtractAffixes(s, dictionary);
+                var calc = mext.ExtractAffixes(s.ToLower(), dictionary);
                 var zekrut = calc.Item1;
                 var prefixes = calc.Item2;
                 var cases = calc.Item3;
