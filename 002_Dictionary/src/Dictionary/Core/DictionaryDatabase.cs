@@ -2,7 +2,6 @@ using System;
 using SQLite;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content;
 using System.Text;
 using System.ComponentModel;
 

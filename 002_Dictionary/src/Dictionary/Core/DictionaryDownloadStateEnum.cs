@@ -1,0 +1,9 @@
+namespace Dictionary.Core
+{
+	public enum DictionaryDownloadStateEnum
+	{
+		NotStarted,
+		Downloading,
+		Downloaded
+	}
+}

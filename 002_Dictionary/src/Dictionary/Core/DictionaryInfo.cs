@@ -1,0 +1,30 @@
+using System.IO;
+
+namespace Dictionary.Core
+{
+	/// <summary>
+	/// One dictionary the app offers; PurchaseItemId is the store item that sells it (null when
+	/// it is free).
+	/// </summary>
+	public class DictionaryInfo
+	{
+		public string Id { get; set; }
+		public string Name { get; set; }
+		public string PurchaseItemId { get; set; }
+
+		public string Url
+		{
+			get { return DictionaryManager.DownloadUrl + Id + ".db3"; }
+		}
+
+		public string GetDestinationPath()
+		{
+			return Path.Combine(DictionaryManager.DatabaseFolder, Id + ".db3");
+		}
+
+		public TranslationInfo CreateTranslationInfo()
+		{
+			return new TranslationInfo();
+		}
+	}
+}

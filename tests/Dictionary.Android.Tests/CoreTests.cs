@@ -1,0 +1,174 @@
+using System.ComponentModel;
+using System.Net;
+using System.Net.Sockets;
+using Dictionary.Core;
+using Xunit;
+
+namespace Dictionary.Android.Tests;
+
+public class DictionaryDatabaseTests : IDisposable
+{
+    readonly DictionaryDatabase database;
+
+    public DictionaryDatabaseTests()
+    {
+        TestDictionary.NewFolder();
+        TestDictionary.Write(TestDictionary.English.GetDestinationPath());
+        database = new DictionaryDatabase(TestDictionary.English);
+        database.OpenDatabase();
+    }
+
+    public void Dispose() => database.CloseDatabase();
+
+    static string[] Terms(List<TermTranslation> r) => r.Select(t => t.SourceTerm.Term).ToArray();
+
+    [Fact]
+    public void NativeSearchMatchesCzechPrefixWithGrammarAndDropsTermsWithoutTranslation()
+    {
+        var r = database.GetTranslations("pe", 10, TranslationDirectionEnum.Native, null);
+        Assert.Equal(new[] { "pejsek", "pes" }, Terms(r).Order());
+        var pes = r.Single(t => t.SourceTerm.Term == "pes");
+        // two translation rows to "dog" give one entry
+        Assert.Equal("dog", pes.TranslationsText);
+        Assert.Equal("\ndog•dogs", pes.TranslationInfos[0].GrammarText);
+        Assert.Equal("en", pes.DictionaryId);
+    }
+
+    [Fact]
+    public void OppositeSearchIgnoresCaseAndNumbersSeveralTranslations()
+    {
+        var r = database.GetTranslations("CZE", 10, TranslationDirectionEnum.Opposite, null);
+        var czech = Assert.Single(r);
+        Assert.Equal("1. Čech\n2. čeština", czech.TranslationsText);
+        Assert.Equal("(person)", czech.TranslationInfos[0].GrammarText);
+    }
+
+    [Fact]
+    public void DiacriticsAreIgnoredInBothTheKeywordAndTheTerms()
+    {
+        Assert.Equal(new[] { "dům" }, Terms(database.GetTranslations("dum", 10, TranslationDirectionEnum.Native, null)));
+        Assert.Equal(new[] { "Čech", "čeština" }, Terms(database.GetTranslations("ČE", 10, TranslationDirectionEnum.Native, null)));
+        Assert.Equal("\ndům•domudomě", database.GetTranslations("house", 1, TranslationDirectionEnum.Opposite, null)[0].TranslationInfos[0].GrammarText);
+    }
+
+    [Fact]
+    public void BothMergesDirectionsSortedAndCountLimitsEachDirection()
+    {
+        var both = database.GetTranslations("d", 10, TranslationDirectionEnum.Both, null);
+        Assert.Equal(new[] { "dog", "doggy", "dot", "dům" }, Terms(both));
+        Assert.Equal(2, database.GetTranslations("do", 2, TranslationDirectionEnum.Opposite, null).Count);
+        Assert.Empty(database.GetTranslations("", 10, TranslationDirectionEnum.Native, null));
+    }
+
+    [Fact]
+    public void CancellationStopsTheSearch()
+    {
+        var r = database.GetTranslations("d", 10, TranslationDirectionEnum.Both, (s, e) => e.Cancel = true);
+        Assert.Empty(r);
+        int asked = 0;
+        // cancelled after the first term started: the rest come back untranslated and are dropped
+        r = database.GetTranslations("do", 10, TranslationDirectionEnum.Opposite, (s, e) => e.Cancel = ++asked > 2);
+        Assert.Equal(new[] { "dog" }, Terms(r));
+    }
+
+    [Fact]
+    public void LoadAlternativesAsyncTranslatesRelatedTermsOfTheSameSide()
+    {
+        var dog = database.GetTranslations("dog", 1, TranslationDirectionEnum.Opposite, null)[0];
+        var done = new TaskCompletionSource<List<TermTranslation>>();
+        database.LoadAlternativesAsync(dog, (s, e) => {
+            if (e.Error != null) done.SetException(e.Error); else done.SetResult((List<TermTranslation>)e.Result);
+        });
+        var related = done.Task.Wait(10000) ? done.Task.Result : throw new TimeoutException();
+        Assert.Equal(new[] { "doggy", "dot" }, Terms(related));
+        Assert.Equal(new[] { "pejsek", "tečka" }, related.Select(t => t.TranslationsText));
+    }
+}
+
+public class LocalizationTests
+{
+    [Fact]
+    public void LanguageFileOverridesDefaultAndMissingKeyGivesMarker()
+    {
+        var lm = new LocalizationManager();
+        lm.SetLanguage("xx");
+        Assert.Equal("About", lm.GetText("About"));
+        Assert.Contains(Environment.NewLine, lm.GetText("AboutText"));
+        lm.SetLanguage("cs");
+        Assert.Equal("O aplikaci", lm.GetText("About"));
+        Assert.Equal("?NoSuchKey?cs", lm.GetText("NoSuchKey"));
+    }
+}
+
+public class DictionaryManagerTests
+{
+    [Fact]
+    public void EveryPromoCodeIsRefused()
+    {
+        TestDictionary.NewFolder();
+        Assert.Null(DictionaryManager.Instance.UnlockDictionaryForPassword("FREE-ALL"));
+    }
+
+    [Fact]
+    public void DownloadFromLocalServerWritesDestinationAndRefreshesState()
+    {
+        var folder = TestDictionary.NewFolder();
+        var info = TestDictionary.English;
+        var served = Path.Combine(folder, "served.db3");
+        TestDictionary.Write(served);
+        var body = File.ReadAllBytes(served);
+
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        using var http = new HttpListener();
+        http.Prefixes.Add($"http://127.0.0.1:{port}/");
+        http.Start();
+        var release = new ManualResetEventSlim();
+        var serving = Task.Run(() => {
+            var ctx = http.GetContext();
+            Assert.Equal("/en.db3", ctx.Request.Url.AbsolutePath);
+            ctx.Response.ContentLength64 = body.Length;
+            ctx.Response.OutputStream.Write(body, 0, 1000);
+            ctx.Response.OutputStream.Flush();
+            release.Wait(10000);
+            ctx.Response.OutputStream.Write(body, 1000, body.Length - 1000);
+            ctx.Response.Close();
+        });
+
+        DictionaryManager.DownloadUrl = $"http://127.0.0.1:{port}/";
+        Assert.Equal(DictionaryDownloadStateEnum.NotStarted, DictionaryManager.Instance.RefreshDownloadState(info));
+        var item = new DownloadItem { Url = info.Url, DestinationPath = info.GetDestinationPath(), DictionaryId = info.Id };
+        var finished = new ManualResetEventSlim();
+        item.Finished += (s, e) => finished.Set();
+        DownloadManager.Instance.Download(item);
+        Assert.Equal(DictionaryDownloadStateEnum.Downloading, DictionaryManager.Instance.RefreshDownloadState(info));
+        release.Set();
+        Assert.True(finished.Wait(10000));
+        serving.Wait();
+
+        Assert.Null(item.Error);
+        Assert.Equal(body.Length, item.BytesReceived);
+        Assert.Equal(body, File.ReadAllBytes(info.GetDestinationPath()));
+        Assert.Equal(DictionaryDownloadStateEnum.Downloaded, DictionaryManager.Instance.RefreshDownloadState(info));
+    }
+
+    [Fact]
+    public void FailedDownloadLeavesNoFileAndReportsTheError()
+    {
+        TestDictionary.NewFolder();
+        var info = TestDictionary.English;
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var item = new DownloadItem { Url = $"http://127.0.0.1:{port}/en.db3", DestinationPath = info.GetDestinationPath() };
+        var finished = new ManualResetEventSlim();
+        item.Finished += (s, e) => finished.Set();
+        DownloadManager.Instance.Download(item);
+        Assert.True(finished.Wait(10000));
+        Assert.NotNull(item.Error);
+        Assert.Equal(DictionaryDownloadStateEnum.NotStarted, DictionaryManager.Instance.RefreshDownloadState(info));
+    }
+}
