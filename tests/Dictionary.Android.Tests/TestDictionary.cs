@@ -12,7 +12,7 @@ static class TestDictionary
     {
         var folder = Path.Combine(Path.GetTempPath(), "p4tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
-        DictionaryManager.DatabaseFolder = folder;
+        Environment.SetEnvironmentVariable("HOME", folder);
         DictionaryManager.Instance = new DictionaryManager();
         return folder;
     }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace Dictionary.Core
@@ -17,9 +18,12 @@ namespace Dictionary.Core
 			get { return DictionaryManager.DownloadUrl + Id + ".db3"; }
 		}
 
+		/// <summary>
+		/// The app's files folder, which Personal answers on Android (elsewhere made when missing).
+		/// </summary>
 		public string GetDestinationPath()
 		{
-			return Path.Combine(DictionaryManager.DatabaseFolder, Id + ".db3");
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), Id + ".db3");
 		}
 
 		public TranslationInfo CreateTranslationInfo()

@@ -14,7 +14,6 @@ namespace Dictionary.Core
 		/// overrides it.
 		/// </summary>
 		public static string DownloadUrl = Environment.GetEnvironmentVariable("DICTIONARY_SERVER") ?? "http://127.0.0.1:8000/";
-		public static string DatabaseFolder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
 		public static DictionaryManager Instance { get; set; }
 
