@@ -1,0 +1,187 @@
+// Stand-in for Android.OS, Android.Net, Android.Graphics and Android.Media of Mono.Android: build facts, bundles, the process, URIs, connectivity, colours, the media player.
+using System;
+using System.Net.NetworkInformation;
+using Android.Runtime;
+using AndroidStandIn;
+
+namespace Android.OS
+{
+    public partial class Bundle : Java.Lang.Object
+    {
+    }
+
+    public enum BuildVersionCodes
+    {
+        IceCreamSandwich = 14,
+        Kitkat = 19,
+        Lollipop = 21,
+        Q = 29
+    }
+
+    public static partial class Build
+    {
+        public static string Model => "Android stand-in";
+
+        public static partial class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+            public static string Release => "10";
+        }
+    }
+
+    public static partial class Process
+    {
+        public static int MyPid() => Environment.ProcessId;
+
+        /// <summary>
+        /// Ends the app on the device; the launcher's own process goes on.
+        /// </summary>
+        public static void KillProcess(int pid) => Device.Kill();
+    }
+}
+
+namespace Android.Net
+{
+    public abstract partial class Uri : Java.Lang.Object
+    {
+        public static Uri Parse(string uriString) => new StringUri(uriString);
+
+        private class StringUri : Uri
+        {
+            private readonly string _value;
+
+            public StringUri(string value)
+            {
+                _value = value;
+            }
+
+            public override string ToString() => _value;
+        }
+    }
+
+    public partial class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected => true;
+    }
+
+    /// <summary>
+    /// The device is connected when this machine has a network interface up.
+    /// </summary>
+    public partial class ConnectivityManager : Java.Lang.Object
+    {
+        public NetworkInfo ActiveNetworkInfo => NetworkInterface.GetIsNetworkAvailable() ? new NetworkInfo() : null;
+    }
+}
+
+namespace Android.Graphics
+{
+    public partial struct Color
+    {
+        public Color(int r, int g, int b)
+        {
+            R = (byte)r;
+            G = (byte)g;
+            B = (byte)b;
+        }
+
+        public byte R { get; }
+        public byte G { get; }
+        public byte B { get; }
+
+        public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
+    }
+
+    public partial class Bitmap : Java.Lang.Object
+    {
+    }
+}
+
+namespace Android.Media
+{
+    public enum AudioUsageKind
+    {
+        Media = 1
+    }
+
+    public enum AudioContentType
+    {
+        Speech = 1,
+        Music = 2
+    }
+
+    public enum MediaError
+    {
+        Unknown = 1,
+        ServerDied = 100
+    }
+
+    public partial class AudioAttributes : Java.Lang.Object
+    {
+        public AudioUsageKind Usage { get; private set; }
+        public AudioContentType ContentType { get; private set; }
+
+        public partial class Builder : Java.Lang.Object
+        {
+            private readonly AudioAttributes _attributes = new AudioAttributes();
+
+            public Builder SetUsage(AudioUsageKind usage)
+            {
+                _attributes.Usage = usage;
+                return this;
+            }
+
+            public Builder SetContentType(AudioContentType contentType)
+            {
+                _attributes.ContentType = contentType;
+                return this;
+            }
+
+            public AudioAttributes Build() => _attributes;
+        }
+    }
+
+    /// <summary>
+    /// A player with no speaker: it prepares on the main thread and tells the launcher what it plays.
+    /// </summary>
+    public partial class MediaPlayer : Java.Lang.Object
+    {
+        private IOnErrorListener _errorListener;
+        private IOnPreparedListener _preparedListener;
+
+        public string DataSource { get; private set; }
+        public bool IsPlaying { get; private set; }
+
+        public void SetAudioAttributes(AudioAttributes attributes)
+        {
+        }
+
+        public void SetDataSource(string path)
+        {
+            if (DataSource != null)
+                throw new InvalidOperationException("The player already has a data source");
+            DataSource = path;
+        }
+
+        public void SetOnErrorListener(IOnErrorListener listener) => _errorListener = listener;
+
+        public void SetOnPreparedListener(IOnPreparedListener listener) => _preparedListener = listener;
+
+        public void PrepareAsync() => MainThread.Post(() => _preparedListener?.OnPrepared(this));
+
+        public void Start()
+        {
+            IsPlaying = true;
+            Device.Notices.Add("plays " + DataSource);
+        }
+
+        public partial interface IOnErrorListener
+        {
+            bool OnError(MediaPlayer mp, [GeneratedEnum] MediaError what, int extra);
+        }
+
+        public partial interface IOnPreparedListener
+        {
+            void OnPrepared(MediaPlayer mp);
+        }
+    }
+}
