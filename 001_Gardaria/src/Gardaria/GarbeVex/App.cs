@@ -1,4 +1,4 @@
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.Pages;
 using Gardaria.GarbeVex.ViewModels;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 
 namespace Gardaria.GarbeVex.Common
 {

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Dictionary.Localization;
 using Gardaria.Core;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.DataModels;
 using Gardaria.GarbeVex.Items;

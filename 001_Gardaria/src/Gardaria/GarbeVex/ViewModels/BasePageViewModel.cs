@@ -1,5 +1,5 @@
 using Gardaria.Core;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.Utils;
 using System;

@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Dictionary.Localization;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.DataModels;
 using Gardaria.GarbeVex.DB;

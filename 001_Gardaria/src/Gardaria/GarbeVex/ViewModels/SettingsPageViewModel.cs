@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using Gardaria.Core;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.Localization;
 using Gardaria.GarbeVex.Pages;

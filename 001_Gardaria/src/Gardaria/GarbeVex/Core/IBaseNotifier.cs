@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Gardaria.Dictionary.Core
+namespace Gardaria.Core
 {
     public interface IBaseNotifier
     {

@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 
-namespace Gardaria.Dictionary.Controls
+namespace Gardaria.GarbeVex.Controls
 {
     public partial class InformationPanel : UserControl
     {

@@ -1,11 +1,11 @@
-using Gardaria.Dictionary.DataModels;
+using Gardaria.GarbeVex.DataModels;
 using Xamarin.Forms;
-using Gardaria.Dictionary.Controls;
-using Gardaria.Dictionary.ViewModels;
-using Gardaria.Dictionary.Localization;
-using Gardaria.Dictionary.Common;
+using Gardaria.GarbeVex.Controls;
+using Gardaria.GarbeVex.ViewModels;
+using Gardaria.GarbeVex.Localization;
+using Gardaria.GarbeVex.Common;
 
-namespace Gardaria.Dictionary.Pages
+namespace Gardaria.GarbeVex.Pages
 {
     public partial class SearchPage : ContentPage
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Extensions;
 
-namespace Gardaria.Dictionary.Controls
+namespace Gardaria.GarbeVex.Controls
 {
     public partial class TranslationDirectionPanel
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Gardaria.Dictionary.Common;
-using Gardaria.Dictionary.ViewModels;
+using Gardaria.GarbeVex.Common;
+using Gardaria.GarbeVex.ViewModels;
 using Xamarin.Forms;
 
-namespace Gardaria.Dictionary.Pages
+namespace Gardaria.GarbeVex.Pages
 {
 	public partial class BookmarksPage : ContentPage
 	{

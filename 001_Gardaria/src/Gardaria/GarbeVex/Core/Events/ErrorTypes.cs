@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 
-namespace Gardaria.Dictionary.Core.Events
+namespace Gardaria.Core.Events
 {
     /// <summary>
     /// NoError is last, so the zero default is ServerError, not NoError.

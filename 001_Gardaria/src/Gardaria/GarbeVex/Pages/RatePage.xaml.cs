@@ -1,10 +1,10 @@
-using Gardaria.Dictionary.Core;
-using Gardaria.Dictionary.Localization;
-using Gardaria.Dictionary.ViewModels;
+using Gardaria.Core;
+using Gardaria.GarbeVex.Localization;
+using Gardaria.GarbeVex.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-namespace Gardaria.Dictionary.Pages
+namespace Gardaria.GarbeVex.Pages
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RatePage 

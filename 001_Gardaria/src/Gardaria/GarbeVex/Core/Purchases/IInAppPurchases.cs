@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Gardaria.Dictionary.Core.Purchases
+namespace Gardaria.Core.Purchases
 {
     public interface IInAppPurchases
     {

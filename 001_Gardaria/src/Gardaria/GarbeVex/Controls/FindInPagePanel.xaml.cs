@@ -1,6 +1,6 @@
 using Xamarin.Forms;
 
-namespace Gardaria.Dictionary.Controls
+namespace Gardaria.GarbeVex.Controls
 {
 	public partial class FindInPagePanel : UserControl
 	{

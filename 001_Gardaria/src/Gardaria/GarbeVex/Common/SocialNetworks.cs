@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Gardaria.Dictionary.Common
+namespace Gardaria.GarbeVex.Common
 {
     /// <summary>
     /// TFD is pinned at 0; later members number sequentially, so insertions shift values.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Gardaria.Dictionary.Common
+namespace Gardaria.Commons
 {
     public interface ISerializer
     {
