@@ -50,6 +50,9 @@ namespace Dictionary.Android {
             // aapt resource value: 0x7f060005
             public const int white = 2131099653;
             
+            // aapt resource value: 0x7f060007
+            public const int footerTextColor = 2131099655;
+            
             static Color() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -213,6 +216,36 @@ namespace Dictionary.Android {
             // aapt resource value: 0x7f020032
             public const int widget_ru = 2130837554;
             
+            // aapt resource value: 0x7f020033
+            public const int darkbtn = 2130837555;
+            
+            // aapt resource value: 0x7f020034
+            public const int de = 2130837556;
+            
+            // aapt resource value: 0x7f020035
+            public const int detailBtn = 2130837557;
+            
+            // aapt resource value: 0x7f020036
+            public const int fr = 2130837558;
+            
+            // aapt resource value: 0x7f020037
+            public const int relatedBtn = 2130837559;
+            
+            // aapt resource value: 0x7f020038
+            public const int ru = 2130837560;
+            
+            // aapt resource value: 0x7f020039
+            public const int sp = 2130837561;
+            
+            // aapt resource value: 0x7f02003a
+            public const int talnoRio_bottom = 2130837562;
+            
+            // aapt resource value: 0x7f02003b
+            public const int taborange = 2130837563;
+            
+            // aapt resource value: 0x7f02003c
+            public const int us = 2130837564;
+            
             static Drawable() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -298,6 +331,18 @@ namespace Dictionary.Android {
             // aapt resource value: 0x7f080017
             public const int widget_searchbutton_ru = 2131230743;
             
+            // aapt resource value: 0x7f080019
+            public const int hiddenFrameLayout = 2131230745;
+            
+            // aapt resource value: 0x7f08001a
+            public const int mainFrameLayout = 2131230746;
+            
+            // aapt resource value: 0x7f08001b
+            public const int MenuBtn = 2131230747;
+            
+            // aapt resource value: 0x7f08001c
+            public const int startLayout = 2131230748;
+            
             static Id() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -378,6 +423,12 @@ namespace Dictionary.Android {
             // aapt resource value: 0x7f050003
             public const int widget_name = 2131034115;
             
+            // aapt resource value: 0x7f05000b
+            public const int Related = 2131034123;
+            
+            // aapt resource value: 0x7f05000c
+            public const int WordAndExample = 2131034124;
+            
             static String() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             }
@@ -408,6 +459,9 @@ namespace Dictionary.Android {
             
             // aapt resource value: 0x7f070000
             public const int Theme_Splash = 2131165184;
+            
+            // aapt resource value: 0x7f070007
+            public const int HeaderText = 2131165191;
             
             static Style() {
                 global::Android.Runtime.ResourceIdManager.UpdateIdValues();
