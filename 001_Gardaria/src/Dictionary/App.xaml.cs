@@ -1,6 +1,4 @@
 using Xamarin.Forms;
-using Dictionary.Models;
-using Dictionary.Res.Values;
 
 namespace Dictionary
 {

@@ -1,8 +1,7 @@
-// Stand-in for Google Mobile Ads (Android.Gms.Ads), Plugin.CurrentActivity, Plugin.InAppBilling and ModernHttpClient: ads load and show nothing, billing answers unpaid.
+// Stand-in for Google Mobile Ads (Android.Gms.Ads), Plugin.CurrentActivity and Plugin.InAppBilling: ads load and show nothing, billing answers unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -189,15 +188,5 @@ namespace Plugin.InAppBilling
         /// The store the app talks to; only a test puts another one here.
         /// </summary>
         public static IInAppBilling Current { get; set; } = new InAppBillingImplementation();
-    }
-}
-
-namespace ModernHttpClient
-{
-    /// <summary>
-    /// The native HTTP stack's handler; here the framework's handler does the work.
-    /// </summary>
-    public partial class NativeMessageHandler : HttpClientHandler
-    {
     }
 }

@@ -257,7 +257,7 @@ namespace Gardaria.GarbeVex
             // the suggestion links.
             var resultSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-            var completeMatchesTask = App.Database.GetWordsTask(lowercaseWord, 0, "equal");
+            var completeMatchesTask = App.Database.GetWordsEqualsWithoutDiactriticsAsync(lowercaseWord);
             foreach (var word in await completeMatchesTask)
             {
                 resultSet.Add(word.Word);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using Xamarin.Forms.Extensions;
 
 namespace Gardaria.GarbeVex.Controls
 {

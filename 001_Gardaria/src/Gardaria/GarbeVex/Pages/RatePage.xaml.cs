@@ -26,7 +26,7 @@ namespace Gardaria.GarbeVex.Pages
            
             Settings = Environment.Current.ApplicationSettings;
 
-            RateUsTextLabel.Text = string.Format(GardariaLocalizer.GetString("RateUsText"), "Idioms and Slang Dictionary");            
+            RateUsTextLabel.Text = string.Format(GardariaLocalizer.GetString("RateUsText"), AutoBuild.AppConfig.AppTitleShort);            
         }
 
         protected override void OnAppearing()

@@ -8,8 +8,8 @@ using Dictionary.Localization;
 using Gardaria.Core;
 using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.Common;
+using Gardaria.GarbeVex.AutoBuild;
 using Gardaria.GarbeVex.DataModels;
-using Gardaria.GarbeVex.Items;
 using Gardaria.GarbeVex.Localization;
 using Gardaria.GarbeVex.Modes;
 using Xamarin.Forms;
@@ -161,18 +161,18 @@ namespace Gardaria.GarbeVex.Utils {
         public static bool IsExternalLink(string url) {
             // Null counts as not external. The online lookup host, the base URL and special pages
             // are all handled inside the app.
-            return url != null && !url.StartsWith("http://medical.lexicon-host.example/_/mdict.aspx") && !url.StartsWith(Environment.Current.BaseUrl) && !IsSpecialPageUrl(url);
+            return url != null && !url.StartsWith(AppConfig.PageUrlStart) && !url.StartsWith(Environment.Current.BaseUrl) && !IsSpecialPageUrl(url);
         }
 
         public static bool IsOnlineLink(string url) {
             // Throws on null, unlike IsExternalLink.
-            return (url.StartsWith("http://medical.lexicon-host.example/_/mdict.aspx"));
+            return (url.StartsWith(AppConfig.PageUrlStart));
         }
 
         public static string GetWordUrl(string word) {
             // Builds a list item whose href uses the same "h=1&word=" form that the broken-link
             // script searches for. The display text is inserted without HTML escaping.
-            return string.Format("<li><a href=\"{0}\">{1}</a></li>", string.Format("http://medical.lexicon-host.example/_/mdict.aspx?h=1&word={0}", UrlEncodeWord(word)), word);
+            return string.Format("<li><a href=\"{0}\">{1}</a></li>", string.Format(AppConfig.PageUrlFormat, UrlEncodeWord(word)), word);
         }
 
         public static string GetWordUrl(GlobalIndex wordItem) {
@@ -194,7 +194,7 @@ namespace Gardaria.GarbeVex.Utils {
         }
 
         public static string GetPageShareUrl(PageInfo page) {
-            string urlFr = "http://medical.lexicon-host.example/{0}";
+            string urlFr = AppConfig.ShareUrlPrefix;
             return string.Format(urlFr, UrlEncodeWord(page.Word));
         }
 

@@ -40,7 +40,7 @@ internal class BookmarksPageViewModel : BasePageViewModel
 	{
 		BookmarksList = new PageList("BookmarksList");
 		UpdateBookmarkList();
-		ClearBookmarksCommand = new Command(async delegate
+		ClearBookmarksCommand = new Command(async () =>
 		{
 			if (await Page.DisplayAlert(AppResources.BookmarkRemoveAll, AppResources.BookmarkRemoveAllPrompt, AppResources.Yes, AppResources.No))
 			{

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.DataModels;
-using Gardaria.GarbeVex.Data;
 using Gardaria.GarbeVex.Localization;
 using Gardaria.GarbeVex.Utils;
 using Gardaria.Core;
@@ -484,10 +483,10 @@ namespace Gardaria.GarbeVex.ViewModels
                 case SearchMode.Regular:
                     OpenCurrentPage();
                     break;
-                case SearchMode.Wordforms:
-                case SearchMode.Synonyms:
-                case SearchMode.Antonyms:
-                case SearchMode.UsageInExamples:
+                case SearchMode.StartWith:
+                case SearchMode.EndWith:
+                case SearchMode.Contain:
+                case SearchMode.Wildcard:
                     var htmlContent = await ContentProvider.GetAdvancedSearchResultAsync(CurrentPage);
                     WebViewSource = new HtmlWebViewSource() { Html = htmlContent };
                     break;
