@@ -53,12 +53,12 @@ namespace Gardaria.GarbeVex.Common
         }
 
         /// <summary>
-        /// One line of escaped fields joined by '|', so it never holds the "|||" that PageList
+        /// One line of escaped fields joined by ';', so it never holds the "|||" that PageList
         /// joins pages with.
         /// </summary>
         public string ToSettingString()
         {
-            return string.Join("|", new[]
+            return string.Join(";", new[]
             {
                 Word, ((int)SearchMode).ToString(CultureInfo.InvariantCulture), NeedsCheck.ToString(),
                 Id.ToString(CultureInfo.InvariantCulture), Date.ToBinary().ToString(CultureInfo.InvariantCulture),
@@ -68,7 +68,7 @@ namespace Gardaria.GarbeVex.Common
 
         public static PageInfo FromSettingsString(string settingString)
         {
-            var f = settingString.Split('|').Select(Uri.UnescapeDataString).ToArray();
+            var f = settingString.Split(';').Select(Uri.UnescapeDataString).ToArray();
             return new PageInfo
             {
                 Word = f[0],
