@@ -14,9 +14,10 @@ namespace Gardaria.GarbeVex.Controls
     }
 
     /// <summary>
-    /// The app's web view. The platform renderer loads Source (or Uri) when it binds and assigns the
-    /// requests below; each later Source reaches it through them: page HTML through
-    /// LoadContentRequested, an address through Uri. Page events come back through the On* raisers.
+    /// The app's web view. The platform renderer loads Uri (or else Source) when it binds and assigns
+    /// the requests below; each later Source reaches it too: page HTML through LoadContentRequested,
+    /// an address as a new Uri, which the renderer loads when Uri changes. Page events come back
+    /// through the On* raisers.
     /// </summary>
     public class HybridWebView : View
     {
@@ -58,6 +59,8 @@ namespace Gardaria.GarbeVex.Controls
             var view = (HybridWebView)bindable;
             if (newValue is UrlWebViewSource url)
             {
+                // Cleared first, so the same address given again still reaches the renderer.
+                view.Uri = null;
                 view.Uri = new Uri(url.Url);
             }
             else if (newValue is HtmlWebViewSource html)
