@@ -37,7 +37,7 @@ namespace Dictionary.Android
 			aboutText.LayoutParameters = new RelativeLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 			aboutText.Text = LocalizationManager.Instance.GetText ("AboutText");
 			aboutText.SetPadding (20, 20, 20, 20);
-			aboutText.SetTextAppearance (mainContainer.Context, Android.Resource.Style.TextAppearanceMedium);
+			aboutText.SetTextAppearance (mainContainer.Context, global::Android.Resource.Style.TextAppearanceMedium);
 			containerLayout.AddView (aboutText);
 
 			// Field and button are the screen width minus 80 pixels, in raw pixels rather than

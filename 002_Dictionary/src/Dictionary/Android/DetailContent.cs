@@ -152,7 +152,7 @@ namespace Dictionary.Android
 				LayoutParameters = new LinearLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
 				Text = LocalizationManager.Instance.GetText ("DrawLoadingUI"),
 			};
-			text.SetTextAppearance (container.Context, Android.Resource.Style.TextAppearanceMedium);
+			text.SetTextAppearance (container.Context, global::Android.Resource.Style.TextAppearanceMedium);
 			text.Gravity = GravityFlags.Center;
 			text.SetPadding (0, 20, 0, 20);
 			containerLayout.AddView(text);
