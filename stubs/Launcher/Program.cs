@@ -16,6 +16,7 @@ namespace Launcher
         public static readonly Dictionary<string, Type> Apps = new Dictionary<string, Type>
         {
             { "dictionary", typeof(Dictionary.Android.MainActivity) },
+            { "garbevex", typeof(Gardaria.GarbeVex.Droid.MainActivity) },
         };
 
 

@@ -131,6 +131,7 @@ namespace AndroidStandIn
                 Root.AddView(renderer.View);
                 renderer.SetElement(element);
             }
+            ShowCurrentPage();
         }
 
         private void RemoveRenderer(VisualElement element)

@@ -13,7 +13,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Webkit;
 using Gardaria.Core;
-using Gardaria.Core.Utilities;
 using Gardaria.GarbeVex;
 using Gardaria.GarbeVex.Common;
 using Gardaria.GarbeVex.Droid;
@@ -245,6 +244,14 @@ namespace Gardaria.GarbeVex.Controls
             }
         }
         
+        protected override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            // A page address set after Bind (a new UrlWebViewSource, or LoadFromContent) loads too.
+            if (e.PropertyName == HybridWebView.UriProperty.PropertyName)
+                Load(Element.Uri);
+        }
+
         private void LoadSource()
         {
             var htmlSource = Element.Source as HtmlWebViewSource;

@@ -5,6 +5,7 @@ using Plugin.InAppBilling;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
 using ModernHttpClient;
 using Org.Apache.Http.Client;
 using Xamarin.Forms;
@@ -123,6 +124,10 @@ namespace Gardaria.GarbeVex.Droid
                             _applicationInstance.OnDbInitialized();
                         }
                     });
+                }
+                else
+                {
+                    _applicationInstance.OnDbInitialized();
                 }
             }
             else

@@ -15,6 +15,8 @@ using Java.Interop;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(AdBannerView), typeof(AdBannerViewRenderer))]
+
 namespace Gardaria.GarbeVex.Droid.Controls
 {
     /// <summary>

@@ -14,6 +14,8 @@ using Java.Interop;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GardariaSearchBar), typeof(GardariaSearchBarRenderer))]
+
 namespace Gardaria.GarbeVex.Droid.Controls
 {
     /// <summary>

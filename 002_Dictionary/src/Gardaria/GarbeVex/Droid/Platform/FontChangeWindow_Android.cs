@@ -6,6 +6,7 @@ using Android.Widget;
 using Gardaria.Core;
 using Gardaria.GarbeVex.Localization;
 using Gardaria.GarbeVex.Utils;
+using Environment = Gardaria.Core.Environment;
 
 namespace Gardaria.GarbeVex.Droid.Platform {
     public class FontChangeWindow_Android : IFontChangeWindow {

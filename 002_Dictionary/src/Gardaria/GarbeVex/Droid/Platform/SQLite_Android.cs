@@ -3,7 +3,7 @@ using System.IO;
 using Android.App;
 using Android.Content;
 using Gardaria.Core;
-using Gardaria.Core.Infrastructure;
+using static Gardaria.Core.Infrastructure;
 using Gardaria.GarbeVex.DB;
 using Gardaria.GarbeVex.Localization;
 using SQLite;
