@@ -20,6 +20,9 @@ namespace Launcher
         readonly List<Action> taps = new List<Action>();
         int noticesShown;
         int errorsShown;
+        int scriptsShown;
+        WebView shownWeb;
+        ActionMode selection;
 
         /// <summary>
         /// Runs the app's main thread until its queued and background work is done.
@@ -56,6 +59,21 @@ namespace Launcher
                 Walk(dialog.View, lines);
                 foreach (var button in dialog.Buttons)
                     Tap(lines, button.Text, () => dialog.Press(button.Which));
+            }
+            else if (selection != null)
+            {
+                var mode = selection;
+                lines.Add("== text selected ==");
+                for (var i = 0; i < mode.Menu.Size(); i++)
+                {
+                    var item = mode.Menu.GetItem(i);
+                    Tap(lines, item.Title, () =>
+                    {
+                        selection = null;
+                        mode.Click(item);
+                        mode.Finish();
+                    });
+                }
             }
             else
             {
@@ -100,6 +118,14 @@ namespace Launcher
                             return "no text field on the screen\n";
                         searched.OnEditorAction(ImeAction.Search);
                         return string.Empty;
+                    case "link":
+                        Web()?.FollowLink(argument);
+                        return Web() == null ? "no web view on the screen\n" : string.Empty;
+                    case "js":
+                        return Bridge(argument);
+                    case "select":
+                        selection = Web()?.StartActionMode(null);
+                        return selection == null ? "nothing to select\n" : string.Empty;
                     case "wait":
                         Pump(int.TryParse(argument, out var ms) ? ms : 2000);
                         return string.Empty;
@@ -118,7 +144,30 @@ namespace Launcher
             }
         }
 
-        public static string Help() => "commands: <number> taps it | type <text> | search | back | wait [ms] | quit";
+        public static string Help() => "commands: <number> taps it | type <text> | search | back | wait [ms] | quit\n" +
+            "  web view: link <url> follows a link of the page | select long-presses text | js Name.method(\"arg\", ...) is the page's script calling the app";
+
+        static WebView Web() => Views(Device.Top?.ContentView).OfType<WebView>().FirstOrDefault();
+
+        /// <summary>
+        /// What a page's script would do when run: call a method of an object the app added to the web view.
+        /// </summary>
+        static string Bridge(string call)
+        {
+            var m = Regex.Match(call, @"^(\w+)\.(\w+)\s*\((.*)\)\s*$");
+            if (!m.Success)
+                return "js Name.method(\"arg\", ...)\n";
+            if (!(Web() is WebView web) || !web.JavascriptInterfaces.TryGetValue(m.Groups[1].Value, out var target))
+                return "the page has no " + m.Groups[1].Value + "\n";
+            var args = Regex.Matches(m.Groups[3].Value, "\"((?:[^\"\\\\]|\\\\.)*)\"").Select(a => (object)Regex.Unescape(a.Groups[1].Value)).ToArray();
+            var method = target.GetType().GetMethods().FirstOrDefault(x => x.GetParameters().Length == args.Length &&
+                x.GetCustomAttribute<Java.Interop.ExportAttribute>()?.Name == m.Groups[2].Value);
+            if (method == null)
+                return m.Groups[1].Value + " has no " + m.Groups[2].Value + " taking " + args.Length + "\n";
+            method.Invoke(target, args);
+            return string.Empty;
+        }
+
 
         /// <summary>
         /// The focused text field, else the first field on the screen.
@@ -175,9 +224,21 @@ namespace Launcher
                     lines.Add(progress.Indeterminate ? "(in progress)" : "progress: " + progress.Progress + " / " + progress.Max);
                     return;
                 case WebView web:
+                    if (web != shownWeb)
+                        scriptsShown = 0;
+                    shownWeb = web;
+                    for (; scriptsShown < web.Scripts.Count; scriptsShown++)
+                        lines.Add("script run: " + Short(web.Scripts[scriptsShown]));
                     lines.Add("web: " + web.Url);
                     if (web.Html != null)
+                    {
                         Add(lines, Regex.Replace(Regex.Replace(web.Html, "<(script|style)[^>]*>.*?</\\1>|<[^>]+>", " ", RegexOptions.Singleline), "\\s+", " ").Trim());
+                        foreach (Match link in Regex.Matches(web.Html, "<a\\s[^>]*href=[\"']([^\"']*)[\"'][^>]*>(.*?)</a>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                        {
+                            var url = Uri.TryCreate(new Uri(web.Url), link.Groups[1].Value, out var full) ? full.AbsoluteUri : link.Groups[1].Value;
+                            Tap(lines, "link: " + Regex.Replace(link.Groups[2].Value, "<[^>]+>", "") + " (" + url + ")", () => web.FollowLink(url));
+                        }
+                    }
                     return;
             }
             if (view.HasOnClickListeners)
@@ -214,6 +275,12 @@ namespace Launcher
             {
             }
             return view.GetType().Name;
+        }
+
+        static string Short(string script)
+        {
+            script = Regex.Replace(script, "\\s+", " ").Trim();
+            return script.Length > 160 ? script.Substring(0, 160) + "..." : script;
         }
 
         void Tap(List<string> lines, string text, Action tap)

@@ -164,6 +164,11 @@ namespace Android.Views
 
         public void Finish() => _callback.OnDestroyActionMode(this);
 
+        /// <summary>
+        /// The user taps one of the mode's menu items.
+        /// </summary>
+        public bool Click(IMenuItem item) => _callback.OnActionItemClicked(this, item);
+
         public partial interface ICallback
         {
             bool OnActionItemClicked(ActionMode mode, IMenuItem item);

@@ -171,6 +171,7 @@ namespace Plugin.InAppBilling
 
         public Task<InAppBillingPurchase> PurchaseAsync(string productId, ItemType itemType, string payload)
         {
+            Device.Notices.Add("billing: the purchase of " + productId + " is refused (not paid)");
             return Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.BillingUnavailable));
         }
 

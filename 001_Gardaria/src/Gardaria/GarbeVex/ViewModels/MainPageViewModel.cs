@@ -878,7 +878,7 @@ namespace Gardaria.GarbeVex.ViewModels
                 }
                 else
                 {
-                    CurrentPage = Utility.GetPageFromUrl(e.Url);
+                    CurrentPage = Utility.GetPageFromUrl(e.Url) ?? CurrentPage;
                 }
 
                 OpenPage();
