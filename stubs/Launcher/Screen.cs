@@ -208,7 +208,10 @@ namespace Launcher
                         var position = i;
                         var row = rows[i];
                         var text = string.Join(" | ", Views(row).OfType<TextView>().Where(t => t.Text.Length > 0 && !t.HasOnClickListeners).Select(t => t.Text.Replace("\n", " / ")));
-                        Tap(lines, text, () => list.PerformItemClick(row, position, list.Adapter.GetItemId(position)));
+                        if (list.HasOnItemClickListener)
+                            Tap(lines, text, () => list.PerformItemClick(row, position, list.Adapter.GetItemId(position)));
+                        else
+                            lines.Add(text);
                         foreach (var inner in Views(row).Where(v => v.HasOnClickListeners))
                             Tap(lines, "  -> " + Label(inner), () => inner.PerformClick());
                     }

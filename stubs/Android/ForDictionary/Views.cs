@@ -362,6 +362,7 @@ namespace Android.Widget
         public Drawable OverscrollHeader { get; set; }
         public Drawable Divider { get; set; }
         public int DividerHeight { get; set; }
+        public bool HasOnItemClickListener => ItemClick != null;
 
         public void SetSelector(int resID)
         {
