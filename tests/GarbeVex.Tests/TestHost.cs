@@ -1,5 +1,6 @@
 // The platform a test runs the shared library on: Xamarin.Forms platform services, the storage backend, the
-// environment, diacritics removal and an index database made in a temporary folder.
+// environment, diacritics removal and an index database made in a temporary folder; for the app's view models also
+// the network, the store link, a sharer, a billing that answers unpaid, an ad manager and the answers to dialogs.
 using System.Globalization;
 using System.Reflection;
 using System.Text;
@@ -8,7 +9,13 @@ using Gardaria.GarbeVex.DB;
 using Gardaria.GarbeVex.Utils;
 using SQLite;
 using Xamarin.Forms;
+using Gardaria.Core.Purchases;
+using Gardaria.GarbeVex;
+using Gardaria.GarbeVex.Modes;
 using Xamarin.Forms.Internals;
+
+// The app, its storage and settings are one per process, so the tests take turns.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GarbeVex.Tests
 {
@@ -22,7 +29,17 @@ namespace GarbeVex.Tests
         /// <summary>
         /// Index words of the test database; all share the one Word row that none of these tests reads.
         /// </summary>
-        public static readonly string[] Words = { "act", "cast", "cat", "coat", "cut", "café", "mastitis", "mastiff", "mastoid", "udder", "horse", "seahorse", "horseshoe" };
+        public static readonly string[] Words = { "act", "cast", "cat", "coat", "cut", "café", "mastitis", "mastiff", "mastoid", "udder", "horse", "seahorse", "horseshoe",
+            "puppy", "box", "graze", "lick", "clip", "cattleman", "large" };
+
+        /// <summary>
+        /// What the app handed to the sharer, store and mail, in order.
+        /// </summary>
+        public static readonly List<string> Sent = new List<string>();
+        public static readonly List<string> Alerts = new List<string>();
+        public static bool AlertAnswer;
+        public static string SheetAnswer;
+        public static int AdsShown;
 
         public static void Start()
         {
@@ -35,6 +52,18 @@ namespace GarbeVex.Tests
                 Gardaria.Core.Environment.Current = new TestEnvironment();
                 DependencyService.Register<IPlatformUtils, Diacritics>();
                 DependencyService.Register<ISqLite, TempDb>();
+                DependencyService.Register<ISystemResourcesProvider, Resources>();
+                DependencyService.Register<INetworkConnectionChecker, Network>();
+                DependencyService.Register<IMarketLink, Market>();
+                Infrastructure.Sharer = new Sharer();
+                Infrastructure.Purchasing = new Unpaid();
+                Infrastructure.AdManager = new Ads();
+                MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (page, alert) =>
+                {
+                    Alerts.Add(alert.Message);
+                    alert.SetResult(AlertAnswer);
+                });
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(Gate, Page.ActionSheetSignalName, (page, sheet) => sheet.SetResult(SheetAnswer));
 
                 DbPath = Path.Combine(Path.GetTempPath(), "garbevex-tests-" + Guid.NewGuid().ToString("N"), "Dict.db3");
                 Directory.CreateDirectory(Path.GetDirectoryName(DbPath));
@@ -46,6 +75,70 @@ namespace GarbeVex.Tests
                         db.Execute("INSERT INTO GlobalIndex VALUES (?, ?, ?, 1, 0)", Words[i], i + 1, new Diacritics().RemoveDiacritics(Words[i]));
                 }
                 _started = true;
+            }
+        }
+
+        /// <summary>
+        /// A new app on a new device: empty storage, default settings, nothing sent yet.
+        /// </summary>
+        public static App StartApp()
+        {
+            Start();
+            Infrastructure.Storage.Backend = new MemoryStorage();
+            Gardaria.Core.Environment.Current = new TestEnvironment();
+            Sent.Clear();
+            Alerts.Clear();
+            AdsShown = 0;
+            // Outside the test's context: the app's five-second wait before asking the store is not the test's.
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            var app = new App();
+            SynchronizationContext.SetSynchronizationContext(context);
+            // Shown on the screen: a page's dialogs reach the platform only then.
+            app.MainContentPage.IsPlatformEnabled = true;
+            return app;
+        }
+
+        class Resources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+
+        class Network : INetworkConnectionChecker
+        {
+            public bool IsNetworkConnected() => true;
+        }
+
+        class Market : IMarketLink
+        {
+            public string GetAppInAppStoreLink() => "store://this-app";
+        }
+
+        class Sharer : ISharer
+        {
+            public void Share(string text, string title) => Sent.Add("share: " + text);
+            public void OpenAppInStore(string appId) => Sent.Add("store: " + appId);
+            public void OpenRecommendedAppsInStore() => Sent.Add("recommended apps");
+            public void SendEmail(string to, string subject, string message, string title) => Sent.Add("mail: " + to + ": " + subject);
+        }
+
+        class Unpaid : IInAppPurchases
+        {
+            public void BuyProduct(string sku, Action<bool> onComplete, Action<string> onError = null) => onComplete(false);
+            public void GetPurchasedProducts(Action<IList<string>> onComplete, Action<string> onError = null) => onComplete(new List<string>());
+            public void RestoreProduct(string sku, Action<bool> onComplete, Action<string> onError = null) => onComplete(false);
+            public void Connect() { }
+            public void Disconnect() { }
+        }
+
+        class Ads : AdManager
+        {
+            public override void RequestFullScreenAd() { }
+
+            public override bool ShowFullScreenAd()
+            {
+                AdsShown++;
+                return true;
             }
         }
 
