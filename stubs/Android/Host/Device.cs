@@ -18,6 +18,7 @@ namespace AndroidStandIn
         private static readonly object Gate = new object();
         private static readonly Queue<Action> Queue = new Queue<Action>();
         private static int _threadId = -1;
+        private static int _operations;
 
         public static bool IsMain => Environment.CurrentManagedThreadId == _threadId;
 
@@ -61,7 +62,8 @@ namespace AndroidStandIn
         }
 
         /// <summary>
-        /// Runs queued work until nothing new arrives for quietMs (background work posts back), or maxMs passed.
+        /// Runs queued work until nothing new arrives for quietMs (background work posts back) and no asynchronous
+        /// operation started on the main thread (a BackgroundWorker) is still running, or maxMs passed.
         /// </summary>
         public static void Pump(int quietMs = 400, int maxMs = 15000)
         {
@@ -73,7 +75,7 @@ namespace AndroidStandIn
                 }
                 lock (Gate)
                 {
-                    if (Queue.Count == 0 && !Monitor.Wait(Gate, quietMs))
+                    if (Queue.Count == 0 && !Monitor.Wait(Gate, quietMs) && Volatile.Read(ref _operations) == 0)
                         return;
                 }
             }
@@ -114,6 +116,10 @@ namespace AndroidStandIn
             }
 
             public override SynchronizationContext CreateCopy() => this;
+
+            public override void OperationStarted() => Interlocked.Increment(ref _operations);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
         }
     }
 
