@@ -108,6 +108,11 @@ namespace Launcher
                         Device.Back();
                         return string.Empty;
                     case "type":
+                        if (Field() == null && Slider() is SeekBar slider && int.TryParse(argument, out var position))
+                        {
+                            slider.Drag(position);
+                            return string.Empty;
+                        }
                         if (!(Field() is TextView field))
                             return "no text field on the screen\n";
                         field.RequestFocus();
@@ -144,7 +149,7 @@ namespace Launcher
             }
         }
 
-        public static string Help() => "commands: <number> taps it | type <text> | search | back | wait [ms] | quit\n" +
+        public static string Help() => "commands: <number> taps it | type <text> (a number on a slider drags it) | search | back | wait [ms] | quit\n" +
             "  web view: link <url> follows a link of the page | select long-presses text | js Name.method(\"arg\", ...) is the page's script calling the app";
 
         static WebView Web() => Views(Device.Top?.ContentView).OfType<WebView>().FirstOrDefault();
@@ -168,7 +173,6 @@ namespace Launcher
             return string.Empty;
         }
 
-
         /// <summary>
         /// The focused text field, else the first field on the screen.
         /// </summary>
@@ -178,6 +182,15 @@ namespace Launcher
                 return focused;
             var root = Device.TopDialog is AlertDialog dialog ? dialog.View : Device.Top?.ContentView;
             return Views(root).OfType<EditText>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The first slider on the screen: typing a number drags it there.
+        /// </summary>
+        static SeekBar Slider()
+        {
+            var root = Device.TopDialog is AlertDialog dialog ? dialog.View : Device.Top?.ContentView;
+            return Views(root).OfType<SeekBar>().FirstOrDefault();
         }
 
         static IEnumerable<View> Views(View view)

@@ -73,6 +73,15 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
 
+        /// <summary>
+        /// A new start of the app reads its preferences from its files again.
+        /// </summary>
+        internal static void ForgetPreferences()
+        {
+            lock (Preferences)
+                Preferences.Clear();
+        }
+
         public virtual void StartActivity(Intent intent) => Device.StartActivity(intent);
     }
 

@@ -28,6 +28,8 @@ namespace AndroidStandIn
                 if (e.PropertyName == nameof(Application.MainPage))
                     ShowMainPage();
             };
+            application.ModalPushed += (sender, e) => OnModalPushed(e.Modal);
+            application.ModalPopped += (sender, e) => OnModalPopped(e.Modal);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => ShowAlert(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => ShowActionSheet(args));
             ShowMainPage();

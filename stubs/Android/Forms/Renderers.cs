@@ -142,7 +142,7 @@ namespace Xamarin.Forms.Platform.Android
     }
 
     /// <summary>
-    /// Any other view: shown only when it has a tap gesture, as a button named by its x:Name or first label; a tap
+    /// Any other view: shown only when it has a tap gesture, as a button named by its x:Name, first label or image; a tap
     /// runs its tap gestures.
     /// </summary>
     public partial class TapRenderer : ViewRenderer<View, AView>
@@ -162,7 +162,8 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static AView TapView(View view, Context context)
         {
-            var label = FormsPlatform.Elements(view).OfType<Label>().Select(FormsPlatform.TextOf).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+            var label = FormsPlatform.Elements(view).OfType<Label>().Select(FormsPlatform.TextOf)
+                .Concat(FormsPlatform.Elements(view).OfType<Image>().Select(i => (i.Source as FileImageSource)?.File)).FirstOrDefault(t => !string.IsNullOrEmpty(t));
             var button = new AButton(context) { Text = "tap: " + (view.StyleId ?? label ?? view.GetType().Name) };
             button.Click += (sender, args) =>
             {
@@ -178,7 +179,7 @@ namespace Xamarin.Forms.Platform.Android
         private readonly List<ToolbarItem> _menuItems = new List<ToolbarItem>();
 
         /// <summary>
-        /// The toolbar items of the page shown, primary ones first, each in the order of its priority.
+        /// The toolbar items of the page shown (text and icon), primary ones first, each in the order of its priority.
         /// </summary>
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
@@ -188,7 +189,10 @@ namespace Xamarin.Forms.Platform.Android
                 return false;
             _menuItems.AddRange(page.ToolbarItems.OrderBy(i => i.Order == ToolbarItemOrder.Secondary).ThenBy(i => i.Priority));
             for (var i = 0; i < _menuItems.Count; i++)
-                menu.Add(0, i, i, _menuItems[i].Text);
+            {
+                var icon = (_menuItems[i].IconImageSource as FileImageSource)?.File;
+                menu.Add(0, i, i, _menuItems[i].Text + (icon != null ? " (" + icon + ")" : ""));
+            }
             return true;
         }
 
@@ -231,6 +235,24 @@ namespace AndroidStandIn
                 activity.InvalidateOptionsMenu();
             }
             UpdateVisibility();
+        }
+
+        private void OnModalPushed(Page modal)
+        {
+            var below = modal.Navigation.ModalStack.Count > 1 ? modal.Navigation.ModalStack[modal.Navigation.ModalStack.Count - 2] : _navigation?.CurrentPage;
+            if (below != null)
+                ((IPageController)below).SendDisappearing();
+            AttachRenderers();
+            ((IPageController)modal).SendAppearing();
+        }
+
+        private void OnModalPopped(Page modal)
+        {
+            ((IPageController)modal).SendDisappearing();
+            foreach (var element in Elements(modal))
+                RemoveRenderer(element);
+            AttachRenderers();
+            ((IPageController)CurrentPage).SendAppearing();
         }
 
         private void OnWatchedPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -160,6 +160,7 @@ namespace AndroidStandIn
             // On Android SpecialFolder.Personal is the app's files folder; here .NET answers $HOME/Documents.
             Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataDir);
+            Context.ForgetPreferences();
             MainThread.Attach();
             Application = new Application();
             Application.OnCreate();
