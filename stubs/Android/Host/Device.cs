@@ -117,9 +117,32 @@ namespace AndroidStandIn
 
             public override SynchronizationContext CreateCopy() => this;
 
-            public override void OperationStarted() => Interlocked.Increment(ref _operations);
+            public override void OperationStarted()
+            {
+                if (ByBackgroundWorker())
+                    Interlocked.Increment(ref _operations);
+            }
 
-            public override void OperationCompleted() => Interlocked.Decrement(ref _operations);
+            public override void OperationCompleted()
+            {
+                if (ByBackgroundWorker())
+                    Interlocked.Decrement(ref _operations);
+            }
+
+            /// <summary>
+            /// An async void method reports here too; one that awaits the user (a dialog) must not hold the pump,
+            /// so only a background worker's operation (System.ComponentModel's BackgroundWorker, AsyncOperation) counts.
+            /// </summary>
+            private static bool ByBackgroundWorker()
+            {
+                foreach (var frame in new System.Diagnostics.StackTrace(1).GetFrames())
+                {
+                    var type = frame.GetMethod()?.DeclaringType;
+                    if (type != typeof(LooperContext))
+                        return type?.Namespace == "System.ComponentModel";
+                }
+                return false;
+            }
         }
     }
 
