@@ -19,6 +19,7 @@ namespace AndroidStandIn
         private static readonly Queue<Action> Queue = new Queue<Action>();
         private static int _threadId = -1;
         private static int _operations;
+        private static readonly List<DateTime> AsyncMethods = new List<DateTime>();
 
         public static bool IsMain => Environment.CurrentManagedThreadId == _threadId;
 
@@ -28,6 +29,7 @@ namespace AndroidStandIn
             lock (Gate)
             {
                 Queue.Clear();
+                AsyncMethods.Clear();
             }
             SynchronizationContext.SetSynchronizationContext(new LooperContext());
         }
@@ -75,11 +77,18 @@ namespace AndroidStandIn
                 }
                 lock (Gate)
                 {
-                    if (Queue.Count == 0 && !Monitor.Wait(Gate, quietMs) && Volatile.Read(ref _operations) == 0)
+                    if (Queue.Count == 0 && !Monitor.Wait(Gate, quietMs) && Volatile.Read(ref _operations) == 0 && !AsyncMethodWorking())
                         return;
                 }
             }
         }
+
+        /// <summary>
+        /// An async method started on the main thread awaits its background work (a database query) for a moment;
+        /// one waiting for the user (a dialog is up) or for a long time (a timer) does not hold the pump.
+        /// </summary>
+        private static bool AsyncMethodWorking() =>
+            Device.TopDialog == null && AsyncMethods.Exists(started => DateTime.UtcNow - started < TimeSpan.FromSeconds(1));
 
         /// <summary>
         /// Pumps until the condition holds or the time is up; answers the condition.
@@ -121,17 +130,30 @@ namespace AndroidStandIn
             {
                 if (ByBackgroundWorker())
                     Interlocked.Increment(ref _operations);
+                else
+                {
+                    lock (Gate)
+                        AsyncMethods.Add(DateTime.UtcNow);
+                }
             }
 
             public override void OperationCompleted()
             {
                 if (ByBackgroundWorker())
                     Interlocked.Decrement(ref _operations);
+                else
+                {
+                    lock (Gate)
+                    {
+                        if (AsyncMethods.Count > 0)
+                            AsyncMethods.RemoveAt(AsyncMethods.Count - 1);
+                    }
+                }
             }
 
             /// <summary>
-            /// An async void method reports here too; one that awaits the user (a dialog) must not hold the pump,
-            /// so only a background worker's operation (System.ComponentModel's BackgroundWorker, AsyncOperation) counts.
+            /// A background worker's operation (System.ComponentModel's BackgroundWorker, AsyncOperation) holds the pump
+            /// until it reports back; an async void method's is an async method's (above).
             /// </summary>
             private static bool ByBackgroundWorker()
             {
