@@ -16,7 +16,7 @@ public class AppTests
         using var phone = new Phone();
         var start = phone.Start();
         Assert.Contains("English", start);
-        Assert.Contains("] Download", start);
+        Assert.Contains("] Buy", start);
         Device.Stop();
         phone.WithEnglish();
         Assert.Contains("] field*:", phone.Start());
@@ -159,6 +159,7 @@ public class AppTests
     {
         using var phone = new Phone();
         phone.Start();
+        phone.Activity.OwnedItems.Add("dictionary_en");
         var pending = new DownloadItem { Url = "http://127.0.0.1:1/en.db3", DestinationPath = phone.EnglishPath, DictionaryId = "en" };
         DownloadManager.Instance.PendingDownloads.Add(pending);
         phone.Tap("Menu");
@@ -181,7 +182,7 @@ public class AppTests
             using var phone = new Phone();
             var start = phone.Start();
             Assert.Contains("Angličtina", start);
-            Assert.Contains("] Stáhnout", start);
+            Assert.Contains("] Koupit", start);
             Assert.Contains("] O aplikaci", phone.Tap("Menu"));
         }
         finally

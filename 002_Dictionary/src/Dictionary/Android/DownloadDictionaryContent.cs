@@ -5,8 +5,8 @@ using Dictionary.Core;
 namespace Dictionary.Android
 {
 	/// <summary>
-	/// A dictionary not on the device yet: the download button when it is free or bought, the
-	/// purchase button otherwise.
+	/// A dictionary not on the device yet: the download button once it is bought, the purchase
+	/// button until then.
 	/// </summary>
 	public class DownloadDictionaryContent : ContentBase
 	{
@@ -49,7 +49,7 @@ namespace Dictionary.Android
 		/// </summary>
 		public override void Resume()
 		{
-			bool canDownload = dictionaryInfo.PurchaseItemId == null || container.IsPurchased (dictionaryInfo.PurchaseItemId);
+			bool canDownload = container.IsPurchased (dictionaryInfo.PurchaseItemId);
 			downloadButton.Visibility = canDownload ? ViewStates.Visible : ViewStates.Gone;
 			purchaseButton.Visibility = canDownload ? ViewStates.Gone : ViewStates.Visible;
 			descriptionText.Text = LocalizationManager.Instance.GetText (canDownload ? "DownloadInfo" : "PurchaseInfo", dictionaryInfo.Name);

@@ -25,8 +25,8 @@ namespace Dictionary.Core
 				Dictionaries.Add(new DictionaryInfo {
 					Id = id,
 					Name = LocalizationManager.Instance.GetText("dictionary_" + id),
-					// The English dictionary is free; the others are sold in the store.
-					PurchaseItemId = id == "en" ? null : "dictionary_" + id
+					// Each dictionary is sold in the store.
+					PurchaseItemId = "dictionary_" + id
 				});
 			}
 		}
