@@ -1,36 +1,17 @@
-using System.Diagnostics;
 using System.Reflection;
-using System.Text;
+using WordTools.Tests;
 using Xunit;
 
 namespace WordTool.Tests;
 
 /// <summary>Runs the first word tool's jobs on a dictionary file made in a temporary folder, which is the current folder.</summary>
-public class WordToolTests : IDisposable
+public class WordToolTests : DictionaryFolderTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "wordtool-" + Guid.NewGuid().ToString("N"));
-    readonly string home = Directory.GetCurrentDirectory();
-
-    static string Table(string heading, params string[] rows) =>
-        $"\n### {heading}\n\n| Слово | Перевод | Примечание | Пример |\n| :--- | :--- | :--- | :--- |\n" +
-        string.Concat(rows.Select(r => $"| {r.Split('=')[0]} | {r.Split('=')[1]} | | |\n"));
-
     // The last table runs to the end of the file, with no blank line after it.
     static readonly string File2 = "# Словарь\n" + Table("Существительные (и местоимения)", "kal=дом", "nam=человек", "kalokis=хозяин", "tam=вода") +
         Table("Глаголы", "tame=пить") + Table("Прилагательные", "bela=красивый") + Table("Эмоции", "cam=радость") + Table("Прочее", "sow=тоже");
 
-    public WordToolTests()
-    {
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "Словарь2.md"), File2);
-        Directory.SetCurrentDirectory(folder);
-    }
-
-    public void Dispose()
-    {
-        Directory.SetCurrentDirectory(home);
-        Directory.Delete(folder, true);
-    }
+    public WordToolTests() : base("Словарь2.md", File2) { }
 
     static object Call(string name, params object[] args) => typeof(Program)
         .GetMethods(BindingFlags.NonPublic | BindingFlags.Static)
@@ -38,17 +19,7 @@ public class WordToolTests : IDisposable
 
     static Dictionary<string, string> Load() => (Dictionary<string, string>)Call("LoadDictionary", "Словарь2.md");
 
-    /// <summary>Types the keys into the program started in a terminal (the menu reads keys), in the current folder.</summary>
-    static void RunInTerminal(string keys)
-    {
-        var start = new ProcessStartInfo("script", ["-qfec", $"dotnet \"{typeof(Program).Assembly.Location}\"", "/dev/null"])
-        { RedirectStandardInput = true, RedirectStandardOutput = true, StandardInputEncoding = new UTF8Encoding(false) };
-        using var program = Process.Start(start);
-        var screen = program.StandardOutput.ReadToEndAsync();
-        program.StandardInput.Write(keys);
-        program.StandardInput.Close();
-        if (!program.WaitForExit(60000)) program.Kill(true);
-    }
+    static void RunInTerminal(string keys) => RunInTerminal(typeof(Program).Assembly, keys);
 
     [Fact]
     public void AddTranslationSavesTheChosenRootNewLastTableWordAndConflictChoice()

@@ -1,49 +1,20 @@
-using System.Diagnostics;
-using System.Text;
 using dictionary;
+using WordTools.Tests;
 using Xunit;
 
 namespace dictionary.Tests;
 
 /// <summary>Runs the second word tool's jobs on a dictionary file made in a temporary folder, which is the current folder.</summary>
-public class DictionaryToolTests : IDisposable
+public class DictionaryToolTests : DictionaryFolderTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "dictionary-" + Guid.NewGuid().ToString("N"));
-    readonly string home = Directory.GetCurrentDirectory();
-
-    static string Table(string heading, params string[] rows) =>
-        $"\n### {heading}\n\n| Слово | Перевод | Примечание | Пример |\n| :--- | :--- | :--- | :--- |\n" +
-        string.Concat(rows.Select(r => $"| {r.Split('=')[0]} | {r.Split('=')[1]} | | |\n"));
-
     static readonly string File1 = "# Словарь\n" + Table("Существительные (и местоимения)", "kal=дом", "nam=человек", "kalokis=хозяин", "tam=вода") +
         Table("Глаголы", "tame=пить") + Table("Прилагательные", "bela=красивый") + Table("Эмоции", "cam=радость");
 
-    public DictionaryToolTests()
-    {
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "Словарь.md"), File1);
-        Directory.SetCurrentDirectory(folder);
-    }
-
-    public void Dispose()
-    {
-        Directory.SetCurrentDirectory(home);
-        Directory.Delete(folder, true);
-    }
+    public DictionaryToolTests() : base("Словарь.md", File1) { }
 
     static Dictionary<string, string> Load() => new Edit().LoadDictionary("Словарь.md");
 
-    /// <summary>Types the keys into the program started in a terminal (the menu reads keys), in the current folder.</summary>
-    static void RunInTerminal(string keys)
-    {
-        var start = new ProcessStartInfo("script", ["-qfec", $"dotnet \"{typeof(Edit).Assembly.Location}\"", "/dev/null"])
-        { RedirectStandardInput = true, RedirectStandardOutput = true, StandardInputEncoding = new UTF8Encoding(false) };
-        using var program = Process.Start(start);
-        var screen = program.StandardOutput.ReadToEndAsync();
-        program.StandardInput.Write(keys);
-        program.StandardInput.Close();
-        if (!program.WaitForExit(60000)) program.Kill(true);
-    }
+    static void RunInTerminal(string keys) => RunInTerminal(typeof(Edit).Assembly, keys);
 
     [Fact]
     public void AddTranslationWithAutoCompleteThenCleanByHandAndFillUp()
