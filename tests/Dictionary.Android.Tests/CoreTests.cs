@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using System.Net;
-using System.Net.Sockets;
 using Dictionary.Core;
 using Xunit;
 
@@ -118,13 +116,7 @@ public class DictionaryManagerTests
         TestDictionary.Write(served);
         var body = File.ReadAllBytes(served);
 
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        using var http = new HttpListener();
-        http.Prefixes.Add($"http://127.0.0.1:{port}/");
-        http.Start();
+        using var http = TestDictionary.Serve();
         var release = new ManualResetEventSlim();
         var serving = Task.Run(() => {
             var ctx = http.GetContext();
@@ -137,7 +129,6 @@ public class DictionaryManagerTests
             ctx.Response.Close();
         });
 
-        DictionaryManager.DownloadUrl = $"http://127.0.0.1:{port}/";
         Assert.Equal(DictionaryDownloadStateEnum.NotStarted, DictionaryManager.Instance.RefreshDownloadState(info));
         var item = new DownloadItem { Url = info.Url, DestinationPath = info.GetDestinationPath(), DictionaryId = info.Id };
         var finished = new ManualResetEventSlim();
@@ -159,11 +150,7 @@ public class DictionaryManagerTests
     {
         TestDictionary.NewFolder();
         var info = TestDictionary.English;
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var item = new DownloadItem { Url = $"http://127.0.0.1:{port}/en.db3", DestinationPath = info.GetDestinationPath() };
+        var item = new DownloadItem { Url = $"http://127.0.0.1:{TestDictionary.FreePort()}/en.db3", DestinationPath = info.GetDestinationPath() };
         var finished = new ManualResetEventSlim();
         item.Finished += (s, e) => finished.Set();
         DownloadManager.Instance.Download(item);

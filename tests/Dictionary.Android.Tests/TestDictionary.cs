@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Sockets;
 using Dictionary.Core;
 using SQLite;
 
@@ -15,6 +17,26 @@ static class TestDictionary
         Environment.SetEnvironmentVariable("HOME", folder);
         DictionaryManager.Instance = new DictionaryManager();
         return folder;
+    }
+
+    /// <summary>A port on this machine that nothing listens on.</summary>
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    /// <summary>A local server that the dictionary downloads come from from now on.</summary>
+    public static HttpListener Serve()
+    {
+        DictionaryManager.DownloadUrl = $"http://127.0.0.1:{FreePort()}/";
+        var http = new HttpListener();
+        http.Prefixes.Add(DictionaryManager.DownloadUrl);
+        http.Start();
+        return http;
     }
 
     public static DictionaryInfo English => DictionaryManager.Instance.Dictionaries.Find(i => i.Id == "en");

@@ -1,6 +1,4 @@
 using System.Globalization;
-using System.Net;
-using System.Net.Sockets;
 using AndroidStandIn;
 using Dictionary.Core;
 using Xunit;
@@ -67,14 +65,7 @@ public class AppTests
         var served = Path.Combine(phone.Folder, "served.db3");
         TestDictionary.Write(served);
         var body = File.ReadAllBytes(served);
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        using var http = new HttpListener();
-        http.Prefixes.Add($"http://127.0.0.1:{port}/");
-        http.Start();
-        DictionaryManager.DownloadUrl = $"http://127.0.0.1:{port}/";
+        using var http = TestDictionary.Serve();
         var first = new ManualResetEventSlim();
         var rest = new ManualResetEventSlim();
         var serving = Task.Run(() => {
