@@ -193,7 +193,10 @@ namespace Launcher
             return Views(root).OfType<SeekBar>().FirstOrDefault();
         }
 
-        static IEnumerable<View> Views(View view)
+        /// <summary>
+        /// The view and every visible view inside it.
+        /// </summary>
+        public static IEnumerable<View> Views(View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible)
                 yield break;

@@ -1,6 +1,5 @@
 using Android.App;
 using Xunit;
-using Android.Views;
 using Android.Views.InputMethods;
 using Android.Webkit;
 using Android.Widget;
@@ -113,20 +112,7 @@ namespace GarbeVex.Droid.Tests
 
         IEnumerable<AView> Views() => Views(Device.Top.ContentView);
 
-        static IEnumerable<AView> Views(AView view)
-        {
-            if (view == null || view.Visibility != ViewStates.Visible)
-                yield break;
-            yield return view;
-            if (view is ViewGroup group)
-            {
-                for (var i = 0; i < group.ChildCount; i++)
-                {
-                    foreach (var child in Views(group.GetChildAt(i)))
-                        yield return child;
-                }
-            }
-        }
+        static IEnumerable<AView> Views(AView view) => Launcher.Screen.Views(view);
 
         /// <summary>
         /// Closes the app (the back key's end), keeping its files for the next start.
