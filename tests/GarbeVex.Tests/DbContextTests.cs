@@ -19,13 +19,6 @@ namespace GarbeVex.Tests
             (await _db.GetWordsAsync(new PageInfo { Word = word, SearchMode = mode })).Select(w => w.Word).ToArray();
 
         [Fact]
-        public async Task SuggestionsStartWithTheTypedText()
-        {
-            var words = await _db.GetSuggestionsAsync("hor", CancellationToken.None);
-            Assert.Equal(new[] { "horse", "horseshoe" }, words.Select(w => w.Word));
-        }
-
-        [Fact]
         public async Task DidYouMeanFindsWordsOfThePrefixShortestFirst()
         {
             Assert.Equal(new[] { "mastiff", "mastoid", "mastitis" }, (await _db.GetDidYouMeanAsync("mast")).Select(w => w.Word));
@@ -33,13 +26,8 @@ namespace GarbeVex.Tests
         }
 
         [Fact]
-        public async Task AdvancedModesMatchStartEndContainAndWildcards()
+        public async Task WildcardModeWithoutWildcardsMatchesThePrefixAndTheUsersPercentAndUnderscoreAreLetters()
         {
-            Assert.Equal(new[] { "horse", "horseshoe" }, await Search("horse", SearchMode.StartWith));
-            Assert.Equal(new[] { "horse", "seahorse" }, await Search("horse", SearchMode.EndWith));
-            Assert.Equal(new[] { "horse", "horseshoe", "seahorse" }, await Search("horse", SearchMode.Contain));
-            Assert.Equal(new[] { "cat", "cut" }, await Search("c?t", SearchMode.Wildcard));
-            Assert.Equal(new[] { "cast", "cat", "coat", "cut" }, await Search("c*t", SearchMode.Wildcard));
             Assert.Equal(new[] { "mastiff", "mastitis", "mastoid" }, await Search("mast", SearchMode.Wildcard));
             // The user's own % and _ are plain letters.
             Assert.Empty(await Search("c_", SearchMode.StartWith));

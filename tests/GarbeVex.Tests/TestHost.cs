@@ -1,9 +1,8 @@
 // The platform a test runs the shared library on: Xamarin.Forms platform services, the storage backend, the
-// environment, diacritics removal and an index database made in a temporary folder; for the app's view models also
-// the network, the store link, a sharer, a billing that answers unpaid, an ad manager and the answers to dialogs.
-using System.Globalization;
+// environment, the Android head's diacritics removal and an index database made in a temporary folder; for the app's
+// view models also the network, the store link, a sharer, a billing that answers unpaid, an ad manager and the answers
+// to dialogs.
 using System.Reflection;
-using System.Text;
 using Gardaria.Core;
 using Gardaria.GarbeVex.DB;
 using Gardaria.GarbeVex.Utils;
@@ -12,6 +11,7 @@ using Xamarin.Forms;
 using Gardaria.Core.Purchases;
 using Gardaria.GarbeVex;
 using Gardaria.GarbeVex.Modes;
+using Gardaria.GarbeVex.Droid.Platform;
 using Xamarin.Forms.Internals;
 
 // The app, its storage and settings are one per process, so the tests take turns.
@@ -29,8 +29,8 @@ namespace GarbeVex.Tests
         /// <summary>
         /// Index words of the test database; all share the one Word row that none of these tests reads.
         /// </summary>
-        public static readonly string[] Words = { "act", "cast", "cat", "coat", "cut", "café", "mastitis", "mastiff", "mastoid", "udder", "horse", "seahorse", "horseshoe",
-            "puppy", "box", "graze", "lick", "clip", "cattleman", "large" };
+        public static readonly string[] Words = { "act", "cat", "café", "mastitis", "mastiff", "mastoid", "udder", "horse", "puppy", "box", "graze", "lick",
+            "clip", "cattleman", "large" };
 
         /// <summary>
         /// What the app handed to the sharer, store and mail, in order.
@@ -50,7 +50,7 @@ namespace GarbeVex.Tests
                 Device.PlatformServices = new Services();
                 Infrastructure.Storage.Backend = new MemoryStorage();
                 Gardaria.Core.Environment.Current = new TestEnvironment();
-                DependencyService.Register<IPlatformUtils, Diacritics>();
+                DependencyService.Register<IPlatformUtils, PlatformUtils_Android>();
                 DependencyService.Register<ISqLite, TempDb>();
                 DependencyService.Register<ISystemResourcesProvider, Resources>();
                 DependencyService.Register<INetworkConnectionChecker, Network>();
@@ -72,7 +72,7 @@ namespace GarbeVex.Tests
                     db.Execute("CREATE TABLE GlobalIndex (Word TEXT PRIMARY KEY, Id INTEGER, WordA TEXT, IsHeadWord INTEGER, Tabs INTEGER)");
                     db.Execute("CREATE TABLE Word (Txt TEXT)");
                     for (int i = 0; i < Words.Length; i++)
-                        db.Execute("INSERT INTO GlobalIndex VALUES (?, ?, ?, 1, 0)", Words[i], i + 1, new Diacritics().RemoveDiacritics(Words[i]));
+                        db.Execute("INSERT INTO GlobalIndex VALUES (?, ?, ?, 1, 0)", Words[i], i + 1, new PlatformUtils_Android().RemoveDiacritics(Words[i]));
                 }
                 _started = true;
             }
@@ -145,12 +145,6 @@ namespace GarbeVex.Tests
         class TempDb : ISqLite
         {
             public SQLiteConnection GetConnection() => new SQLiteConnection(DbPath, SQLiteOpenFlags.ReadOnly);
-        }
-
-        class Diacritics : IPlatformUtils
-        {
-            public string RemoveDiacritics(string text) =>
-                new string(text.Normalize(NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray());
         }
 
         class MemoryStorage : IStorageBackend
