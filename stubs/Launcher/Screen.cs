@@ -178,10 +178,9 @@ namespace Launcher
         /// </summary>
         static View Field()
         {
-            if (Device.Focused is EditText focused)
-                return focused;
             var root = Device.TopDialog is AlertDialog dialog ? dialog.View : Device.Top?.ContentView;
-            return Views(root).OfType<EditText>().FirstOrDefault();
+            var fields = Views(root).OfType<EditText>().ToList();
+            return fields.Contains(Device.Focused as EditText) ? Device.Focused : fields.FirstOrDefault();
         }
 
         /// <summary>

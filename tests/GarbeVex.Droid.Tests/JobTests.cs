@@ -50,6 +50,7 @@ namespace GarbeVex.Droid.Tests
             phone.Menu("Search");
             phone.Type("tetanos");
             phone.Search();
+            Assert.Contains("tetanos", phone.Web.Html);
             Assert.Contains("Did you mean", phone.Web.Html);
             Assert.Contains("tetanus", phone.Web.Html);
         }

@@ -40,8 +40,9 @@ public class AppTests
     [Fact]
     public void AboutRefusesAnEmptyPromoCodeAndEveryOther()
     {
-        using var phone = new Phone();
+        using var phone = new Phone().WithEnglish();
         phone.Start();
+        phone.Do("type pes");
         phone.Tap("Menu");
         phone.Tap("About");
         Assert.Contains("Enter a promo code.", phone.Tap("Unlock"));
