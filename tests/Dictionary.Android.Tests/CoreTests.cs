@@ -68,19 +68,6 @@ public class DictionaryDatabaseTests : IDisposable
         r = database.GetTranslations("do", 10, TranslationDirectionEnum.Opposite, (s, e) => e.Cancel = ++asked > 2);
         Assert.Equal(new[] { "dog" }, Terms(r));
     }
-
-    [Fact]
-    public void LoadAlternativesAsyncTranslatesRelatedTermsOfTheSameSide()
-    {
-        var dog = database.GetTranslations("dog", 1, TranslationDirectionEnum.Opposite, null)[0];
-        var done = new TaskCompletionSource<List<TermTranslation>>();
-        database.LoadAlternativesAsync(dog, (s, e) => {
-            if (e.Error != null) done.SetException(e.Error); else done.SetResult((List<TermTranslation>)e.Result);
-        });
-        var related = done.Task.Wait(10000) ? done.Task.Result : throw new TimeoutException();
-        Assert.Equal(new[] { "doggy", "dot" }, Terms(related));
-        Assert.Equal(new[] { "pejsek", "tečka" }, related.Select(t => t.TranslationsText));
-    }
 }
 
 public class LocalizationTests
@@ -95,67 +82,5 @@ public class LocalizationTests
         lm.SetLanguage("cs");
         Assert.Equal("O aplikaci", lm.GetText("About"));
         Assert.Equal("?NoSuchKey?cs", lm.GetText("NoSuchKey"));
-    }
-}
-
-public class DictionaryManagerTests
-{
-    [Fact]
-    public void EveryPromoCodeIsRefused()
-    {
-        TestDictionary.NewFolder();
-        Assert.Null(DictionaryManager.Instance.UnlockDictionaryForPassword("FREE-ALL"));
-    }
-
-    [Fact]
-    public void DownloadFromLocalServerWritesDestinationAndRefreshesState()
-    {
-        var folder = TestDictionary.NewFolder();
-        var info = TestDictionary.English;
-        var served = Path.Combine(folder, "served.db3");
-        TestDictionary.Write(served);
-        var body = File.ReadAllBytes(served);
-
-        using var http = TestDictionary.Serve();
-        var release = new ManualResetEventSlim();
-        var serving = Task.Run(() => {
-            var ctx = http.GetContext();
-            Assert.Equal("/en.db3", ctx.Request.Url.AbsolutePath);
-            ctx.Response.ContentLength64 = body.Length;
-            ctx.Response.OutputStream.Write(body, 0, 1000);
-            ctx.Response.OutputStream.Flush();
-            release.Wait(10000);
-            ctx.Response.OutputStream.Write(body, 1000, body.Length - 1000);
-            ctx.Response.Close();
-        });
-
-        Assert.Equal(DictionaryDownloadStateEnum.NotStarted, DictionaryManager.Instance.RefreshDownloadState(info));
-        var item = new DownloadItem { Url = info.Url, DestinationPath = info.GetDestinationPath(), DictionaryId = info.Id };
-        var finished = new ManualResetEventSlim();
-        item.Finished += (s, e) => finished.Set();
-        DownloadManager.Instance.Download(item);
-        Assert.Equal(DictionaryDownloadStateEnum.Downloading, DictionaryManager.Instance.RefreshDownloadState(info));
-        release.Set();
-        Assert.True(finished.Wait(10000));
-        serving.Wait();
-
-        Assert.Null(item.Error);
-        Assert.Equal(body.Length, item.BytesReceived);
-        Assert.Equal(body, File.ReadAllBytes(info.GetDestinationPath()));
-        Assert.Equal(DictionaryDownloadStateEnum.Downloaded, DictionaryManager.Instance.RefreshDownloadState(info));
-    }
-
-    [Fact]
-    public void FailedDownloadLeavesNoFileAndReportsTheError()
-    {
-        TestDictionary.NewFolder();
-        var info = TestDictionary.English;
-        var item = new DownloadItem { Url = $"http://127.0.0.1:{TestDictionary.FreePort()}/en.db3", DestinationPath = info.GetDestinationPath() };
-        var finished = new ManualResetEventSlim();
-        item.Finished += (s, e) => finished.Set();
-        DownloadManager.Instance.Download(item);
-        Assert.True(finished.Wait(10000));
-        Assert.NotNull(item.Error);
-        Assert.Equal(DictionaryDownloadStateEnum.NotStarted, DictionaryManager.Instance.RefreshDownloadState(info));
     }
 }

@@ -60,11 +60,11 @@ static class TestDictionary
         string[] comments = { "", "person", "language" };
         for (int i = 0; i < tr.GetLength(0); i++)
             db.Execute("insert into Translation (ID, Term1, Term2, Comment) values (?, ?, ?, ?)", i + 1, tr[i, 0], tr[i, 1], comments[tr[i, 2]]);
-        db.Execute("insert into Grammar1 values ('dog', 'dog|dogs')");
-        db.Execute("insert into Grammar2 values ('dům', 'dům|domu;domě')");
-        db.Execute("insert into Keyword2 values (1, 2)");
-        db.Execute("insert into Keyword1 values (1, 2)");
-        db.Execute("insert into Keyword1 values (1, 3)");
+        db.Execute("insert into Grammar1 values (?, ?)", "dog", "dog|dogs");
+        db.Execute("insert into Grammar2 values (?, ?)", "dům", "dům|domu;domě");
+        db.Execute("insert into Keyword2 values (?, ?)", 1, 2);
+        db.Execute("insert into Keyword1 values (?, ?)", 1, 2);
+        db.Execute("insert into Keyword1 values (?, ?)", 1, 3);
         foreach (var t in new[] { "Term1", "Term2" })
             foreach (var sql in DictionaryDatabase.BuildRemoveDiacriticsQuery(t).Split('\n', StringSplitOptions.RemoveEmptyEntries))
                 db.Execute(sql);

@@ -22,8 +22,10 @@ namespace GarbeVex.Tests
         }
 
         [Fact]
-        public async Task DidYouMeanPageWithoutCloseWordsListsNone()
+        public async Task DidYouMeanPageTriesSwappedLettersAndWithoutCloseWordsListsNone()
         {
+            Assert.Contains(">udder</a>", await ContentProvider.GetWordNotFound(new PageInfo { Word = "udedr" }));
+
             var html = await ContentProvider.GetWordNotFound(new PageInfo { Word = "zzz" });
             Assert.DoesNotContain("Did you mean", html);
             Assert.DoesNotContain("<li>", html);

@@ -65,8 +65,11 @@ public class WordToolTests : DictionaryFolderTest
     }
 
     [Fact]
-    public void PhraseTranslatorTranslatesEachWordWithItsCase() =>
-        Assert.Equal(@"\ *человек* \ [от] *дом* ", Call("TranslatePhrase", "Nam kalod"));
+    public void PhraseTranslatorAppendsThePhraseWithEachWordInItsCaseAndTheAdaptedTranslation()
+    {
+        RunInTerminal("5Nam kalod\rчеловек из дома\rexit\r7");
+        Assert.Equal(@"| Nam kalod | \ *человек* \ [от] *дом*  | человек из дома |" + "\n", File.ReadAllText("Разметка.md"));
+    }
 
     [Fact]
     public void RhymeStructureGivesSoundClasses() =>

@@ -58,8 +58,11 @@ public class DictionaryToolTests : DictionaryFolderTest
     }
 
     [Fact]
-    public void PhraseTranslatorTranslatesCapitalisedWords() =>
-        Assert.Equal(@"\ *человек* \ *дом* {устраш.} ", new Translator().TranslatePhrase("Nam kalod"));
+    public void PhraseTranslatorAppendsThePhraseWithItsCapitalisedWordsAndTheAdaptedTranslation()
+    {
+        RunInTerminal("4Nam kalod\rчеловек из дома\rexit\r7");
+        Assert.Equal(@"| Nam kalod | \ *человек* \ *дом* {устраш.}  | человек из дома |" + "\n", File.ReadAllText("Разметка.md"));
+    }
 
     [Fact]
     public void RhymesScoreAtLeastSixtyPercentBestLast()

@@ -1,4 +1,7 @@
-using System.Globalization;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using AndroidStandIn;
 using Dictionary.Core;
 using Xunit;
@@ -152,35 +155,39 @@ public class AppTests
         using var phone = new Phone();
         phone.Start();
         phone.Activity.OwnedItems.Add("dictionary_en");
-        var pending = new DownloadItem { Url = "http://127.0.0.1:1/en.db3", DestinationPath = phone.EnglishPath, DictionaryId = "en" };
-        DownloadManager.Instance.PendingDownloads.Add(pending);
+        // a local server that drops the request
+        var server = new TcpListener(IPAddress.Loopback, TestDictionary.FreePort());
+        server.Start();
+        DictionaryManager.DownloadUrl = $"http://{server.LocalEndpoint}/";
+        var drop = new ManualResetEventSlim();
+        var serving = Task.Run(() => {
+            using var request = server.AcceptSocket();
+            drop.Wait(10000);
+        });
+        phone.Tap("Menu");
+        phone.Tap("English");
+        phone.Tap("Download");
         phone.Tap("Menu");
         Assert.Contains("Downloading the English dictionary", phone.Tap("English"));
-        pending.Error = new IOException("connection lost");
-        DownloadManager.Instance.PendingDownloads.Remove(pending);
-        pending.OnFinished();
-        Assert.Contains("The dictionary could not be downloaded.", phone.Do(""));
+        drop.Set();
+        serving.Wait();
+        server.Stop();
+        Assert.True(MainThread.PumpUntil(() => phone.Screen.Contains("The dictionary could not be downloaded.")));
         Assert.Contains("] Download", phone.Tap("OK"));
+        Assert.False(File.Exists(phone.EnglishPath));
     }
 
     [Fact]
     public void TextsComeFromTheDevicesLanguageFile()
     {
-        var culture = CultureInfo.CurrentCulture;
-        try
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("cs");
-            LocalizationManager.Instance.SetLanguage(CultureInfo.CurrentCulture.TwoLetterISOLanguageName);
-            using var phone = new Phone();
-            var start = phone.Start();
-            Assert.Contains("Angličtina", start);
-            Assert.Contains("] Koupit", start);
-            Assert.Contains("] O aplikaci", phone.Tap("Menu"));
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-            LocalizationManager.Instance.SetLanguage(culture.TwoLetterISOLanguageName);
-        }
+        // a new process: the launcher starts the app on a device whose language is Czech
+        var start = new ProcessStartInfo("dotnet", [typeof(Launcher.Screen).Assembly.Location, "dictionary", "--data", TestDictionary.NewFolder(), "--lang", "cs"])
+        { RedirectStandardInput = true, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
+        using var launcher = Process.Start(start);
+        launcher.StandardInput.Close();
+        var screen = launcher.StandardOutput.ReadToEnd();
+        launcher.WaitForExit();
+        Assert.Contains("Angličtina", screen);
+        Assert.Contains("] Koupit", screen);
     }
 }

@@ -30,8 +30,7 @@ namespace Dictionary.Android
 				Dictionary.Core.Analytics.Instance.LogAnalyticEvent ("Download", new System.Collections.Generic.KeyValuePair<string, string> ("dictionaryID", dictionaryInfo.Id));
 				DownloadManager.Instance.Download (new DownloadItem {
 					Url = dictionaryInfo.Url,
-					DestinationPath = dictionaryInfo.GetDestinationPath (),
-					DictionaryId = dictionaryInfo.Id
+					DestinationPath = dictionaryInfo.GetDestinationPath ()
 				});
 				new DownloadProgressContent (container, dictionaryInfo).Present ();
 			};

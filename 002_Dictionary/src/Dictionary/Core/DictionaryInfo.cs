@@ -4,8 +4,7 @@ using System.IO;
 namespace Dictionary.Core
 {
 	/// <summary>
-	/// One dictionary the app offers; PurchaseItemId is the store item that sells it (null when
-	/// it is free).
+	/// One dictionary the app offers; PurchaseItemId is the store item that sells it.
 	/// </summary>
 	public class DictionaryInfo
 	{

@@ -10,7 +10,6 @@ namespace Dictionary.Core
 	{
 		public string Url { get; set; }
 		public string DestinationPath { get; set; }
-		public string DictionaryId { get; set; }
 		public long BytesReceived { get; set; }
 		public long TotalBytes { get; set; }
 		public Exception Error { get; set; }

@@ -125,10 +125,6 @@ namespace Gardaria.GarbeVex.Droid
                         }
                     });
                 }
-                else
-                {
-                    _applicationInstance.OnDbInitialized();
-                }
             }
             else
             {
