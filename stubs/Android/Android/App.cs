@@ -11,9 +11,6 @@ namespace Android.App
 {
     public enum Result
     {
-        Canceled = 0,
-        Ok = -1,
-        FirstUser = 1
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -24,7 +21,6 @@ namespace Android.App
         public ConfigChanges ConfigurationChanges { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
     }
 
     public partial class Application : Context
@@ -50,7 +46,7 @@ namespace Android.App
         public string Title { get; set; }
 
         public View ContentView => _content;
-        public MenuInflater MenuInflater => new MenuInflater(this);
+        public MenuInflater MenuInflater => new MenuInflater();
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
 
         protected virtual void OnCreate(Bundle savedInstanceState)
@@ -190,12 +186,11 @@ namespace Android.App
 
         public Context Context { get; }
         public bool Cancelable { get; set; } = true;
-        public bool CanceledOnTouchOutside { get; private set; } = true;
         public bool IsShowing => Device.Dialogs.Contains(this);
 
-        public void SetCancelable(bool flag) => Cancelable = flag;
-
-        public void SetCanceledOnTouchOutside(bool cancel) => CanceledOnTouchOutside = cancel;
+        public void SetCanceledOnTouchOutside(bool cancel)
+        {
+        }
 
         public void SetOnShowListener(IDialogInterfaceOnShowListener listener) => _showListener = listener;
 

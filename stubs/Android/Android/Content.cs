@@ -71,8 +71,6 @@ namespace Android.Content
             }
         }
 
-        public string GetString(int resId) => Resources.GetString(resId);
-
         /// <summary>
         /// A new start of the app reads its preferences from its files again.
         /// </summary>
@@ -93,15 +91,10 @@ namespace Android.Content
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraTitle = "android.intent.extra.TITLE";
         public const string ExtraIntent = "android.intent.extra.INTENT";
 
         public readonly Dictionary<string, object> Extras = new Dictionary<string, object>();
-
-        public Intent()
-        {
-        }
 
         public Intent(string action)
         {
@@ -123,7 +116,6 @@ namespace Android.Content
         public Android.Net.Uri Data { get; set; }
         public string Type { get; set; }
         public Type ComponentType { get; }
-        public ActivityFlags Flags { get; private set; }
 
         public Intent SetType(string type)
         {
@@ -131,19 +123,9 @@ namespace Android.Content
             return this;
         }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this;
 
         public Intent PutExtra(string name, string value) => Put(name, value);
-
-        public Intent PutExtra(string name, string[] value) => Put(name, value);
-
-        public Intent PutExtra(string name, int value) => Put(name, value);
-
-        public Intent PutExtra(string name, bool value) => Put(name, value);
 
         public Intent PutExtra(string name, Intent value) => Put(name, value);
 
@@ -169,7 +151,7 @@ namespace Android.Content
                 parts.Add(Type);
             foreach (var extra in Extras)
             {
-                var value = extra.Value is string[] list ? string.Join(", ", list) : extra.Value?.ToString();
+                var value = extra.Value?.ToString();
                 parts.Add(extra.Key.Replace("android.intent.extra.", "") + "=" + (extra.Value is Intent ? "[" + value + "]" : "\"" + value + "\""));
             }
             return string.Join(" ", parts);
@@ -179,8 +161,7 @@ namespace Android.Content
     [Flags]
     public enum ActivityFlags
     {
-        NewTask = 0x10000000,
-        ClearTop = 0x04000000
+        NewTask = 0x10000000
     }
 
     public partial interface IDialogInterface
@@ -213,9 +194,7 @@ namespace Android.Content
     {
         bool Contains(string key);
         string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
         long GetLong(string key, long defValue);
-        float GetFloat(string key, float defValue);
         bool GetBoolean(string key, bool defValue);
         ISharedPreferencesEditor Edit();
     }
@@ -223,12 +202,8 @@ namespace Android.Content
     public partial interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
         ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         bool Commit();
         void Apply();
     }
@@ -252,9 +227,7 @@ namespace Android.Content
                 var value = (string)e.Attribute("value");
                 _values[name] = e.Name.LocalName switch
                 {
-                    "int" => int.Parse(value, CultureInfo.InvariantCulture),
                     "long" => long.Parse(value, CultureInfo.InvariantCulture),
-                    "float" => float.Parse(value, CultureInfo.InvariantCulture),
                     "boolean" => bool.Parse(value),
                     _ => e.Value
                 };
@@ -274,9 +247,7 @@ namespace Android.Content
         }
 
         public string GetString(string key, string defValue) => Get(key, defValue);
-        public int GetInt(string key, int defValue) => Get(key, defValue);
         public long GetLong(string key, long defValue) => Get(key, defValue);
-        public float GetFloat(string key, float defValue) => Get(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
 
         public ISharedPreferencesEditor Edit() => new Editor(this);
@@ -295,8 +266,7 @@ namespace Android.Content
                         root.Add(new XElement("boolean", new XAttribute("name", pair.Key), new XAttribute("value", b ? "true" : "false")));
                         break;
                     default:
-                        var kind = pair.Value is int ? "int" : pair.Value is long ? "long" : "float";
-                        root.Add(new XElement(kind, new XAttribute("name", pair.Key), new XAttribute("value", Convert.ToString(pair.Value, CultureInfo.InvariantCulture))));
+                        root.Add(new XElement("long", new XAttribute("name", pair.Key), new XAttribute("value", Convert.ToString(pair.Value, CultureInfo.InvariantCulture))));
                         break;
                 }
             }
@@ -308,7 +278,6 @@ namespace Android.Content
         {
             private readonly SharedPreferences _owner;
             private readonly Dictionary<string, object> _changes = new Dictionary<string, object>();
-            private bool _clear;
 
             public Editor(SharedPreferences owner)
             {
@@ -322,24 +291,13 @@ namespace Android.Content
             }
 
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
             public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor Remove(string key) => Put(key, null);
-
-            public ISharedPreferencesEditor Clear()
-            {
-                _clear = true;
-                return this;
-            }
 
             public bool Commit()
             {
                 lock (_owner._values)
                 {
-                    if (_clear)
-                        _owner._values.Clear();
                     foreach (var change in _changes)
                     {
                         if (change.Value == null)
@@ -358,16 +316,14 @@ namespace Android.Content
 
     public partial class ClipData : Java.Lang.Object
     {
-        private ClipData(string label, string text)
+        private ClipData(string text)
         {
-            Label = label;
             Text = text;
         }
 
-        public string Label { get; }
         public string Text { get; }
 
-        public static ClipData NewPlainText(string label, string text) => new ClipData(label, text);
+        public static ClipData NewPlainText(string label, string text) => new ClipData(text);
     }
 
     public partial class ClipboardManager : Java.Lang.Object
@@ -397,16 +353,12 @@ namespace Android.Content.PM
 
     public enum LaunchMode
     {
-        Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
-        SingleInstance = 3
+        SingleTask = 2
     }
 
     [Flags]
     public enum PackageInfoFlags
     {
-        Activities = 1
     }
 
     public partial class PackageInfo : Java.Lang.Object

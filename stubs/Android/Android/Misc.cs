@@ -14,7 +14,6 @@ namespace Android.OS
     {
         IceCreamSandwich = 14,
         Kitkat = 19,
-        Lollipop = 21,
         Q = 29
     }
 
@@ -36,7 +35,7 @@ namespace Android.OS
         /// <summary>
         /// Ends the app on the device; the launcher's own process goes on.
         /// </summary>
-        public static void KillProcess(int pid) => Device.Kill();
+        public static void KillProcess(int pid) => Device.Stop();
     }
 }
 
@@ -77,18 +76,7 @@ namespace Android.Graphics
 {
     public partial struct Color
     {
-        public Color(int r, int g, int b)
-        {
-            R = (byte)r;
-            G = (byte)g;
-            B = (byte)b;
-        }
-
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
-
-        public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
+        public static Color Rgb(int red, int green, int blue) => new Color();
     }
 
     public partial class Bitmap : Java.Lang.Object
@@ -105,36 +93,22 @@ namespace Android.Media
 
     public enum AudioContentType
     {
-        Speech = 1,
-        Music = 2
+        Speech = 1
     }
 
     public enum MediaError
     {
-        Unknown = 1,
-        ServerDied = 100
     }
 
     public partial class AudioAttributes : Java.Lang.Object
     {
-        public AudioUsageKind Usage { get; private set; }
-        public AudioContentType ContentType { get; private set; }
-
         public partial class Builder : Java.Lang.Object
         {
             private readonly AudioAttributes _attributes = new AudioAttributes();
 
-            public Builder SetUsage(AudioUsageKind usage)
-            {
-                _attributes.Usage = usage;
-                return this;
-            }
+            public Builder SetUsage(AudioUsageKind usage) => this;
 
-            public Builder SetContentType(AudioContentType contentType)
-            {
-                _attributes.ContentType = contentType;
-                return this;
-            }
+            public Builder SetContentType(AudioContentType contentType) => this;
 
             public AudioAttributes Build() => _attributes;
         }
@@ -145,11 +119,9 @@ namespace Android.Media
     /// </summary>
     public partial class MediaPlayer : Java.Lang.Object
     {
-        private IOnErrorListener _errorListener;
         private IOnPreparedListener _preparedListener;
 
         public string DataSource { get; private set; }
-        public bool IsPlaying { get; private set; }
 
         public void SetAudioAttributes(AudioAttributes attributes)
         {
@@ -162,7 +134,9 @@ namespace Android.Media
             DataSource = path;
         }
 
-        public void SetOnErrorListener(IOnErrorListener listener) => _errorListener = listener;
+        public void SetOnErrorListener(IOnErrorListener listener)
+        {
+        }
 
         public void SetOnPreparedListener(IOnPreparedListener listener) => _preparedListener = listener;
 
@@ -170,7 +144,6 @@ namespace Android.Media
 
         public void Start()
         {
-            IsPlaying = true;
             Device.Notices.Add("plays " + DataSource);
         }
 

@@ -18,8 +18,6 @@ namespace Android.Views
 
     public enum ActionModeType
     {
-        Primary = 0,
-        Floating = 1
     }
 
     public partial interface IViewParent
@@ -44,8 +42,6 @@ namespace Android.Views
         public bool Focusable { get; set; }
         public bool Selected { get; set; }
         public ViewStates Visibility { get; set; }
-        public int MinimumHeight { get; private set; }
-        public Color BackgroundColor { get; private set; }
         public bool IsFocused => Device.Focused == this;
 
         public event EventHandler Click;
@@ -62,20 +58,7 @@ namespace Android.Views
                 Device.Focused = null;
         }
 
-        public bool HasOnClickListeners
-        {
-            get
-            {
-                var has = Click != null;
-                MoreClickListeners(ref has);
-                return has;
-            }
-        }
-
-        /// <summary>
-        /// Click listeners kept elsewhere, for stand-in additions in other files.
-        /// </summary>
-        partial void MoreClickListeners(ref bool has);
+        public bool HasOnClickListeners => Click != null;
 
         public virtual bool PerformClick()
         {
@@ -89,9 +72,13 @@ namespace Android.Views
 
         internal virtual View FindViewTraversal(int id) => Id == id ? this : null;
 
-        public void SetBackgroundColor(Color color) => BackgroundColor = color;
+        public void SetBackgroundColor(Color color)
+        {
+        }
 
-        public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
+        public void SetMinimumHeight(int minHeight)
+        {
+        }
 
         public virtual bool OnTouchEvent(MotionEvent e) => false;
 
@@ -105,10 +92,6 @@ namespace Android.Views
         private readonly List<View> _children = new List<View>();
 
         public ViewGroup(Context context) : base(context)
-        {
-        }
-
-        public ViewGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }
 
@@ -191,7 +174,6 @@ namespace Android.Views
         IMenuItem GetItem(int index);
         IMenuItem FindItem(int id);
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        void Clear();
     }
 
     public partial class MenuItem : Java.Lang.Object, IMenuItem
@@ -223,7 +205,6 @@ namespace Android.Views
         public int Size() => _items.Count;
         public IMenuItem GetItem(int index) => _items[index];
         public IMenuItem FindItem(int id) => _items.FirstOrDefault(i => i.ItemId == id);
-        public void Clear() => _items.Clear();
 
         public IMenuItem Add(int groupId, int itemId, int order, string title)
         {
@@ -235,13 +216,6 @@ namespace Android.Views
 
     public partial class MenuInflater : Java.Lang.Object
     {
-        private readonly Context _context;
-
-        public MenuInflater(Context context)
-        {
-            _context = context;
-        }
-
         /// <summary>
         /// Adds the items of Resources/menu/&lt;name&gt;.xml (id and title of each item) to the menu.
         /// </summary>
@@ -263,8 +237,6 @@ namespace Android.Views
         {
             _context = context;
         }
-
-        public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
@@ -292,26 +264,13 @@ namespace Android.Views
 
     public partial class MotionEvent : Java.Lang.Object
     {
-        private readonly float _x;
-        private readonly float _y;
-
-        public MotionEvent(float x, float y)
-        {
-            _x = x;
-            _y = y;
-        }
-
-        public float GetX() => _x;
-        public float GetY() => _y;
+        public float GetX() => 0;
     }
 
     public partial class GestureDetector : Java.Lang.Object
     {
-        private readonly IOnGestureListener _listener;
-
         public GestureDetector(Context context, IOnGestureListener listener)
         {
-            _listener = listener;
         }
 
         /// <summary>
@@ -336,30 +295,24 @@ namespace Android.Views.InputMethods
     [Flags]
     public enum ShowFlags
     {
-        Implicit = 1,
         Forced = 2
     }
 
     [Flags]
     public enum HideSoftInputFlags
     {
-        None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2
+        ImplicitOnly = 1
     }
 
     public enum ImeAction
     {
-        Done = 6,
-        Go = 2,
-        Search = 3,
-        Send = 4
+        Search = 3
     }
 
     public partial class InputMethodManager : Java.Lang.Object
     {
-        public bool IsSoftInputShown { get; private set; }
-
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsSoftInputShown = !IsSoftInputShown;
+        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags)
+        {
+        }
     }
 }

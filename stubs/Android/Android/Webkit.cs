@@ -17,7 +17,6 @@ namespace Android.Webkit
 
     public enum CacheModes
     {
-        Default = -1,
         NoCache = 2
     }
 
@@ -64,10 +63,6 @@ namespace Android.Webkit
     public partial class SslErrorHandler : Java.Lang.Object
     {
         public void Cancel()
-        {
-        }
-
-        public void Proceed()
         {
         }
     }
@@ -155,14 +150,14 @@ namespace Android.Webkit
         public WebSettings Settings { get; } = new WebSettings();
         public string Url { get; private set; }
         public string Html { get; private set; }
-        public bool IsPaused { get; private set; }
         public readonly List<string> Scripts = new List<string>();
         public readonly Dictionary<string, Java.Lang.Object> JavascriptInterfaces = new Dictionary<string, Java.Lang.Object>();
-        public WebChromeClient ChromeClient { get; private set; }
 
         public void SetWebViewClient(WebViewClient client) => _client = client;
 
-        public void SetWebChromeClient(WebChromeClient client) => ChromeClient = client;
+        public void SetWebChromeClient(WebChromeClient client)
+        {
+        }
 
         public void AddJavascriptInterface(Java.Lang.Object obj, string name) => JavascriptInterfaces[name] = obj;
 
@@ -214,9 +209,13 @@ namespace Android.Webkit
         {
         }
 
-        public void OnPause() => IsPaused = true;
+        public void OnPause()
+        {
+        }
 
-        public void OnResume() => IsPaused = false;
+        public void OnResume()
+        {
+        }
 
         public void PauseTimers()
         {

@@ -39,7 +39,6 @@ namespace Android.Widget
         }
 
         public string Hint { get; set; }
-        public Color TextColor { get; private set; }
 
         public string Text
         {
@@ -49,7 +48,7 @@ namespace Android.Widget
                 var old = _text;
                 _text = value ?? string.Empty;
                 if (old != _text)
-                    TextWasSet(old);
+                    TextWasSet();
             }
         }
 
@@ -57,18 +56,20 @@ namespace Android.Widget
 
         internal Action<string> TextSetHook;
 
-        private void TextWasSet(string old)
+        private void TextWasSet()
         {
             TextSetHook?.Invoke(_text);
-            TextWasSetMore(old);
+            TextWasSetMore();
         }
 
         /// <summary>
         /// Further reactions to a new text, for stand-in additions in other files.
         /// </summary>
-        partial void TextWasSetMore(string old);
+        partial void TextWasSetMore();
 
-        public void SetTextColor(Color color) => TextColor = color;
+        public void SetTextColor(Color color)
+        {
+        }
 
         public void SetHintTextColor(Color color)
         {
@@ -87,21 +88,11 @@ namespace Android.Widget
         /// </summary>
         public virtual void OnEditorAction(ImeAction actionCode)
         {
-            EditorAction?.Invoke(this, new EditorActionEventArgs(false, actionCode, null));
+            EditorAction?.Invoke(this, new EditorActionEventArgs());
         }
 
         public partial class EditorActionEventArgs : EventArgs
         {
-            public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e)
-            {
-                Handled = handled;
-                ActionId = actionId;
-                Event = e;
-            }
-
-            public bool Handled { get; set; }
-            public ImeAction ActionId { get; }
-            public KeyEvent Event { get; }
         }
     }
 
@@ -109,7 +100,6 @@ namespace Android.Widget
     {
         public EditText(Context context) : base(context)
         {
-            Focusable = true;
         }
     }
 
@@ -148,7 +138,6 @@ namespace Android.Widget
 
         public SeekBar(Context context) : base(context)
         {
-            Focusable = true;
         }
 
         public void SetOnSeekBarChangeListener(IOnSeekBarChangeListener listener) => _listener = listener;
@@ -181,7 +170,6 @@ namespace Android.Widget
     {
         public DatePicker(Context context) : base(context)
         {
-            Focusable = true;
             DateTime = System.DateTime.Today;
         }
 
@@ -204,8 +192,8 @@ namespace Android.Widget
         public SearchView(Context context) : base(context)
         {
             _field = new EditText(context) { Id = ResourceTable.PlatformIds["id/search_src_text"] };
-            _field.TextSetHook = text => QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, text));
-            _field.EditorAction += (sender, e) => QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+            _field.TextSetHook = text => QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(text));
+            _field.EditorAction += (sender, e) => QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs());
             AddView(_field);
         }
 
@@ -229,47 +217,36 @@ namespace Android.Widget
 
         public partial class QueryTextChangeEventArgs : EventArgs
         {
-            public QueryTextChangeEventArgs(bool handled, string newText)
+            public QueryTextChangeEventArgs(string newText)
             {
-                Handled = handled;
                 NewText = newText;
             }
 
-            public bool Handled { get; set; }
             public string NewText { get; }
         }
 
         public partial class QueryTextSubmitEventArgs : EventArgs
         {
-            public QueryTextSubmitEventArgs(bool handled, string query)
-            {
-                Handled = handled;
-                Query = query;
-            }
-
-            public bool Handled { get; set; }
-            public string Query { get; }
         }
     }
 
     public partial interface IListAdapter
     {
         int Count { get; }
-        Java.Lang.Object GetItem(int position);
         long GetItemId(int position);
         View GetView(int position, View convertView, ViewGroup parent);
     }
 
     public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter
     {
-        public event EventHandler DataSetChanged;
-
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
-        public virtual void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
+        public virtual void NotifyDataSetChanged()
+        {
+        }
     }
 
     /// <summary>
@@ -299,7 +276,7 @@ namespace Android.Widget
 
         public bool PerformItemClick(View view, int position, long id)
         {
-            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(this, view, position, id));
+            ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(position));
             return ItemClick != null;
         }
     }
@@ -312,25 +289,18 @@ namespace Android.Widget
 
         public partial class ItemClickEventArgs : EventArgs
         {
-            public ItemClickEventArgs(View parent, View view, int position, long id)
+            public ItemClickEventArgs(int position)
             {
-                Parent = parent;
-                View = view;
                 Position = position;
-                Id = id;
             }
 
-            public View Parent { get; }
-            public View View { get; }
             public int Position { get; }
-            public long Id { get; }
         }
     }
 
     public enum ToastLength
     {
-        Short = 0,
-        Long = 1
+        Short = 0
     }
 
     public partial class Toast : Java.Lang.Object

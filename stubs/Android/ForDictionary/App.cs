@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Xml.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.Database;
@@ -18,11 +17,6 @@ namespace AndroidStandIn
 {
     public static partial class Device
     {
-        /// <summary>
-        /// What the app wrote to the device log.
-        /// </summary>
-        public static readonly List<string> Log = new List<string>();
-
         /// <summary>
         /// The services running for the app: started once, then each start is another command.
         /// </summary>
@@ -51,17 +45,14 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions)
         {
-            Actions = actions;
         }
 
-        public string[] Actions { get; }
         public string[] Categories { get; set; }
     }
 
     public enum StartCommandResult
     {
-        Sticky = 1,
-        NotSticky = 2
+        Sticky = 1
     }
 
     [Flags]
@@ -72,14 +63,14 @@ namespace Android.App
 
     public partial class Activity
     {
-        private readonly List<ICursor> _managedCursors = new List<ICursor>();
-
         public ScreenOrientation RequestedOrientation { get; set; }
         public IWindowManager WindowManager { get; } = new DefaultWindowManager();
 
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
 
-        public void StartManagingCursor(ICursor c) => _managedCursors.Add(c);
+        public void StartManagingCursor(ICursor c)
+        {
+        }
 
         public ISharedPreferences GetPreferences(FileCreationMode mode) => GetSharedPreferences(GetType().Name, mode);
 
@@ -103,8 +94,6 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 
         public abstract IBinder OnBind(Intent intent);
-
-        public void StopSelf() => Device.Services.Remove(this);
     }
 
     public partial class AlertDialog
@@ -154,39 +143,14 @@ namespace Android.Content.Res
         public string GetText(int id) => GetString(id);
 
         /// <summary>
-        /// A &lt;color&gt; of the app's Resources/values files (#AARRGGBB or #RRGGBB).
+        /// Colours are not shown on the stand-in's screen: a colour of the app's resources holds no value.
         /// </summary>
-        public Android.Graphics.Color GetColor(int id)
-        {
-            var name = ResourceTable.NameOf("color", id);
-            var assembly = Device.AppAssembly;
-            foreach (var file in assembly.GetManifestResourceNames().Where(n => n.StartsWith("Resources/values", StringComparison.Ordinal)))
-            {
-                using (var stream = assembly.GetManifestResourceStream(file))
-                {
-                    var color = XDocument.Load(stream).Root.Elements("color").FirstOrDefault(e => (string)e.Attribute("name") == name);
-                    if (color != null)
-                    {
-                        var argb = uint.Parse(color.Value.TrimStart('#'), NumberStyles.HexNumber);
-                        return new Android.Graphics.Color((int)(argb >> 16) & 255, (int)(argb >> 8) & 255, (int)argb & 255);
-                    }
-                }
-            }
-            throw new NotFoundException("color " + name);
-        }
+        public Android.Graphics.Color GetColor(int id) => new Android.Graphics.Color();
 
         /// <summary>
-        /// Drawables are images, which the stand-in's screen does not show: the drawable knows its name only.
+        /// Drawables are images, which the stand-in's screen does not show.
         /// </summary>
-        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.Drawable { Name = ResourceTable.NameOf("drawable", id) };
-    }
-}
-
-namespace Android.Graphics.Drawables
-{
-    public partial class Drawable
-    {
-        public string Name { get; set; }
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.Drawable();
     }
 }
 

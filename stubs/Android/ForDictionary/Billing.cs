@@ -101,9 +101,7 @@ namespace Billing
     {
         public enum PurchaseState
         {
-            PURCHASED = 0,
-            CANCELED = 1,
-            REFUNDED = 2
+            PURCHASED = 0
         }
     }
 

@@ -11,16 +11,11 @@ namespace FlyOutMenu
     {
         private bool _opened;
 
-        public FlyOutContainer(Context context) : base(context)
-        {
-        }
-
         public FlyOutContainer(Context context, IAttributeSet attrs) : base(context)
         {
         }
 
         public View MenuView => GetChildAt(0);
-        public View ContentView => GetChildAt(1);
 
         /// <summary>
         /// Opens or closes the menu (the slide takes no time here).

@@ -2,7 +2,6 @@
 // (Mono.Android) that the native dictionary app calls beside the shared stand-in: layout parameters, gravity, padding,
 // animations that end at once, image views, adapters with typed items, text change events.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -27,7 +26,6 @@ namespace Android.Views
 
     public enum KeyEventActions
     {
-        Down = 0,
         Up = 1
     }
 
@@ -51,8 +49,6 @@ namespace Android.Views
         public bool Enabled { get; set; } = true;
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public Java.Lang.Object Tag { get; set; }
-        public int BackgroundResource { get; private set; }
-        public Animation Animation { get; private set; }
 
         // Nothing is laid out on the stand-in: every view measures 0 by 0.
         public int Width => 0;
@@ -60,7 +56,9 @@ namespace Android.Views
 
         public event EventHandler<KeyEventArgs> KeyPress;
 
-        public void SetBackgroundResource(int resid) => BackgroundResource = resid;
+        public void SetBackgroundResource(int resid)
+        {
+        }
 
         public void SetPadding(int left, int top, int right, int bottom)
         {
@@ -75,7 +73,6 @@ namespace Android.Views
         /// </summary>
         public void StartAnimation(Animation animation)
         {
-            Animation = animation;
             MainThread.Post(() => animation.End());
         }
 
@@ -96,12 +93,7 @@ namespace Android.Views
 
             public LayoutParams(int width, int height)
             {
-                Width = width;
-                Height = height;
             }
-
-            public int Width { get; set; }
-            public int Height { get; set; }
         }
 
         public partial class MarginLayoutParams : LayoutParams
@@ -143,16 +135,10 @@ namespace Android.Views.Animations
 
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
 
-        internal void End() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
+        internal void End() => AnimationEnd?.Invoke(this, new AnimationEndEventArgs());
 
         public partial class AnimationEndEventArgs : EventArgs
         {
-            public AnimationEndEventArgs(Animation animation)
-            {
-                Animation = animation;
-            }
-
-            public Animation Animation { get; }
         }
     }
 
@@ -179,16 +165,11 @@ namespace Android.Util
     }
 
     /// <summary>
-    /// The device log (logcat): kept in Device.Log, not shown on the screen.
+    /// The device log (logcat): not kept, not shown on the screen.
     /// </summary>
     public static partial class Log
     {
-        public static int Info(string tag, string msg)
-        {
-            lock (Device.Log)
-                Device.Log.Add("I/" + tag + ": " + msg);
-            return 0;
-        }
+        public static int Info(string tag, string msg) => 0;
     }
 }
 
@@ -196,18 +177,6 @@ namespace Android.Text
 {
     public partial class TextChangedEventArgs : EventArgs
     {
-        public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = beforeCount;
-            AfterCount = afterCount;
-        }
-
-        public IEnumerable<char> Text { get; }
-        public int Start { get; }
-        public int BeforeCount { get; }
-        public int AfterCount { get; }
     }
 }
 
@@ -223,8 +192,8 @@ namespace Android.Graphics
 {
     public partial struct Color
     {
-        public static Color White => new Color(255, 255, 255);
-        public static Color Transparent => new Color(0, 0, 0);
+        public static Color White => new Color();
+        public static Color Transparent => new Color();
     }
 }
 
@@ -238,10 +207,7 @@ namespace Android.Graphics.Drawables
     {
         public ColorDrawable(Color color)
         {
-            Color = color;
         }
-
-        public Color Color { get; }
     }
 }
 
@@ -260,9 +226,10 @@ namespace Android.Widget
         }
 
         public Orientation Orientation { get; set; }
-        public Android.Views.GravityFlags Gravity { get; private set; }
 
-        public void SetGravity(Android.Views.GravityFlags gravity) => Gravity = gravity;
+        public void SetGravity(Android.Views.GravityFlags gravity)
+        {
+        }
 
         public new partial class LayoutParams : Android.Views.ViewGroup.MarginLayoutParams
         {
@@ -316,7 +283,6 @@ namespace Android.Widget
     {
         public ImageButton(Context context) : base(context)
         {
-            Focusable = true;
         }
     }
 
@@ -324,22 +290,24 @@ namespace Android.Widget
     {
         public Android.Views.GravityFlags Gravity { get; set; }
         public float TextSize { get; set; }
-        public int TextAppearance { get; private set; }
-        public Drawable LeftDrawable { get; private set; }
 
         /// <summary>
         /// Each new text, as typed or set.
         /// </summary>
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
 
-        partial void TextWasSetMore(string old)
+        partial void TextWasSetMore()
         {
-            TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(Text, 0, old.Length, Text.Length));
+            TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs());
         }
 
-        public void SetTextAppearance(Context context, int resId) => TextAppearance = resId;
+        public void SetTextAppearance(Context context, int resId)
+        {
+        }
 
-        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) => LeftDrawable = left;
+        public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
+        {
+        }
 
         public void SetIncludeFontPadding(bool includepad)
         {

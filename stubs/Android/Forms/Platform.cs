@@ -22,22 +22,17 @@ namespace Xamarin.Forms
 
     public static partial class Forms
     {
-        public static bool IsInitialized { get; private set; }
-        public static Context Context { get; private set; }
-
         /// <summary>
         /// Puts the platform services into Device.PlatformServices, the system resources into DependencyService,
         /// and registers the [assembly: ExportRenderer] renderers and [assembly: Dependency] services.
         /// </summary>
         public static void Init(Context activity, Bundle bundle)
         {
-            Context = activity;
             Device.PlatformServices = new PlatformServices();
             Device.Info = new PlatformServices.Info();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, PlatformServices.SystemResources>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
         }
     }
 }
@@ -93,8 +88,6 @@ namespace Xamarin.Forms.Platform.Android
 
         public AView View => this;
 
-        public event EventHandler<ElementChangedEventArgs<TElement>> ElementChanged;
-
         void IVisualElementRenderer.SetElement(VisualElement element) => SetElement((TElement)element);
 
         public void SetElement(TElement element)
@@ -116,7 +109,6 @@ namespace Xamarin.Forms.Platform.Android
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
         {
-            ElementChanged?.Invoke(this, e);
         }
 
         protected virtual void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -179,10 +179,8 @@ namespace AndroidStandIn
         public static readonly List<Activity> Activities = new List<Activity>();
         public static readonly List<Dialog> Dialogs = new List<Dialog>();
         public static readonly List<string> Notices = new List<string>();
-        public static readonly List<Intent> OutgoingIntents = new List<Intent>();
         public static readonly List<Exception> Errors = new List<Exception>();
         public static View Focused { get; set; }
-        public static bool Killed { get; private set; }
 
         public static Activity Top => Activities.Count > 0 ? Activities[Activities.Count - 1] : null;
         public static Dialog TopDialog => Dialogs.Count > 0 ? Dialogs[Dialogs.Count - 1] : null;
@@ -198,10 +196,8 @@ namespace AndroidStandIn
             Activities.Clear();
             Dialogs.Clear();
             Notices.Clear();
-            OutgoingIntents.Clear();
             Errors.Clear();
             Focused = null;
-            Killed = false;
             // On Android SpecialFolder.Personal is the app's files folder; here .NET answers $HOME/Documents.
             Directory.CreateDirectory(Path.Combine(DataDir, "Documents"));
             Environment.SetEnvironmentVariable("HOME", DataDir);
@@ -236,7 +232,6 @@ namespace AndroidStandIn
                 Launch(intent);
                 return;
             }
-            OutgoingIntents.Add(intent);
             Notices.Add("leaves the app: " + intent);
         }
 
@@ -273,12 +268,6 @@ namespace AndroidStandIn
         {
             while (Top != null)
                 Finish(Top);
-        }
-
-        public static void Kill()
-        {
-            Killed = true;
-            Stop();
         }
     }
 }

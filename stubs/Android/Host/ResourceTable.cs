@@ -117,7 +117,7 @@ namespace AndroidStandIn
                 throw new InflateException("Binary XML: Error inflating class " + name);
             var withAttributes = type.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) });
             var view = withAttributes != null
-                ? (View)withAttributes.Invoke(new object[] { context, new Android.Util.XmlAttributeSet(element) })
+                ? (View)withAttributes.Invoke(new object[] { context, new Android.Util.XmlAttributeSet() })
                 : (View)Activator.CreateInstance(type, context);
             foreach (var attribute in element.Attributes().Where(a => a.Name.Namespace == Android))
                 ApplyAttribute(view, attribute.Name.LocalName, attribute.Value);
@@ -148,16 +148,8 @@ namespace AndroidStandIn
                 case "visibility":
                     view.Visibility = value == "gone" ? ViewStates.Gone : value == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
                     break;
-                default:
-                    ApplyMore(view, attribute, value);
-                    break;
             }
         }
-
-        /// <summary>
-        /// Further layout attributes, for stand-in additions in other files.
-        /// </summary>
-        static partial void ApplyMore(View view, string attribute, string value);
     }
 }
 
@@ -165,7 +157,6 @@ namespace Android.Util
 {
     public partial interface IAttributeSet
     {
-        string GetAttributeValue(string namespaceUri, string name);
     }
 
     /// <summary>
@@ -173,14 +164,6 @@ namespace Android.Util
     /// </summary>
     public partial class XmlAttributeSet : Java.Lang.Object, IAttributeSet
     {
-        private readonly XElement _element;
-
-        public XmlAttributeSet(XElement element)
-        {
-            _element = element;
-        }
-
-        public string GetAttributeValue(string namespaceUri, string name) => (string)_element.Attribute(XName.Get(name, namespaceUri ?? string.Empty));
     }
 }
 

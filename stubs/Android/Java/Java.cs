@@ -14,8 +14,6 @@ namespace Java.Lang
         {
         }
 
-        public IntPtr Handle => IntPtr.Zero;
-
         public void Dispose()
         {
             Dispose(true);
@@ -63,9 +61,6 @@ namespace Android.Runtime
 {
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property)]
@@ -75,13 +70,7 @@ namespace Android.Runtime
 
     public partial class RaiseThrowableEventArgs : EventArgs
     {
-        public RaiseThrowableEventArgs(Exception e)
-        {
-            Exception = e;
-        }
-
         public Exception Exception { get; }
-        public bool Handled { get; set; }
     }
 }
 

@@ -13,22 +13,9 @@ namespace Android.Gms.Ads
 {
     public partial class AdRequest : Java.Lang.Object
     {
-        public const int ErrorCodeNoFill = 3;
-
         public partial class Builder : Java.Lang.Object
         {
             public AdRequest Build() => new AdRequest();
-        }
-    }
-
-    public partial class AdListener : Java.Lang.Object
-    {
-        public virtual void OnAdLoaded()
-        {
-        }
-
-        public virtual void OnAdFailedToLoad(int errorCode)
-        {
         }
     }
 
@@ -47,7 +34,7 @@ namespace Android.Gms.Ads
     }
 
     /// <summary>
-    /// A banner that never fills: loading reports no fill to its listener.
+    /// A banner that never fills.
     /// </summary>
     public partial class AdView : ViewGroup
     {
@@ -57,12 +44,9 @@ namespace Android.Gms.Ads
 
         public AdSize AdSize { get; set; }
         public string AdUnitId { get; set; }
-        public AdListener AdListener { get; set; }
 
         public void LoadAd(AdRequest request)
         {
-            var listener = AdListener;
-            MainThread.Post(() => listener?.OnAdFailedToLoad(AdRequest.ErrorCodeNoFill));
         }
     }
 
@@ -73,13 +57,10 @@ namespace Android.Gms.Ads
         }
 
         public string AdUnitId { get; set; }
-        public AdListener AdListener { get; set; }
         public bool IsLoaded => false;
 
         public void LoadAd(AdRequest request)
         {
-            var listener = AdListener;
-            MainThread.Post(() => listener?.OnAdFailedToLoad(AdRequest.ErrorCodeNoFill));
         }
 
         public void Show()
@@ -92,7 +73,6 @@ namespace Plugin.CurrentActivity
 {
     public partial interface ICurrentActivity
     {
-        Activity Activity { get; set; }
         void Init(Activity activity, Bundle bundle);
     }
 
@@ -102,9 +82,9 @@ namespace Plugin.CurrentActivity
 
         private class CurrentActivityImplementation : ICurrentActivity
         {
-            public Activity Activity { get; set; }
-
-            public void Init(Activity activity, Bundle bundle) => Activity = activity;
+            public void Init(Activity activity, Bundle bundle)
+            {
+            }
         }
     }
 }
@@ -113,29 +93,21 @@ namespace Plugin.InAppBilling
 {
     public enum ItemType
     {
-        InAppPurchase,
-        Subscription
+        InAppPurchase
     }
 
     public enum PurchaseState
     {
-        Purchased,
-        Canceled,
-        Refunded,
-        Unknown
+        Purchased
     }
 
     public enum PurchaseError
     {
-        BillingUnavailable,
-        UserCancelled,
-        ItemUnavailable,
-        GeneralError
+        BillingUnavailable
     }
 
     public partial class InAppBillingPurchase
     {
-        public string Id { get; set; }
         public string ProductId { get; set; }
         public PurchaseState State { get; set; }
     }
@@ -144,10 +116,7 @@ namespace Plugin.InAppBilling
     {
         public InAppBillingPurchaseException(PurchaseError error) : base("Purchase failed: " + error)
         {
-            PurchaseError = error;
         }
-
-        public PurchaseError PurchaseError { get; }
     }
 
     public partial interface IInAppBilling
@@ -185,9 +154,6 @@ namespace Plugin.InAppBilling
 
     public static partial class CrossInAppBilling
     {
-        /// <summary>
-        /// The store the app talks to; only a test puts another one here.
-        /// </summary>
-        public static IInAppBilling Current { get; set; } = new InAppBillingImplementation();
+        public static IInAppBilling Current { get; } = new InAppBillingImplementation();
     }
 }
