@@ -156,7 +156,7 @@ public class AppTests
         phone.Start();
         phone.Activity.OwnedItems.Add("dictionary_en");
         // a local server that drops the request
-        var server = new TcpListener(IPAddress.Loopback, TestDictionary.FreePort());
+        var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
         DictionaryManager.DownloadUrl = $"http://{server.LocalEndpoint}/";
         var drop = new ManualResetEventSlim();
