@@ -976,7 +976,7 @@ class Program
                     prefixes.Add(prefixKey);
                     word = word.Substring(prefixKey.Length);
                 }
-                if (dictionary.ContainsKey(word + speachEnd + relationEnd) || dictionary.ContainsKey(word + speachEnd + relationEnd))
+                if (dictionary.ContainsKey(word + speachEnd + relationEnd) || dictionary.ContainsKey(word + speachEnd + relationEnd + "*"))
                 {
                     word = word + speachEnd + relationEnd;
                     speachEnd = "";
@@ -1055,7 +1055,7 @@ class Program
                         foreach (var emotion in emotions)
                         {
                             string emotionKey = emotion.Item1;
-                            if (emotionKey == wordTemp)
+                            if (emotionKey == wordTemp && prefixes.IndexOf(prefix) > -1)
                             {
                                 word = wordTemp;
                                 prefixes.Remove(prefix);
@@ -1137,8 +1137,9 @@ class Program
         // Must equal the number of indices GetTableIndexFromPartOfSpeech can return (0–4).
         int numberOfTables = 5;
 
-        // Чтение файла построчно
-        string[] lines = File.ReadAllLines(filePath);
+        // Чтение файла построчно; a file not made yet starts as the five empty tables
+        string[] lines = File.Exists(filePath) ? File.ReadAllLines(filePath) : new[] { "### Существительные (и местоимения)", "### Глаголы", "### Прилагательные", "### Эмоции", "### Прочее" }
+            .SelectMany(heading => new[] { heading, "", "| Слово | Перевод | Примечание | Пример |", "| :--- | :--- | :--- | :--- |", "" }).ToArray();
 
         // Создаем новый список для записи строк
         List<string> updatedLines = new List<string>();

@@ -31,6 +31,11 @@ public class WordToolTests : DictionaryFolderTest
         Assert.False(d.ContainsKey("lonimok"));
         Assert.Equal("связка", d["baw"]);
         Assert.Equal("море", d["tam"]);
+
+        // on the first run there is no dictionary file yet
+        File.Delete("Словарь2.md");
+        RunInTerminal("1baw\rсвязка\rexit\r7");
+        Assert.Equal("связка", Load()["baw"]);
     }
 
     [Theory]

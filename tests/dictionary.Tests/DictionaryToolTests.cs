@@ -26,6 +26,11 @@ public class DictionaryToolTests : DictionaryFolderTest
         Assert.Equal("слово да", d["dor"]);
         Assert.Equal("даный (требуется ручной перевод)", d["dora"]);
         Assert.Equal("домить (требуется ручной перевод)", d["kale"]);
+
+        // on the first run there is no dictionary file yet
+        File.Delete("Словарь.md");
+        RunInTerminal("1baw\rсвязка\rxexit\r7");
+        Assert.Equal("связка", Load()["baw"]);
     }
 
     [Theory]

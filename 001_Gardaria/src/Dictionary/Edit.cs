@@ -73,7 +73,9 @@ namespace dictionary
         {
             Toolbox toolbox = new Toolbox();
             int tableCount = 4;
-            string[] lines = File.ReadAllLines(filePath);
+            // A file not made yet starts as the four empty tables.
+            string[] lines = File.Exists(filePath) ? File.ReadAllLines(filePath) : new[] { "### Существительные (и местоимения)", "### Глаголы", "### Прилагательные", "### Эмоции" }
+                .SelectMany(heading => new[] { heading, "", "| Слово | Перевод | Примечание | Пример |", "| :--- | :--- | :--- | :--- |", "" }).ToArray();
             List<string> output = new List<string>();
             Dictionary<int, List<string>> newRows = new Dictionary<int, List<string>>();
 

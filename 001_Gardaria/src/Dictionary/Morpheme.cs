@@ -203,7 +203,7 @@ namespace dictionary
                     }
 
                     interimWord = word + extractedSpeachEnd + extractedRelationSuffix;
-                    if (dictionary.ContainsKey(interimWord) || dictionary.ContainsKey(interimWord))
+                    if (dictionary.ContainsKey(interimWord) || dictionary.ContainsKey(interimWord + "*"))
                     {
                         word = word + extractedSpeachEnd + extractedRelationSuffix;
                         extractedSpeachEnd = "";
@@ -297,7 +297,7 @@ namespace dictionary
                             {
                                 string v = variant.Item1;
                                 // Если эмоциональный вариант совпадает с текущим словом, обновляем word и убираем префикс
-                                if (v == interim)
+                                if (v == interim && extractedPrefixes.IndexOf(currentPrefix) > -1)
                                 {
                                     word = interim;
                                     extractedPrefixes.Remove(currentPrefix);

@@ -677,6 +677,8 @@ namespace Gardaria.GarbeVex
 
                     using (var response = await httpClient.GetAsync(searchUrl, ct))
                     {
+                        // An error status is caught below, giving null like a failed request.
+                        response.EnsureSuccessStatusCode();
 
                         //same before setting and creating data object
                         if (ct.IsCancellationRequested)

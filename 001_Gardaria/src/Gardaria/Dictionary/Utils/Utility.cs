@@ -202,10 +202,9 @@ namespace Gardaria.Dictionary.Utils
             }
             else
             {
-                // If "&word=" is missing, LastIndexOf gives -1, so lastPos is 5. The "word" is
-                // then the URL with its first 5 characters removed, not an empty string.
+                // If "&word=" is missing, LastIndexOf gives -1, so there is no word.
                 var lastPos = url.LastIndexOf("&word=") + 6;
-                word = url.Substring(lastPos, url.Length - lastPos);
+                word = lastPos < 6 ? string.Empty : url.Substring(lastPos, url.Length - lastPos);
             }
             return UrlDecodeWord(word);
         }

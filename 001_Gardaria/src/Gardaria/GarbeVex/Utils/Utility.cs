@@ -150,10 +150,9 @@ namespace Gardaria.GarbeVex.Utils {
                 }
             }
             else {
-                // If "&word=" is absent, LastIndexOf returns -1 and i becomes 5, so the first five
-                // characters are cut off instead of an exception being thrown.
+                // If "&word=" is absent, LastIndexOf returns -1, so there is no word.
                 int i = url.LastIndexOf("&word=") + "&word=".Length;
-                encodedWord = url.Substring(i, url.Length - i);
+                encodedWord = i < "&word=".Length ? string.Empty : url.Substring(i, url.Length - i);
             }
             return UrlDecodeWord(encodedWord);
         }

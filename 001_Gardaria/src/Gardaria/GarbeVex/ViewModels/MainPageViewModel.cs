@@ -587,8 +587,9 @@ namespace Gardaria.GarbeVex.ViewModels
 
         async void OpenOfflinePage()
         {
-            // Special pages have no offline content, so the current view is kept.
-            if (CurrentPage.IsSpecial) return;
+            // Special pages have no offline content, so the current view is kept and the busy
+            // state its callers set is cleared.
+            if (CurrentPage.IsSpecial) { IsBusy = false; return; }
 
             IsCurrentPageOffline = true;
             IsBusy = true;

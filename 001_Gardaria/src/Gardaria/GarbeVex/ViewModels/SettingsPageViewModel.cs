@@ -71,7 +71,9 @@ namespace Gardaria.GarbeVex.ViewModels
         public SettingsPageViewModel()
         {
             _initialStayOffline = Settings.StayOffline;
-            // Assigning through the setters also stores the changed flags as false on open.
+            // Assigning through the setters also stores the changed flags as false on open; the field
+            // starts opposite, so the setter runs for either value.
+            _stayOffline = !_initialStayOffline;
             StayOffline = Settings.StayOffline;
             _initialFontSize = Settings.FontSize;
             FontSizeValue = Settings.FontSize;
