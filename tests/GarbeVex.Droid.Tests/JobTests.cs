@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using Gardaria.GarbeVex;
 using Xunit;
 
@@ -173,6 +174,25 @@ namespace GarbeVex.Droid.Tests
             {
                 Assert.Contains(phone.Web.Scripts, s => s.Contains("changeTextSize(24)"));
             }
+        }
+
+        [Fact]
+        public void ClosedAppLeavesNoWebViewOrBannerBehind()
+        {
+            var (web, banner) = StartAndClose();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(web.IsAlive);
+            Assert.False(banner.IsAlive);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static (WeakReference Web, WeakReference Banner) StartAndClose()
+        {
+            using var phone = new Phone();
+            var banner = Launcher.Screen.Views(AndroidStandIn.Device.Top.ContentView).OfType<Gardaria.GarbeVex.Droid.Controls.AdBannerViewRenderer>().Single();
+            return (new WeakReference(phone.Web), new WeakReference(banner));
         }
 
         static string Normalize(string html) => System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(html, "<[^>]+>", " "), "\\s+", " ");

@@ -35,6 +35,7 @@ namespace GarbeVex.Droid.Tests
             using var phone = new Phone();
             Follow(phone, Word("udder"));
             Assert.Equal(Word("udder"), phone.Web.Url);
+            Assert.False(phone.Web.AskForLocation("http://medical-dictionary.reference-site.example"));
             Follow(phone, "http://www.publisher-site.example/");
             Assert.Contains("leaves the app: android.intent.action.VIEW http://www.publisher-site.example/", Device.Notices);
             Follow(phone, Gardaria.Core.Environment.Current.BaseUrl);
@@ -100,6 +101,8 @@ namespace GarbeVex.Droid.Tests
             foreach (var word in new[] { "udder", "horse", "colic" })
                 Follow(phone, Word(word));
             Assert.Empty(modals);
+            // no interstitial ad comes (the stand-in's never fill), so the home page and each word ask again
+            Assert.Equal(4, Device.Notices.Count(n => n == "requests an interstitial ad"));
             Follow(phone, Word("tick"));
             Assert.IsType<RatePage>(Assert.Single(modals));
 
@@ -117,6 +120,11 @@ namespace GarbeVex.Droid.Tests
             using (var phone = new Phone())
             {
                 Follow(phone, Word("udder"));
+                // an image of the page fails to load: the page stays
+                phone.Web.FailToLoad("http://img.reference-site.example/udder.jpg", false);
+                Phone.Pump();
+                Assert.Equal(Word("udder"), phone.Web.Url);
+                Assert.DoesNotContain(phone.Texts(), t => t.StartsWith("No Internet"));
                 Bridge(phone).CheckPage("false", "");
                 Phone.Pump();
                 Assert.Contains("No Internet connection. Tap to try again.", phone.Texts());
@@ -174,9 +182,15 @@ namespace GarbeVex.Droid.Tests
             Assert.Contains("mkSearchEngine.startSearch('gland')", phone.Web.Scripts.Last());
             Assert.Contains("gland", phone.Texts());
 
-            ((HybridWebViewRenderer.Tfd)phone.Web.JavascriptInterfaces["tfd"]).PlaySound("http://img.reference-site.example/udder.mp3");
-            Phone.Pump();
-            Assert.Contains("plays http://img.reference-site.example/udder.mp3", Device.Notices);
+            var players = Android.Media.MediaPlayer.InUse;
+            foreach (var sound in new[] { "udder", "horse" })
+            {
+                ((HybridWebViewRenderer.Tfd)phone.Web.JavascriptInterfaces["tfd"]).PlaySound("http://img.reference-site.example/" + sound + ".mp3");
+                Phone.Pump();
+                Assert.Contains("plays http://img.reference-site.example/" + sound + ".mp3", Device.Notices);
+            }
+            // the first sound's player was released for the second
+            Assert.Equal(players + 1, Android.Media.MediaPlayer.InUse);
 
             Assert.Contains("Xamarin.searchText(selection)", Select("Search"));
             bridge.SearchText("horse");

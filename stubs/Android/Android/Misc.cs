@@ -115,11 +115,23 @@ namespace Android.Media
     }
 
     /// <summary>
-    /// A player with no speaker: it prepares on the main thread and tells the launcher what it plays.
+    /// A player with no speaker: it prepares on the main thread and tells the launcher what it plays. Each one holds
+    /// one of the device's players until it is released.
     /// </summary>
     public partial class MediaPlayer : Java.Lang.Object
     {
         private IOnPreparedListener _preparedListener;
+        private bool _released;
+
+        public MediaPlayer()
+        {
+            InUse++;
+        }
+
+        /// <summary>
+        /// The players made and not released.
+        /// </summary>
+        public static int InUse { get; private set; }
 
         public string DataSource { get; private set; }
 
@@ -145,6 +157,13 @@ namespace Android.Media
         public void Start()
         {
             Device.Notices.Add("plays " + DataSource);
+        }
+
+        public void Release()
+        {
+            if (!_released)
+                InUse--;
+            _released = true;
         }
 
         public partial interface IOnErrorListener

@@ -1,4 +1,4 @@
-// Stand-in for Android.Webkit and Android.Net.Http of Mono.Android: a web view that keeps what it was told to load and the scripts it was asked to run, and reports page loads to its client.
+// Stand-in for Android.Webkit and Android.Net.Http of Mono.Android: a web view that keeps what it was told to load and the scripts it was asked to run, and reports page loads and failed loads to its client.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -44,16 +44,19 @@ namespace Android.Webkit
     public partial interface IWebResourceRequest
     {
         Android.Net.Uri Url { get; }
+        bool IsForMainFrame { get; }
     }
 
     internal class WebResourceRequest : Java.Lang.Object, IWebResourceRequest
     {
-        public WebResourceRequest(string url)
+        public WebResourceRequest(string url, bool isForMainFrame)
         {
             Url = Android.Net.Uri.Parse(url);
+            IsForMainFrame = isForMainFrame;
         }
 
         public Android.Net.Uri Url { get; }
+        public bool IsForMainFrame { get; }
     }
 
     public partial class WebResourceError : Java.Lang.Object
@@ -138,6 +141,7 @@ namespace Android.Webkit
     public partial class WebView : View
     {
         private WebViewClient _client;
+        private WebChromeClient _chromeClient;
 
         public WebView(Context context) : base(context)
         {
@@ -155,9 +159,7 @@ namespace Android.Webkit
 
         public void SetWebViewClient(WebViewClient client) => _client = client;
 
-        public void SetWebChromeClient(WebChromeClient client)
-        {
-        }
+        public void SetWebChromeClient(WebChromeClient client) => _chromeClient = client;
 
         public void AddJavascriptInterface(Java.Lang.Object obj, string name) => JavascriptInterfaces[name] = obj;
 
@@ -197,8 +199,31 @@ namespace Android.Webkit
         /// </summary>
         public void FollowLink(string url)
         {
-            if (_client == null || !_client.ShouldOverrideUrlLoading(this, new WebResourceRequest(url)))
+            if (_client == null || !_client.ShouldOverrideUrlLoading(this, new WebResourceRequest(url, true)))
                 LoadUrl(url);
+        }
+
+        /// <summary>
+        /// The page itself (mainFrame) or one of its images or scripts fails to load: the client hears of it.
+        /// </summary>
+        public void FailToLoad(string url, bool mainFrame) => _client?.OnReceivedError(this, new WebResourceRequest(url, mainFrame), new WebResourceError());
+
+        /// <summary>
+        /// The page asks for the device's location: the chrome client answers for the page's origin (no client, no
+        /// answer). Answers whether the location was given.
+        /// </summary>
+        public bool AskForLocation(string origin)
+        {
+            var answer = new GeolocationAnswer();
+            _chromeClient?.OnGeolocationPermissionsShowPrompt(origin, answer);
+            return answer.Allowed;
+        }
+
+        private class GeolocationAnswer : Java.Lang.Object, GeolocationPermissions.ICallback
+        {
+            public bool Allowed;
+
+            public void Invoke(string origin, bool allow, bool retain) => Allowed = allow;
         }
 
         public void StopLoading()

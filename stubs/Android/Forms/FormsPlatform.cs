@@ -168,10 +168,17 @@ namespace AndroidStandIn
             builder.Show();
         }
 
+        /// <summary>
+        /// The activity is destroyed: the renderers of its pages are disposed.
+        /// </summary>
         public void Dispose()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+            var main = _application.MainPage;
+            if (main != null)
+                foreach (var element in Elements(main).Concat(main.Navigation.ModalStack.SelectMany(Elements)).ToList())
+                    RemoveRenderer(element);
         }
 
         private class CancelListener : Java.Lang.Object, IDialogInterfaceOnCancelListener

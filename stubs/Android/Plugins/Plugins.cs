@@ -50,6 +50,16 @@ namespace Android.Gms.Ads
         }
     }
 
+    public partial class AdListener : Java.Lang.Object
+    {
+        public virtual void OnAdFailedToLoad(int errorCode)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An interstitial that never fills: each request is sent out and fails, on the main thread, for lack of an ad (error 3, no fill).
+    /// </summary>
     public partial class InterstitialAd : Java.Lang.Object
     {
         public InterstitialAd(Context context)
@@ -57,10 +67,13 @@ namespace Android.Gms.Ads
         }
 
         public string AdUnitId { get; set; }
+        public AdListener AdListener { get; set; }
         public bool IsLoaded => false;
 
         public void LoadAd(AdRequest request)
         {
+            Device.Notices.Add("requests an interstitial ad");
+            MainThread.Post(() => AdListener?.OnAdFailedToLoad(3));
         }
 
         public void Show()

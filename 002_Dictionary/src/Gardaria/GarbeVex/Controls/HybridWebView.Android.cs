@@ -45,6 +45,7 @@ namespace Gardaria.GarbeVex.Controls
         private static readonly Regex Expression = new Regex(Format);
         private static readonly Regex FuncExpression = new Regex(FuncFormat);
         private Action<string> _getHtmlTextCallback;
+        private EventHandler _appStarted, _appStopped, _adStateUpdated;
 
         public HybridWebViewRenderer(Context context) : base(context)
         {
@@ -150,7 +151,7 @@ namespace Gardaria.GarbeVex.Controls
                 webView.AddJavascriptInterface(new Xamarin(this), "Xamarin");
                 webView.AddJavascriptInterface(new Tfd(this), "tfd");
 
-                Infrastructure.AppStarted += delegate
+                Infrastructure.AppStarted += _appStarted = delegate
                                              {
                                                  try
                                                  {
@@ -160,13 +161,13 @@ namespace Gardaria.GarbeVex.Controls
                                                  catch { }
                                              };
 
-                Infrastructure.AppStopped += delegate
+                Infrastructure.AppStopped += _appStopped = delegate
                                              {
                                                  webView.OnPause();
                                                  webView.PauseTimers();
                                              };
 
-                Infrastructure.AdStateUpdated += delegate
+                Infrastructure.AdStateUpdated += _adStateUpdated = delegate
                 {
                     Device.BeginInvokeOnMainThread(() => 
                     { 
@@ -339,6 +340,9 @@ namespace Gardaria.GarbeVex.Controls
             Control.SetWebChromeClient(null);
             Control.RemoveJavascriptInterface("Xamarin");
             Control.RemoveJavascriptInterface("tfd");
+            Infrastructure.AppStarted -= _appStarted;
+            Infrastructure.AppStopped -= _appStopped;
+            Infrastructure.AdStateUpdated -= _adStateUpdated;
         }
 
         private bool CheckRequest(string request)
@@ -429,7 +433,8 @@ namespace Gardaria.GarbeVex.Controls
             public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
             {
                 base.OnReceivedError(view, request, error);
-                FireOnReceiveError(view, new PageLoadInfo {Url = request.Url.ToString(), IsError = true});
+                if (request.IsForMainFrame)
+                    FireOnReceiveError(view, new PageLoadInfo {Url = request.Url.ToString(), IsError = true});
             }
 
             private void FireOnReceiveError(WebView view, PageLoadInfo pageLoadInfo)
@@ -624,7 +629,7 @@ namespace Gardaria.GarbeVex.Controls
 
             public override void OnGeolocationPermissionsShowPrompt(string origin, GeolocationPermissions.ICallback callback)
             {
-                callback.Invoke(origin, true, false);
+                callback.Invoke(origin, false, false);
             }
         }
 

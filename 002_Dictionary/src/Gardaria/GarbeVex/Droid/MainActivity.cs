@@ -115,13 +115,14 @@ namespace Gardaria.GarbeVex.Droid
 
                 if (needUpdateDb)
                 {
+                    var app = _applicationInstance;
                     Task.Run(() =>
                     {
                         Provider.CopyDbFile();
-                        lock(_applicationInstance)
+                        lock(app)
                         {
-                            _applicationInstance.IsDbInitialized = true;
-                            _applicationInstance.OnDbInitialized();
+                            app.IsDbInitialized = true;
+                            app.OnDbInitialized();
                         }
                     });
                 }

@@ -13,8 +13,8 @@ namespace Gardaria.GarbeVex.Droid.Ads
         private readonly Activity _activity;
         private readonly InterstitialAd _interstitialAd;
         /// <summary>
-        /// True before the first load and after each show; RequestFullScreenAd starts a load only
-        /// then, so repeated calls don't restart a pending one.
+        /// True before the first load, after a failed load and after each show; RequestFullScreenAd
+        /// starts a load only then, so repeated calls don't restart a pending one.
         /// </summary>
         private bool _needRequestNewAd;
 
@@ -24,7 +24,8 @@ namespace Gardaria.GarbeVex.Droid.Ads
             _needRequestNewAd = true;
             _interstitialAd = new InterstitialAd(_activity)
             {
-                AdUnitId = AutoBuild.AndroidAppConfig.AndroidFullScreenAdUnitId
+                AdUnitId = AutoBuild.AndroidAppConfig.AndroidFullScreenAdUnitId,
+                AdListener = new LoadFailedListener(this)
             };
         }
 
@@ -51,6 +52,21 @@ namespace Gardaria.GarbeVex.Droid.Ads
             }
             
             return false;
+        }
+
+        private class LoadFailedListener : AdListener
+        {
+            private readonly AndroidAdManager _manager;
+
+            public LoadFailedListener(AndroidAdManager manager)
+            {
+                _manager = manager;
+            }
+
+            public override void OnAdFailedToLoad(int errorCode)
+            {
+                _manager._needRequestNewAd = true;
+            }
         }
     }
 }

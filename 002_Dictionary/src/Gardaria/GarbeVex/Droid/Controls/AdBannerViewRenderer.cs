@@ -31,6 +31,7 @@ namespace Gardaria.GarbeVex.Droid.Controls
 
         private AdView _adView;
         private bool _isAdVisible = false;
+        private EventHandler _adStateUpdated;
 
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.View> e)
         {
@@ -39,7 +40,7 @@ namespace Gardaria.GarbeVex.Droid.Controls
             // Only on first attach, so the event is subscribed once per renderer.
             if (e.OldElement == null)
             {
-                Core.Infrastructure.AdStateUpdated += (sender, args) =>
+                Core.Infrastructure.AdStateUpdated += _adStateUpdated = (sender, args) =>
                 {
                     // The handler changes views, so it is posted to the main thread; by then the
                     // element may be gone, hence the null check.
@@ -118,6 +119,13 @@ namespace Gardaria.GarbeVex.Droid.Controls
                         HideAd();
                 }
             });
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Core.Infrastructure.AdStateUpdated -= _adStateUpdated;
+            base.Dispose(disposing);
         }
     }
 }

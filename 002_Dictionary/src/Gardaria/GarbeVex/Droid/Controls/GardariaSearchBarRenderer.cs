@@ -42,13 +42,13 @@ namespace Gardaria.GarbeVex.Droid.Controls
                 int resSearchSourceTextId = Control.Context.Resources.GetIdentifier("android:id/search_src_text", null, null);
                 var searchSourceTextView = Control.FindViewById(resSearchSourceTextId) as EditText;
 
-                if (searchSourceTextView == null)
-                    return;
-
-                searchSourceTextView.SetTextColor(Android.Graphics.Color.Rgb(110, 110, 110));
-                searchSourceTextView.SetHintTextColor(Android.Graphics.Color.Rgb(128, 128, 128));
-                searchSourceTextView.SetCursorVisible(true);
-                searchSourceTextView.SetSingleLine(true);
+                if (searchSourceTextView != null)
+                {
+                    searchSourceTextView.SetTextColor(Android.Graphics.Color.Rgb(110, 110, 110));
+                    searchSourceTextView.SetHintTextColor(Android.Graphics.Color.Rgb(128, 128, 128));
+                    searchSourceTextView.SetCursorVisible(true);
+                    searchSourceTextView.SetSingleLine(true);
+                }
             }
 
             Bind(e);

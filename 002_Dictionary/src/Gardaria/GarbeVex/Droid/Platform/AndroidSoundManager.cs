@@ -41,6 +41,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
 
             // A player that already has a data source cannot take another one, so a new instance
             // is needed for each new address.
+            _mediaPlayer?.Release();
             _mediaPlayer = null; //null it to make instance reallocation
             _prevPlayedSound = url;
             try {
@@ -55,6 +56,8 @@ namespace Gardaria.GarbeVex.Droid.Platform {
             }
             catch (Exception e) {
                 SimpleLog.Error(e, "AndroidSoundManager sound play error.");
+                // The player was not prepared, so the next tap on this address starts over.
+                _prevPlayedSound = null;
             }
         }
 

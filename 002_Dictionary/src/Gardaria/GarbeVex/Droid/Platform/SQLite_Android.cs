@@ -52,8 +52,8 @@ namespace Gardaria.GarbeVex.Droid.Platform {
             // The old file is deleted first, because opening with OpenOrCreate would not cut off a
             // longer file's leftover bytes.
             DeleteDbFile();
-            var localInput = Application.Context.Assets.Open("Dict.db3");
-			var localOutput = new FileStream(DbFilePath, FileMode.OpenOrCreate, FileAccess.Write);
+            using var localInput = Application.Context.Assets.Open("Dict.db3");
+			using var localOutput = new FileStream(DbFilePath, FileMode.OpenOrCreate, FileAccess.Write);
             try {
                 ReadWriteStream(localInput, localOutput);
             } catch (Exception) {
