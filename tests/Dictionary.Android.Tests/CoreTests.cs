@@ -46,7 +46,7 @@ public class DictionaryDatabaseTests : IDisposable
     {
         Assert.Equal(new[] { "dům" }, Terms(database.GetTranslations("dum", 10, TranslationDirectionEnum.Native, null)));
         Assert.Equal(new[] { "Čech", "čeština" }, Terms(database.GetTranslations("ČE", 10, TranslationDirectionEnum.Native, null)));
-        Assert.Equal("\ndům•domudomě", database.GetTranslations("house", 1, TranslationDirectionEnum.Opposite, null)[0].TranslationInfos[0].GrammarText);
+        Assert.Equal("\ndům•domu\ndomě", database.GetTranslations("house", 1, TranslationDirectionEnum.Opposite, null)[0].TranslationInfos[0].GrammarText);
     }
 
     [Fact]

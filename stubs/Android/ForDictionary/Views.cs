@@ -122,7 +122,6 @@ namespace Android.Views
             outMetrics.WidthPixels = screen.WidthPixels;
             outMetrics.HeightPixels = screen.HeightPixels;
             outMetrics.Density = screen.Density;
-            outMetrics.ScaledDensity = screen.ScaledDensity;
         }
     }
 }
@@ -159,11 +158,6 @@ namespace Android.Views.Animations
 
 namespace Android.Util
 {
-    public partial class DisplayMetrics
-    {
-        public float ScaledDensity { get; set; } = 3f;
-    }
-
     /// <summary>
     /// The device log (logcat): not kept, not shown on the screen.
     /// </summary>

@@ -262,6 +262,17 @@ namespace AndroidStandIn
         }
 
         /// <summary>
+        /// The user goes to another app and comes back: the top activity is paused and stopped, then restarted and
+        /// resumed.
+        /// </summary>
+        public static void LeaveAndReturn()
+        {
+            Top.PerformPause();
+            Top.PerformStop();
+            Top.PerformRestartAndResume();
+        }
+
+        /// <summary>
         /// Ends the app: every activity is paused, stopped and destroyed, top first.
         /// </summary>
         public static void Stop()

@@ -21,6 +21,9 @@ public class AppTests
         Device.Stop();
         phone.WithEnglish();
         Assert.Contains("] field*:", phone.Start());
+        // a search from another app that names no dictionary opens the first one
+        Device.Launch(new global::Android.Content.Intent(phone.Activity, typeof(MainActivity)) { Action = "cz.cydalin.dictionary.search" });
+        Assert.Contains("] field*:", phone.Do("wait 100"));
     }
 
     [Fact]
@@ -140,6 +143,8 @@ public class AppTests
         phone.Tap("pes | dog");
         phone.Tap("Related");
         phone.Tap("pejsek | doggy");
+        // the user goes to another app and comes back to the same page
+        Device.LeaveAndReturn();
         Assert.Contains("] pejsek | doggy", phone.Do("back"));
         Assert.Contains("] field*: pes", phone.Do("back"));
         phone.Tap("Menu");

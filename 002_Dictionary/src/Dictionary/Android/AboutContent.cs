@@ -56,10 +56,10 @@ namespace Dictionary.Android
 				if (e.KeyCode == Keycode.Enter && e.Event.Action == KeyEventActions.Up){
 					UnlockDictionary(promoTextField.Text);
 					e.Handled = true;
+				} else {
+					// Every other key reaches the field.
+					e.Handled = false;
 				}
-				// Runs after the branch above, so Handled always ends false and the key still
-				// reaches the field.
-				e.Handled = false;
 			};
 			promoTextField.Hint = LocalizationManager.Instance.GetText ("promoTextField");
 			promoTextField.SetSingleLine (true);

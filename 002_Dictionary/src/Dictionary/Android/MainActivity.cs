@@ -70,7 +70,7 @@ namespace Dictionary.Android
 			DisplayMetrics metrics = new DisplayMetrics ();
 			this.WindowManager.DefaultDisplay.GetMetrics (metrics);
 
-			float wtmp =(metrics.WidthPixels / metrics.ScaledDensity);
+			float wtmp =(metrics.WidthPixels / metrics.Density);
 			if (wtmp >= 600){
 				RequestedOrientation = ScreenOrientation.User;
 			} else {
@@ -266,13 +266,16 @@ namespace Dictionary.Android
 			Dictionary.Core.Analytics.Instance.StartAnalytics();
 			ResponseHandler.Register(_inAppBillingDemoObserver);
 			InitializeOwnedItems();
+			// Back from another app, the page the user left is still shown.
+			if (mainContainer.CurrentContent != null)
+				return;
 
 			ISharedPreferences prefs = global::Android.App.Application.Context.GetSharedPreferences ("cz.cydalin.slovnik", FileCreationMode.Private);
 			var lastUsedDictID = prefs.GetString("LastUsedDictionary", null);
 			if ("cz.cydalin.dictionary.search".Equals(Intent.Action)) {
-				new DictionaryContent (mainContainer, DictionaryManager.Instance.Dictionaries.Find (i => i.Id == Intent.GetStringExtra ("cz.cydalin.dictionary.extra_language"))).Present ();
+				new DictionaryContent (mainContainer, DictionaryManager.Instance.Dictionaries.Find (i => i.Id == Intent.GetStringExtra ("cz.cydalin.dictionary.extra_language")) ?? DictionaryManager.Instance.Dictionaries[0]).Present ();
 			} else if (lastUsedDictID != null) {
-				new DictionaryContent (mainContainer, DictionaryManager.Instance.Dictionaries.Find (i => i.Id == lastUsedDictID)).Present ();
+				new DictionaryContent (mainContainer, DictionaryManager.Instance.Dictionaries.Find (i => i.Id == lastUsedDictID) ?? DictionaryManager.Instance.Dictionaries[0]).Present ();
 			} else {
 				new DictionaryContent (mainContainer, DictionaryManager.Instance.Dictionaries[0]).Present ();
 			}

@@ -118,13 +118,15 @@ namespace Dictionary.Core
 
             if (this.Grammar != null)
             {
-                // The parts are concatenated with no separator, so the semicolons are dropped and
-                // each '|' becomes a bullet. For example, "a|b;c" gives "\na•bc".
+                // Each part goes on its own line and each '|' becomes a bullet. For example, "a|b;c"
+                // gives "\na•b\nc".
                 var d = Grammar.Description.Split(';');
                 var sb2 = new StringBuilder();
                 sb2.Append("\n");
                 for (int i = 0; i < d.Length; i++)
                 {
+                    if (i > 0)
+                        sb2.Append("\n");
                     sb2.Append(d[i].Replace('|', '•'));
                 }
 
