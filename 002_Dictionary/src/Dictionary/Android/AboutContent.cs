@@ -114,7 +114,7 @@ namespace Dictionary.Android
 			// Closing the dialog opens the unlocked dictionary only on success; on error the page
 			// stays.
 			new global::Android.App.AlertDialog.Builder(mainContainer.Context).SetTitle (title).SetMessage (text).SetNeutralButton(global::Android.Resource.String.Ok, (sender, e) => {
-				Dissmis ();
+				Dismiss ();
 				if (unlockedDictionaryInfo != null)
 				{
 					new DictionaryContent(mainContainer, unlockedDictionaryInfo).Present();

@@ -136,7 +136,7 @@ namespace Dictionary.Android
 
 		}
 
-		public virtual void Dissmis()
+		public virtual void Dismiss()
 		{
 
 		}

@@ -203,9 +203,9 @@ namespace Dictionary.Android
 			base.Present ();
 		}
 
-		public override void Dissmis()
+		public override void Dismiss()
 		{
-			base.Dissmis ();
+			base.Dismiss ();
 		}
 
 		public override bool CanGoBack {

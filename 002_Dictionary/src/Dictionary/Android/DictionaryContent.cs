@@ -35,11 +35,11 @@ namespace Dictionary.Android
 			}
 		}
 
-		public override void Dissmis()
+		public override void Dismiss()
 		{
 			// If the state matched none of the cases, the inner page is null and every forwarded
 			// call throws.
-			currentDictionaryContent.Dissmis ();
+			currentDictionaryContent.Dismiss ();
 		}
 
 		public override void Present()

@@ -73,7 +73,7 @@ namespace Dictionary.Android
 		public void PresentContent(ContentBase contentBase)
 		{
 			if (CurrentContent != null) {
-				CurrentContent.Dissmis ();
+				CurrentContent.Dismiss ();
 			}
 
 			// Remove current controller from navigation stack (back action without saved state)
