@@ -133,7 +133,7 @@ namespace Dictionary.Android
 
 				// Add new content view 
 				if (contentBase.Content != null) {
-					contentBase.Content.SetBackgroundResource (2130837521);
+					contentBase.Content.SetBackgroundResource (Resource.Drawable.ContentContainerBackgroundDrawable);
 					ContentViewContainer.AddView (contentBase.Content);
 					contentBase.Resume ();
 					contentBase.Content.LayoutParameters = new FrameLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
@@ -148,7 +148,7 @@ namespace Dictionary.Android
 			if (oldContent != null) {
 				oldContent.StartAnimation (alphaAnim);
 			} else if (contentBase.Content != null) {
-				contentBase.Content.SetBackgroundResource (2130837521);
+				contentBase.Content.SetBackgroundResource (Resource.Drawable.ContentContainerBackgroundDrawable);
 				ContentViewContainer.AddView (contentBase.Content);
 				contentBase.Resume ();
 				contentBase.Content.LayoutParameters = new FrameLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
