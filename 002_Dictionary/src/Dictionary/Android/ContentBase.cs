@@ -128,7 +128,7 @@ namespace Dictionary.Android
 		protected void SetTabBarButtonSelected(int tag)
 		{
 			tabBarButtons.ForEach (i => i.Enabled = true);
-			tabBarButtons.Find (i => (int)((Button)i).Tag == tag).Enabled = false;
+			tabBarButtons.Find (i => (int)i.Tag == tag).Enabled = false;
 		}
 
 		protected virtual void TabBarButtonClicked(int tag)

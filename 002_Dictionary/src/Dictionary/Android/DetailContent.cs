@@ -17,7 +17,7 @@ namespace Dictionary.Android
 		SearchResultListAdapter relatedAdapter;
 		LinearLayout containerLayout;
 		DictionaryInfo dictionaryInfo;
-		ListView rlv;
+		ListView relatedList;
 		System.Collections.Generic.List<Dictionary.Core.TermTranslation> result;
 		TextView text;
 		bool relatedActive;
@@ -51,7 +51,7 @@ namespace Dictionary.Android
 
 			relatedActive = false;
 
-			var lv = new ListView (container.Context) { 
+			var translationList = new ListView (container.Context) { 
 				LayoutParameters = new LinearLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent),
 				CacheColorHint = global::Android.Graphics.Color.Transparent,
 				OverscrollFooter = null,
@@ -60,9 +60,9 @@ namespace Dictionary.Android
 				Divider = new global::Android.Graphics.Drawables.ColorDrawable(global::Android.Graphics.Color.Transparent),
 				DividerHeight = 10
 			};
-			lv.SetSelector (global::Android.Resource.Color.Transparent);
+			translationList.SetSelector (global::Android.Resource.Color.Transparent);
 
-			containerLayout.AddView (lv);
+			containerLayout.AddView (translationList);
 		}
 
 		/// <summary>
@@ -83,7 +83,7 @@ namespace Dictionary.Android
 				DrawNoAlternatives ();
 			} else if (result != null && result.Count > 0) {
 				containerLayout.RemoveAllViews ();
-				containerLayout.AddView (rlv);
+				containerLayout.AddView (relatedList);
 			} else {
 				DrawLoadingUI ();
 
@@ -115,7 +115,7 @@ namespace Dictionary.Android
 
 		private void DrawAlternatives ()
 		{
-			rlv = new ListView (container.Context) { 
+			relatedList = new ListView (container.Context) { 
 				LayoutParameters = new LinearLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent),
 				CacheColorHint = global::Android.Graphics.Color.Transparent,
 				OverscrollFooter = null,
@@ -124,17 +124,17 @@ namespace Dictionary.Android
 				Divider = new global::Android.Graphics.Drawables.ColorDrawable(global::Android.Graphics.Color.Transparent),
 				DividerHeight = 10
 			};
-			rlv.SetSelector (global::Android.Resource.Color.Transparent);
+			relatedList.SetSelector (global::Android.Resource.Color.Transparent);
 			result.ForEach(i => {
 				relatedAdapter.Add(i);
 			});
 			// Each related term opens its own detail page, stacked on this one since CanGoBack is
 			// true.
-			rlv.ItemClick += (object s, AdapterView.ItemClickEventArgs a) => {
+			relatedList.ItemClick += (object s, AdapterView.ItemClickEventArgs a) => {
 				new DetailContent(container, relatedAdapter.GetItem(a.Position), dictionaryDatabase, dictionaryInfo).Present();
 			};
 			containerLayout.RemoveAllViews ();
-			containerLayout.AddView (rlv);
+			containerLayout.AddView (relatedList);
 		}
 
 		void DrawNoAlternatives ()
@@ -165,12 +165,12 @@ namespace Dictionary.Android
 
 		void CreateFooter()
 		{		
-			var tabbarControll = new LinearLayout (container.Context) { 
+			var tabBar = new LinearLayout (container.Context) { 
 				Orientation = Orientation.Horizontal,
 				LayoutParameters = new LinearLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent),
 			};
-			tabbarControll.SetGravity (GravityFlags.Center);
-			Footer = tabbarControll;
+			tabBar.SetGravity (GravityFlags.Center);
+			Footer = tabBar;
 
 			// Tab icons are indented by one eighth of the screen width, e.g. 135 pixels on a
 			// 1080-pixel screen.
@@ -179,11 +179,11 @@ namespace Dictionary.Android
 			// Tags 0 and 1 are the tab ids that TabBarButtonClicked switches on.
 			var detailButton = CreateTabBarButton ((container.Context.Resources.GetText (Resource.String.WordAndExample)), 0, Resource.Drawable.detailBtn, leftSpace);
 
-			tabbarControll.AddView (detailButton);
+			tabBar.AddView (detailButton);
 
 			var relatedButton = CreateTabBarButton ((container.Context.Resources.GetText (Resource.String.Related)), 1, Resource.Drawable.relatedBtn, leftSpace);
 
-			tabbarControll.AddView (relatedButton);
+			tabBar.AddView (relatedButton);
 
 			SetTabBarButtonSelected (0);
 		}

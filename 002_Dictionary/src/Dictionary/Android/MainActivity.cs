@@ -70,8 +70,8 @@ namespace Dictionary.Android
 			DisplayMetrics metrics = new DisplayMetrics ();
 			this.WindowManager.DefaultDisplay.GetMetrics (metrics);
 
-			float wtmp =(metrics.WidthPixels / metrics.Density);
-			if (wtmp >= 600){
+			float widthDp =(metrics.WidthPixels / metrics.Density);
+			if (widthDp >= 600){
 				RequestedOrientation = ScreenOrientation.User;
 			} else {
 				RequestedOrientation = ScreenOrientation.Portrait;

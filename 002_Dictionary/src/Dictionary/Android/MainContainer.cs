@@ -104,12 +104,12 @@ namespace Dictionary.Android
 					HeaderViewContainer.AddView (contentBase.Header);
 					contentBase.Header.LayoutParameters = new FrameLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
-					TranslateAnimation posAnimFromRight = new TranslateAnimation(0f, 
+					TranslateAnimation posAnimFromTop = new TranslateAnimation(0f, 
                                                                                 0f, 
                                                                                 -(HeaderViewContainer.Parent.Parent as View).Height,
                                                                                 0f);
-					posAnimFromRight.Duration = animLength;
-					(HeaderViewContainer.Parent.Parent as View).StartAnimation (posAnimFromRight);
+					posAnimFromTop.Duration = animLength;
+					(HeaderViewContainer.Parent.Parent as View).StartAnimation (posAnimFromTop);
 				}
 			};
 			(HeaderViewContainer.Parent.Parent as View).StartAnimation (posAnimToBack);
@@ -137,10 +137,9 @@ namespace Dictionary.Android
 					ContentViewContainer.AddView (contentBase.Content);
 					contentBase.Resume ();
 					contentBase.Content.LayoutParameters = new FrameLayout.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
-					View viewTorun = contentBase.Content;
 
 					// Slide in new content when it can go back, fade it in otherwise
-					viewTorun.StartAnimation(contentBase.CanGoBack ? new TranslateAnimation(oldContent.Width, 0, 0, 0) { Duration = animLength} : new AlphaAnimation(0f, 1f) { Duration = animLength});
+					contentBase.Content.StartAnimation(contentBase.CanGoBack ? new TranslateAnimation(oldContent.Width, 0, 0, 0) { Duration = animLength} : new AlphaAnimation(0f, 1f) { Duration = animLength});
 				}
 			};
 			// On the first page there is nothing to fade, so the new content is added at once
