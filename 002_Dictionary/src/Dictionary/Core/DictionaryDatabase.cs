@@ -57,8 +57,8 @@ namespace Dictionary.Core
 		/// Builds the exclusive upper bound for a prefix range by bumping the last character, e.g.
 		/// "dog" gives "doh"; throws on an empty keyword.
 		/// </summary>
-		static string GetKeywordIndent(string keyword){
-			var origin = string.Copy (keyword).ToCharArray ();
+		static string GetKeywordUpperBound(string keyword){
+			var origin = keyword.ToCharArray ();
 			origin [origin.Length - 1] = (char)(keyword [keyword.Length - 1] + 1);
 			return new string (origin);
 		}
@@ -67,15 +67,15 @@ namespace Dictionary.Core
 		/// Native searches Term2 and Opposite searches Term1; NormTerm &gt;= keyword and &lt; the
 		/// bumped keyword matches every term that starts with keyword, using the NormTerm index.
 		/// </summary>
-		public static List<TermBase> QueryValuations(SQLiteConnection db, string keyword, TranslationDirectionEnum direction, int count){
+		public static List<TermBase> QueryTerms(SQLiteConnection db, string keyword, TranslationDirectionEnum direction, int count){
 			switch (direction) {
 			case TranslationDirectionEnum.Native:
 				var q1 = string.Format ("select * from Term2 where NormTerm >= ? AND NormTerm < ? LIMIT {0}", count);
-				var n1 = db.Query<Term2> (q1, keyword, GetKeywordIndent (keyword));
+				var n1 = db.Query<Term2> (q1, keyword, GetKeywordUpperBound (keyword));
 				return n1.ToList<TermBase>();
 			case TranslationDirectionEnum.Opposite:
 				var q2 = string.Format ("select * from Term1 where NormTerm >= ? AND NormTerm < ? LIMIT {0}", count);
-				var n2 = db.Query<Term1> (q2, keyword, GetKeywordIndent (keyword));
+				var n2 = db.Query<Term1> (q2, keyword, GetKeywordUpperBound (keyword));
 				return n2.ToList<TermBase>();
 			default:
 				return new List<TermBase> ();
@@ -115,15 +115,15 @@ namespace Dictionary.Core
 					}));
 				}
 			} else {
-				// Checked before the range query because GetKeywordIndent cannot handle an empty
+				// Checked before the range query because GetKeywordUpperBound cannot handle an empty
 				// string.
 				if (string.IsNullOrEmpty (keyword)) {
 					return result;
 				}
 				// Lower-cased to match NormTerm, which is stored lower-case by
 				// BuildRemoveDiacriticsQuery.
-				var valuations = QueryValuations(Connection, keyword.ToLower(), direction, count);
-				valuations.Take (count).ToList ().ForEach (st => {
+				var sourceTerms = QueryTerms(Connection, keyword.ToLower(), direction, count);
+				sourceTerms.Take (count).ToList ().ForEach (st => {
 					result.Add(TranslateTerm(st, direction, cancelDelegate));
 				});
 				// Terms with no usable translation, including ones cut short by cancellation, are
@@ -176,10 +176,10 @@ namespace Dictionary.Core
 			worker.DoWork += (sender, args) => {
 				// Runs on a worker thread with its own connection instead of sharing this
 				// instance's Connection.
-				var dd = new DictionaryDatabase(DictionaryManager.Instance.Dictionaries.Find(i=>i.Id==termTranslation.DictionaryId));
-				dd.OpenDatabase();
-				args.Result = dd.LoadAlternatives(termTranslation);
-				dd.CloseDatabase();
+				var database = new DictionaryDatabase(DictionaryManager.Instance.Dictionaries.Find(i=>i.Id==termTranslation.DictionaryId));
+				database.OpenDatabase();
+				args.Result = database.LoadAlternatives(termTranslation);
+				database.CloseDatabase();
 			};
 			worker.RunWorkerCompleted += completed;
 			worker.RunWorkerAsync();
@@ -229,13 +229,13 @@ namespace Dictionary.Core
 		/// gathered so far.
 		/// </summary>
 		TermTranslation TranslateTerm(TermBase sourceTerm, TranslationDirectionEnum direction, EventHandler<CancelEventArgs> cancelDelegate){
-			var tt = new TermTranslation ();
-			tt.DictionaryId = dictionaryInfo.Id;
-			tt.SourceTerm = sourceTerm;
-			tt.Direction = direction;
+			var termTranslation = new TermTranslation ();
+			termTranslation.DictionaryId = dictionaryInfo.Id;
+			termTranslation.SourceTerm = sourceTerm;
+			termTranslation.Direction = direction;
 
 			if(IsCancelled(cancelDelegate)){
-				return tt;
+				return termTranslation;
 			}
 
 			var translations = LoadTranslations (sourceTerm, direction);
@@ -255,19 +255,19 @@ namespace Dictionary.Core
 					var grammars = LoadGrammar (term.Term, direction);
 
 					// create translation info
-					var ti = dictionaryInfo.CreateTranslationInfo();
-					ti.Translation = t;
-					ti.Term = term;
-					ti.Comment = t.Comment;
-					ti.Grammar = grammars.Count > 0 ? grammars [0] : null;
+					var translationInfo = dictionaryInfo.CreateTranslationInfo();
+					translationInfo.Translation = t;
+					translationInfo.Term = term;
+					translationInfo.Comment = t.Comment;
+					translationInfo.Grammar = grammars.Count > 0 ? grammars [0] : null;
 					// Keeps one entry per target term text, so duplicates from several translation
 					// rows are not listed twice.
-					if(!tt.TranslationInfos.Exists(i=>i.Term.Term == ti.Term.Term)){
-						tt.TranslationInfos.Add (ti);
+					if(!termTranslation.TranslationInfos.Exists(i=>i.Term.Term == translationInfo.Term.Term)){
+						termTranslation.TranslationInfos.Add (translationInfo);
 					}
 				}
 			});
-			return tt;
+			return termTranslation;
 		}
 
 		public Properities GetProperities(){

@@ -26,7 +26,7 @@ namespace Dictionary.Core
 			PendingDownloads.Add(item);
 			// Download returns once the fetch is queued, and the item is already in
 			// PendingDownloads before fetching starts.
-			ThreadPool.QueueUserWorkItem(async sender => {
+			ThreadPool.QueueUserWorkItem(async state => {
 				try {
 					WebRequest request = WebRequest.Create(item.Url);
 					using (WebResponse response = await request.GetResponseAsync())

@@ -40,13 +40,13 @@ namespace Dictionary.Core
             LoadAssemblyLocalization(assembly, twoLetterISOLanguageName);
         }
 
-        private void LoadAssemblyLocalization(Assembly a, string twoLetterISOLanguageName)
+        private void LoadAssemblyLocalization(Assembly assembly, string twoLetterISOLanguageName)
         {
             string languageSuffix = string.Format("localization_{0}.csv", twoLetterISOLanguageName.ToLower());
             // Defaults must load before the language file, because later entries replace earlier
             // ones with the same key.
-            LoadLanguageStreams(FindResourceStreams(a, defaultLanguageFileSuffix));
-            LoadLanguageStreams(FindResourceStreams(a, languageSuffix));
+            LoadLanguageStreams(FindResourceStreams(assembly, defaultLanguageFileSuffix));
+            LoadLanguageStreams(FindResourceStreams(assembly, languageSuffix));
         }
 
         private void LoadLanguageStreams(List<Stream> list)
@@ -73,16 +73,16 @@ namespace Dictionary.Core
 
         private List<Stream> FindResourceStreams(Assembly assembly, string dataResourceName)
         {
-            List<Stream> l = new List<Stream>();
+            List<Stream> streams = new List<Stream>();
             foreach (string resource in assembly.GetManifestResourceNames())
             {
                 // This is a suffix match, so any resource name ending in the given file name is
                 // loaded, in the order the assembly lists them.
                 if (resource.EndsWith(dataResourceName))
-                    l.Add(assembly.GetManifestResourceStream(resource));
+                    streams.Add(assembly.GetManifestResourceStream(resource));
             }
 
-            return l;
+            return streams;
         }
         public string GetText(string key)
         {

@@ -120,14 +120,14 @@ namespace Dictionary.Core
             {
                 // Each part goes on its own line and each '|' becomes a bullet. For example, "a|b;c"
                 // gives "\na•b\nc".
-                var d = Grammar.Description.Split(';');
+                var parts = Grammar.Description.Split(';');
                 var sb2 = new StringBuilder();
                 sb2.Append("\n");
-                for (int i = 0; i < d.Length; i++)
+                for (int i = 0; i < parts.Length; i++)
                 {
                     if (i > 0)
                         sb2.Append("\n");
-                    sb2.Append(d[i].Replace('|', '•'));
+                    sb2.Append(parts[i].Replace('|', '•'));
                 }
 
                 sb.Append(sb2.ToString());
