@@ -24,7 +24,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
             FontSize = Environment.Current.ApplicationSettings.FontSize;
             CloseCallback = closeCallback;
             TestCallback = testCallback;
-			var layoutInflater = ((Activity)MainActivity.Current).LayoutInflater;
+			var layoutInflater = MainActivity.Current.LayoutInflater;
 
 			var builder = new AlertDialog.Builder(MainActivity.Current);
 

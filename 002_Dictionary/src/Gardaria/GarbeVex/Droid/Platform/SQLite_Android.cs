@@ -65,7 +65,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
                     global::Android.OS.Process.KillProcess(global::Android.OS.Process.MyPid());
                 });
                 builder.SetCancelable(false);
-                ((Activity)MainActivity.Current).RunOnUiThread(() => builder.Create().Show());
+                MainActivity.Current.RunOnUiThread(() => builder.Create().Show());
                 return;
             }
             // Recorded only after a full copy, so a partial copy is never taken as current.
