@@ -40,9 +40,9 @@ namespace Gardaria.GarbeVex.Controls
     public partial class HybridWebViewRenderer : ViewRenderer<HybridWebView, HybridWebViewRenderer.NativeWebView>, ActionMode.ICallback
     {
         private string _initialUA;
-        private const string Format = @"^(file|http|https)://(local|LOCAL)/Action(=|%3D)(?<Action>[\w]+)/";
+        private const string ActionFormat = @"^(file|http|https)://(local|LOCAL)/Action(=|%3D)(?<Action>[\w]+)/";
         private const string FuncFormat = @"^(file|http|https)://(local|LOCAL)/Func(=|%3D)(?<CallbackIdx>[\d]+)(&|%26)(?<FuncName>[\w]+)/";
-        private static readonly Regex Expression = new Regex(Format);
+        private static readonly Regex ActionExpression = new Regex(ActionFormat);
         private static readonly Regex FuncExpression = new Regex(FuncFormat);
         private Action<string> _getHtmlTextCallback;
         private EventHandler _appStarted, _appStopped, _adStateUpdated;
@@ -347,7 +347,7 @@ namespace Gardaria.GarbeVex.Controls
 
         private bool CheckRequest(string request)
         {
-            Match match = Expression.Match(request);
+            Match match = ActionExpression.Match(request);
             if (match.Success)
             {
                 Action<string> action;
@@ -463,12 +463,12 @@ namespace Gardaria.GarbeVex.Controls
 
             public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
             {
-                string request1 = request.Url.ToString();
+                string url = request.Url.ToString();
                 if (webHybrid == null)
                     return base.ShouldOverrideUrlLoading(view, request);
-                if (!webHybrid.CheckRequest(request1))
+                if (!webHybrid.CheckRequest(url))
                 {
-                    WebNavigatingEventArgs e = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, webHybrid.Element.Source, request1);
+                    WebNavigatingEventArgs e = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, webHybrid.Element.Source, url);
                     webHybrid.Element.OnNavigating(e);
                     if (e.Cancel) return true;
                     return base.ShouldOverrideUrlLoading(view, request);
@@ -651,7 +651,7 @@ namespace Gardaria.GarbeVex.Controls
 
             public override ActionMode StartActionMode(ActionMode.ICallback callback)
             {
-                if ((int) Build.VERSION.SdkInt < 19)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Kitkat)
                 {
                     return base.StartActionMode(callback);
                 }

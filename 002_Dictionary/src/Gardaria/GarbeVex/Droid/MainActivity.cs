@@ -41,7 +41,7 @@ namespace Gardaria.GarbeVex.Droid
 		/// Reference point for LogTime, so each logged stage shows time elapsed since this activity
 		/// object was built.
 		/// </summary>
-		private readonly DateTime tm = DateTime.Now;
+		private readonly DateTime _startTime = DateTime.Now;
 		private App _applicationInstance;
 		private SQLite_Android _provider;
 
@@ -73,7 +73,7 @@ namespace Gardaria.GarbeVex.Droid
 
 	    private void LogTime(string stage)
 		{
-			SimpleLog.Message("TFD-time: " + stage + "  " + (DateTime.Now - tm));
+			SimpleLog.Message("TFD-time: " + stage + "  " + (DateTime.Now - _startTime));
 		}
 
 	    protected override void OnCreate(Android.OS.Bundle bundle)

@@ -33,9 +33,9 @@ namespace Gardaria.GarbeVex.Droid.Ads
         {
             if (_needRequestNewAd)
             {
-                var adRequestor = new AdRequest.Builder();
+                var adRequestBuilder = new AdRequest.Builder();
 
-                _interstitialAd.LoadAd(adRequestor.Build());
+                _interstitialAd.LoadAd(adRequestBuilder.Build());
                 _needRequestNewAd = false;
             }
         }

@@ -95,11 +95,11 @@ namespace Gardaria.GarbeVex.Droid.Controls
 
             _adView.AdUnitId = AutoBuild.AndroidAppConfig.AndroidBottomAdUnitId;
 
-            var listAdBuilder = new AdRequest.Builder();
+            var adRequestBuilder = new AdRequest.Builder();
             // Reserves the banner's full height before the ad arrives.
             int heightPixels = _adView.AdSize.GetHeightInPixels(Context);
             _adView.SetMinimumHeight(heightPixels);
-            _adView.LoadAd(listAdBuilder.Build());
+            _adView.LoadAd(adRequestBuilder.Build());
 
             SetNativeControl(_adView);
 
