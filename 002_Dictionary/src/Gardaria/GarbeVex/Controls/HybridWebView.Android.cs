@@ -394,7 +394,7 @@ namespace Gardaria.GarbeVex.Controls
                 _isInternalError = false;
             }
 
-            public Client(IntPtr a, JniHandleOwnership b) : base(a, b)
+            public Client(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
 
@@ -488,7 +488,7 @@ namespace Gardaria.GarbeVex.Controls
                 this.webHybrid = webHybrid;
             }
 
-            public Xamarin(IntPtr a, JniHandleOwnership b) : base(a, b)
+            public Xamarin(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
 
@@ -597,7 +597,7 @@ namespace Gardaria.GarbeVex.Controls
                 this.webHybrid = webHybrid;
             }
 
-            public Tfd(IntPtr a, JniHandleOwnership b) : base(a, b)
+            public Tfd(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
 
@@ -618,7 +618,7 @@ namespace Gardaria.GarbeVex.Controls
             {
             }
 
-            public ChromeClient(IntPtr a, JniHandleOwnership b) : base(a, b)
+            public ChromeClient(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
 
@@ -645,7 +645,7 @@ namespace Gardaria.GarbeVex.Controls
                 _detector = new GestureDetector(Context, _listener);
             }
 
-            public NativeWebView(IntPtr a, JniHandleOwnership b) : base(a, b)
+            public NativeWebView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
 

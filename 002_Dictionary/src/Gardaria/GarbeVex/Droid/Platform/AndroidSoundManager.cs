@@ -66,7 +66,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
             public MediaPlayerListener() {
             }
 
-            public MediaPlayerListener(IntPtr a, JniHandleOwnership b) : base(a, b) {
+            public MediaPlayerListener(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) {
             }
 
             public bool OnError(MediaPlayer mp, [GeneratedEnum] MediaError what, int extra) {

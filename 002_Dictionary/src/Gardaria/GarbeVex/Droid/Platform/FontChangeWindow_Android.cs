@@ -67,7 +67,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
         public class DialogListener : Java.Lang.Object, IDialogInterfaceOnCancelListener, IDialogInterfaceOnShowListener {
             private FontChangeWindow_Android _window;
 
-            public DialogListener(IntPtr a, global::Android.Runtime.JniHandleOwnership b) : base(a, b) {
+            public DialogListener(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) {
             }
 
             public DialogListener(FontChangeWindow_Android window) {
@@ -98,7 +98,7 @@ namespace Gardaria.GarbeVex.Droid.Platform {
         public class SeekBarListener : Java.Lang.Object, SeekBar.IOnSeekBarChangeListener {
             private FontChangeWindow_Android _window;
 
-            public SeekBarListener(IntPtr a, global::Android.Runtime.JniHandleOwnership b) : base(a, b) {
+            public SeekBarListener(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) {
             }
 
             public SeekBarListener(FontChangeWindow_Android window) {
