@@ -95,7 +95,7 @@ namespace Dictionary.Android
 		/// </summary>
 		protected Button CreateTabBarButton(string title, int tag, int imageId, int leftPadding)
 		{
-			var detailButton = new Button (Footer.Context){ 
+			var tabButton = new Button (Footer.Context){ 
 				LayoutParameters = new LinearLayout.LayoutParams (ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.MatchParent) {
 					TopMargin = 0,
 					BottomMargin = 0,
@@ -107,18 +107,18 @@ namespace Dictionary.Android
 				TextSize =12,
 				Tag = tag,
 			};
-			detailButton.SetBackgroundResource (Resource.Drawable.taborange);
-			detailButton.SetTextColor (container.Context.Resources.GetColor(Resource.Color.footerTextColor));
-			detailButton.SetCompoundDrawablesWithIntrinsicBounds (Footer.Context.Resources.GetDrawable (imageId), null, null, null);
-			detailButton.SetIncludeFontPadding(false);
-			detailButton.SetPadding (leftPadding, 0, 0, 0);
-			detailButton.Gravity = GravityFlags.Left | GravityFlags.CenterVertical;
-			tabBarButtons.Add (detailButton);
-			detailButton.Click += (object sender, EventArgs e) => {
+			tabButton.SetBackgroundResource (Resource.Drawable.taborange);
+			tabButton.SetTextColor (container.Context.Resources.GetColor(Resource.Color.footerTextColor));
+			tabButton.SetCompoundDrawablesWithIntrinsicBounds (Footer.Context.Resources.GetDrawable (imageId), null, null, null);
+			tabButton.SetIncludeFontPadding(false);
+			tabButton.SetPadding (leftPadding, 0, 0, 0);
+			tabButton.Gravity = GravityFlags.Left | GravityFlags.CenterVertical;
+			tabBarButtons.Add (tabButton);
+			tabButton.Click += (object sender, EventArgs e) => {
 				SetTabBarButtonSelected((int)((Button)sender).Tag);
 				TabBarButtonClicked ((int)((Button)sender).Tag);
 			};
-			return detailButton;
+			return tabButton;
 		}
 
 		/// <summary>
