@@ -846,9 +846,8 @@ class Program
             // Collects every dictionary key that occurs inside the word as a candidate root. For
             // verbs and adjectives the final vowel is removed so that the key matches the stem.
             // Emotion keys also contribute any degree variant that contains the word.
-            foreach (var Key in dictionary.Keys)
+            foreach (var rootKey in dictionary.Keys)
             {
-                string rootKey = Key;
                 string lowerRootKey = rootKey.ToLower();
                 if (word.Contains(lowerRootKey))
                 {
@@ -880,10 +879,9 @@ class Program
             rootsList = rootsList.OrderByDescending(r => r.Length).ToList();
 
             // Проверяем каждый подходящий корень на возможный перевод
-            foreach (var rootKey in rootsList)
+            foreach (var lowerRootKey in rootsList)
             {
                 // Вычитаем корень из слова
-                string lowerRootKey = rootKey;
                 string tempWord = word;
                 int index = tempWord.IndexOf(lowerRootKey);
                 if (index != -1)
@@ -901,9 +899,8 @@ class Program
                     string tempWordRootStart = tempWord.Substring(0, index);
                     // Prefixes are matched in dictionary order, and each one is removed at most
                     // once from the front.
-                    foreach (var prefix in prefixesList)
+                    foreach (var prefixKey in prefixesList)
                     {
-                        string prefixKey = prefix;
                         if (tempWordRootStart.StartsWith(prefixKey))
                         {
                             prefixesRoot.Add(prefixKey);
@@ -917,9 +914,8 @@ class Program
                     // stack and are stripped from the end.
                     if (isEmotion)
                     {
-                        foreach (var causal in causalList)
+                        foreach (var causalKey in causalList)
                         {
-                            string causalKey = causal;
                             if (tempWordRootEnd.EndsWith(causalKey))
                             {
                                 causalSuffixRoot = causalKey;
@@ -930,9 +926,8 @@ class Program
                     }
                     else
                     {
-                        foreach (var suffix in caseList)
+                        foreach (var suffixKey in caseList)
                         {
-                            string suffixKey = suffix;
                             if (tempWordRootEnd.EndsWith(suffixKey))
                             {
                                 suffixesRoot.Add(suffixKey);
@@ -968,9 +963,8 @@ class Program
             }
 
             // Вычитаем все префиксы
-            foreach (var prefix in prefixesList)
+            foreach (var prefixKey in prefixesList)
             {
-                string prefixKey = prefix;
                 if (word.StartsWith(prefixKey))
                 {
                     prefixes.Add(prefixKey);
@@ -987,9 +981,8 @@ class Program
             // Вычитаем все падежные суффиксы
             if (isEmotion)
             {
-                foreach (var causal in causalList)
+                foreach (var causalKey in causalList)
                 {
-                    string causalKey = causal;
                     if (word.EndsWith(causalKey))
                     {
                         causalSuffix = causalKey;
@@ -1000,9 +993,8 @@ class Program
             }
             else
             {
-                foreach (var suffix in caseList)
+                foreach (var suffixKey in caseList)
                 {
-                    string suffixKey = suffix;
                     if (word.EndsWith(suffixKey))
                     {
                         word = word.Substring(0, word.Length - suffixKey.Length);
@@ -1045,9 +1037,8 @@ class Program
                 }
 
                 string wordTemp = prefix + word;
-                foreach (var Key in dictionary.Keys)
+                foreach (var rootKey in dictionary.Keys)
                 {
-                    string rootKey = Key;
                     if (rootKey.Contains("c"))
                     {
                         var emotions = GenerateEmotionVariants(rootKey);

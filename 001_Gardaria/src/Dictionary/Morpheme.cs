@@ -26,12 +26,12 @@ namespace dictionary
                 bool isVerb = false;
 
                 // Изъятие окончаний взаимодействия
-                foreach (string str in relationSuffixes)
+                foreach (string relationSuffix in relationSuffixes)
                 {
-                    if (word.EndsWith(str))
+                    if (word.EndsWith(relationSuffix))
                     {
-                        extractedRelationSuffix = str;
-                        word = word.Substring(0, word.Length - str.Length);
+                        extractedRelationSuffix = relationSuffix;
+                        word = word.Substring(0, word.Length - relationSuffix.Length);
                         break;
                     }
                 }
@@ -64,10 +64,9 @@ namespace dictionary
                 //Поиск и изъятие корня из слова
                 List<string> roots = new List<string>();
 
-                foreach (string str in dictionary.Keys)
+                foreach (string key in dictionary.Keys)
                 {
-                    string s = str;
-                    string zRoot = s;
+                    string zRoot = key;
                     if (word.Contains(zRoot))
                     {
                         string part;
@@ -99,9 +98,8 @@ namespace dictionary
                 // both sides is returned.
                 string interimWord = "";
 
-                foreach (string str in roots)
+                foreach (string zekerisRoot in roots)
                 {
-                    var zekerisRoot = str;
                     string inputWord = word;
                     int p = inputWord.IndexOf(zekerisRoot);
                     if (p != -1)
@@ -117,9 +115,8 @@ namespace dictionary
                         string prefix = inputWord.Substring(0, p);
                         // Prefixes are matched in table order and each is stripped at most once. A
                         // prefix that appears only after a later one in the text is not seen.
-                        foreach (string str2 in prefixes)
+                        foreach (string zekerisPrefix in prefixes)
                         {
-                            string zekerisPrefix = str2;
                             if (prefix.StartsWith(zekerisPrefix))
                             {
                                 extractedPrefixesF.Add(zekerisPrefix);
@@ -131,9 +128,8 @@ namespace dictionary
 
                         if (isVerb)
                         {
-                            foreach (string str3 in causalSuffixes)
+                            foreach (string zekerisSuffix in causalSuffixes)
                             {
-                                string zekerisSuffix = str3;
                                 if (suffix.EndsWith(zekerisSuffix))
                                 {
                                     extractedCausalSuffixF = zekerisSuffix;
@@ -144,9 +140,8 @@ namespace dictionary
                         }
                         else
                         {
-                            foreach (string str3 in caseSuffixes)
+                            foreach (string zekerisSuffix in caseSuffixes)
                             {
-                                string zekerisSuffix = str3;
                                 if (suffix.EndsWith(zekerisSuffix))
                                 {
                                     extractedCaseSuffixesF.Add(zekerisSuffix);
@@ -193,13 +188,12 @@ namespace dictionary
                 // This fallback runs only when no root candidate matched. Prefixes are stripped
                 // from the front, and after each one the remaining word plus endings is checked
                 // against the dictionary.
-                foreach (string str in prefixes)
+                foreach (string prefix in prefixes)
                 {
-                    var item = str;
-                    if (word.StartsWith(item))
+                    if (word.StartsWith(prefix))
                     {
-                        extractedPrefixes.Add(item);
-                        word = word.Substring(item.Length);
+                        extractedPrefixes.Add(prefix);
+                        word = word.Substring(prefix.Length);
                     }
 
                     interimWord = word + extractedSpeachEnd + extractedRelationSuffix;
@@ -213,46 +207,42 @@ namespace dictionary
 
                 if (isVerb)
                 {
-                    foreach (string str in causalSuffixes)
+                    foreach (string causalSuffix in causalSuffixes)
                     {
-                        var item = str;
-                        if (word.EndsWith(item))
+                        if (word.EndsWith(causalSuffix))
                         {
-                            extractedCausalSuffix = item;
-                            word = word.Substring(0, word.Length - item.Length);
+                            extractedCausalSuffix = causalSuffix;
+                            word = word.Substring(0, word.Length - causalSuffix.Length);
                             break;
                         }
                     }
                 }
                 else
                 {
-                    foreach (string s in caseSuffixes)
+                    foreach (string caseSuffix in caseSuffixes)
                     {
-                        string item = s;
-                        if (word.EndsWith(item))
+                        if (word.EndsWith(caseSuffix))
                         {
-                            word = word.Substring(0, word.Length - item.Length);
+                            word = word.Substring(0, word.Length - caseSuffix.Length);
                             // A case suffix is put back when removing it leaves a verb, an
                             // adjective or an auxiliary word, so that such stems are not taken for
                             // nouns with case endings.
                             string myPos = toolbox.DeterminePartOfSpeech(word, dictionary);
                             if (myPos == "глагол" || myPos == "прилагательное" || myPos == "вспомогательная часть речи")
                             {
-                                word = word + item;
+                                word = word + caseSuffix;
                             }
                             else
-                                extractedCaseSuffixes.Add(item);
+                                extractedCaseSuffixes.Add(caseSuffix);
                         }
                     }
                 }
 
                 // Финальное извлечение приставок и суффиксов
-                foreach (string str in prefixes)
+                foreach (string currentPrefix in prefixes)
                 {
-                    string currentPrefix = str;
-                    foreach (string str2 in caseSuffixes)
+                    foreach (string currentSuffix in caseSuffixes)
                     {
-                        string currentSuffix = str2;
 
                         // A prefix/suffix pair is re-attached when prefix + word + suffix + "a" is
                         // an adjective key. Otherwise the suffix alone is re-attached when word +
@@ -286,12 +276,11 @@ namespace dictionary
 
                     // Проверка, совпадает ли итоговое слово со словом из словаря эмоций
                     string interim = currentPrefix + word;
-                    foreach (string k in dictionary.Keys)
+                    foreach (string key in dictionary.Keys)
                     {
-                        string c = k;
-                        if (c.Contains("c"))
+                        if (key.Contains("c"))
                         {
-                            List<Tuple<string, string>> emotionVariants = toolbox.GenerateEmotionVariants(c);
+                            List<Tuple<string, string>> emotionVariants = toolbox.GenerateEmotionVariants(key);
 
                             foreach (var variant in emotionVariants)
                             {
@@ -343,9 +332,9 @@ namespace dictionary
                 List<string> translatedPrefixes = new List<string>();
                 string value;
 
-                foreach (string str in prefixes)
+                foreach (string prefix in prefixes)
                 {
-                    if (storage.prefixesDictionary.TryGetValue(str, out value))
+                    if (storage.prefixesDictionary.TryGetValue(prefix, out value))
                     {
                         translatedPrefixes.Add(value);
                     }
@@ -445,9 +434,9 @@ namespace dictionary
                 List<string> preposition = new List<string>();
                 Tuple<string, string> result = new Tuple<string, string>("", "");
 
-                foreach (string str in caseSuffixes)
+                foreach (string caseSuffix in caseSuffixes)
                 {
-                    if (storage.caseDictionary.TryGetValue(str, out result))
+                    if (storage.caseDictionary.TryGetValue(caseSuffix, out result))
                     {
                         suffixes.Add(result.Item1);
                         preposition.Add(result.Item2);
