@@ -768,7 +768,7 @@ class Program
     /// Removes and returns the first listed ending that the string ends with, or returns an empty
     /// string. The two-letter imperative endings come first in the list.
     /// </summary>
-    static string ExtractTypicalEnding(ref string str)
+    static string ExtractTypicalEnding(ref string word)
     {
         List<string> TypicalEnds = new List<string> 
         {
@@ -777,9 +777,9 @@ class Program
 
         foreach (var typicalEnd in TypicalEnds)
         {
-            if (str.EndsWith(typicalEnd))
+            if (word.EndsWith(typicalEnd))
             {
-                str = str.Substring(0, str.Length - typicalEnd.Length);
+                word = word.Substring(0, word.Length - typicalEnd.Length);
                 return typicalEnd;
             }
         }
@@ -1388,10 +1388,10 @@ class Program
         }
         else if (root1 == root2) { return false; }
 
-        string rootVowel1 = root1.Remove(vowelP1, 1);
-        string rootVowel2 = root2.Remove(vowelP2, 1);
+        string strippedRoot1 = root1.Remove(vowelP1, 1);
+        string strippedRoot2 = root2.Remove(vowelP2, 1);
 
-        return rootVowel1 == rootVowel2;
+        return strippedRoot1 == strippedRoot2;
     }
 
     /// <summary>
@@ -1539,7 +1539,7 @@ class Program
     static Tuple<List<string>, List<string>> FindTranslations(string word, Dictionary<string, string> dictionary)
     {
         var translations = new List<string>();
-        var count = new List<string>();
+        var words = new List<string>();
 
         string NonModWord = word.ToLower();
 
@@ -1554,25 +1554,25 @@ class Program
         int i = 1;
         foreach (var kvp in dictionary)
         {
-            string translation = kvp.Key.ToLower();
-            string count1 = kvp.Value.ToLower();
+            string key = kvp.Key.ToLower();
+            string value = kvp.Value.ToLower();
 
             List<Tuple<string, string>> foundEmotions = null;
 
             // Splits a Russian degree phrase from the query, for example "очень сильный страх"
-            // gives str "очень сильн." and returns "страх". That lets the query match the
+            // gives the degree "очень сильн." and returns "страх". That lets the query match the
             // generated "очень сильн. страх".
-            string bagoNonmodWord = ExtractBaseWord(NonModWord, out string strNonmodWord);
-            if (translation.Contains("c")) { foundEmotions = GenerateEmotionVariants(translation); }
+            string baseWord = ExtractBaseWord(NonModWord, out string degree);
+            if (key.Contains("c")) { foundEmotions = GenerateEmotionVariants(key); }
             if (exactRequest)
             {
                 // Точное значение
 
                 // Проверка слова в ключе
-                if (translation == NonModWord || count1 == NonModWord)
+                if (key == NonModWord || value == NonModWord)
                 {
                     translations.Add(kvp.Value);
-                    count.Add(kvp.Key);
+                    words.Add(kvp.Key);
                     i++;
                 }
 
@@ -1583,10 +1583,10 @@ class Program
                     {
                         string emotionKey = emotion.Item1;
                         string emotionValue = emotion.Item2;
-                        if (emotionKey == NonModWord || ((emotionValue + " " + kvp.Value) == strNonmodWord + " " + bagoNonmodWord))
+                        if (emotionKey == NonModWord || ((emotionValue + " " + kvp.Value) == degree + " " + baseWord))
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
-                            count.Add(emotionKey);
+                            words.Add(emotionKey);
                             i++;
                         }
                     }
@@ -1597,10 +1597,10 @@ class Program
                 // Вхождение
 
                 // Проверка слова в ключе
-                if (translation.Contains(bagoNonmodWord) || count1.Contains(strNonmodWord))
+                if (key.Contains(baseWord) || value.Contains(degree))
                 {
                     translations.Add(kvp.Value);
-                    count.Add(kvp.Key);
+                    words.Add(kvp.Key);
                     i++;
                 }
 
@@ -1612,17 +1612,17 @@ class Program
                         string emotionKey = emotion.Item1;
                         string emotionValue = emotion.Item2;
 
-                        if (emotionKey.Contains(NonModWord) || ((emotionValue + " " + kvp.Value).Contains(strNonmodWord) && (emotionValue + " " + kvp.Value).Contains(bagoNonmodWord)))
+                        if (emotionKey.Contains(NonModWord) || ((emotionValue + " " + kvp.Value).Contains(degree) && (emotionValue + " " + kvp.Value).Contains(baseWord)))
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
-                            count.Add(emotionKey);
+                            words.Add(emotionKey);
                             i++;
                         }
                     }
                 }
             }
         }
-        return Tuple.Create(count, translations);
+        return Tuple.Create(words, translations);
     }
 
     /// <summary>
@@ -1650,9 +1650,9 @@ class Program
     /// <summary>
     /// The regex is anchored at the start and requires whitespace after the degree word. A query
     /// that is only a degree word, or has no degree word, is returned unchanged and is also placed
-    /// in str.
+    /// in degree.
     /// </summary>
-    static string ExtractBaseWord(string word, out string str)
+    static string ExtractBaseWord(string word, out string degree)
     {
         var levelMappings = new Dictionary<string, string>
         {
@@ -1674,13 +1674,13 @@ class Program
         {
             if (Regex.IsMatch(word, "^" + kvp.Key + "\\s+"))
             {
-                str = kvp.Value;
+                degree = kvp.Value;
                 word = Regex.Replace(word, "^" + kvp.Key + "\\s+", "").Trim();
                 return word;
             }
         }
 
-        str = word;
+        degree = word;
         return word;
     }
 
@@ -1800,12 +1800,12 @@ class Program
             return "";
         }
     }
-    static string TranslateRelation(string causalSuffix)
+    static string TranslateRelation(string relationEnd)
     {
-        string translatedCausalSuffix;
-        if (relationDictionary.TryGetValue(causalSuffix, out translatedCausalSuffix))
+        string translatedRelationEnd;
+        if (relationDictionary.TryGetValue(relationEnd, out translatedRelationEnd))
         {
-            return translatedCausalSuffix;
+            return translatedRelationEnd;
         }
         else
         {

@@ -154,14 +154,14 @@ namespace dictionary
                         // consumed by the affix tables; otherwise the next, shorter root is tried.
                         if ((prefix.All(c => c == '#') && suffix.All(c => c == '#')) || (prefix == "" && suffix == ""))
                         {
-                            string newValue2;
+                            string returnRoot;
 
                             // если словарь содержит корень + "*"
                             // то это наименование, которое не требует глагольных и причастных окончаний
                             if (dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix + "*") ||
                                 dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix))
                             {
-                                newValue2 = zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
+                                returnRoot = zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
                                 // When the combined form is itself a dictionary key, the suffixes
                                 // are folded into the returned word, so the case-suffix list comes
                                 // back empty.
@@ -172,10 +172,10 @@ namespace dictionary
                             }
                             else
                             {
-                                newValue2 = zekerisRoot;
+                                returnRoot = zekerisRoot;
                             }
 
-                            return Tuple.Create(newValue2, extractedPrefixesF, extractedCaseSuffixesF,
+                            return Tuple.Create(returnRoot, extractedPrefixesF, extractedCaseSuffixesF,
                             extractedCausalSuffixF, extractedSpeachEnd, extractedRelationSuffix);
                         }
                         else
@@ -302,9 +302,9 @@ namespace dictionary
             /// <summary>
             /// Endings are tried in list order, so two-letter endings such as "ey" must stay ahead
             /// of their last letter "y"… ahead of "e", or "ey" would never be matched. Only one
-            /// ending is removed, and str is shortened in place.
+            /// ending is removed, and word is shortened in place.
             /// </summary>
-            public string ExtractTypicalEnding(ref string str)
+            public string ExtractTypicalEnding(ref string word)
             {
                 List<string> endings = new List<string>
                 {
@@ -313,9 +313,9 @@ namespace dictionary
 
                 foreach (var ending in endings)
                 {
-                    if (str.EndsWith(ending))
+                    if (word.EndsWith(ending))
                     {
-                        str = str.Substring(0, str.Length - ending.Length);
+                        word = word.Substring(0, word.Length - ending.Length);
                         return ending; // Возвращаем окончание, как только оно найдено
                     }
                 }
@@ -469,11 +469,11 @@ namespace dictionary
                 else return "";
             }
 
-            public string TranslateRelation(string causalSuffix)
+            public string TranslateRelation(string relationEnd)
             {
                 Storage storage = new Storage();
 
-                if (storage.relationDictionary.TryGetValue(causalSuffix, out var Result))
+                if (storage.relationDictionary.TryGetValue(relationEnd, out var Result))
                 {
                     return Result;
                 }
@@ -588,11 +588,11 @@ namespace dictionary
                 }
 
                 // Удаляем первую гласную из каждого корня
-                string salt1 = root1.Remove(vowelIndex1, 1);
-                string salt2 = root2.Remove(vowelIndex2, 1);
+                string strippedRoot1 = root1.Remove(vowelIndex1, 1);
+                string strippedRoot2 = root2.Remove(vowelIndex2, 1);
 
                 // Сравниваем корни без первых гласных
-                return salt1 == salt2;
+                return strippedRoot1 == strippedRoot2;
             }
         }
     }

@@ -33,7 +33,7 @@ namespace dictionary
                 List<Tuple<string, string>> emotVar = null;
                 // Splits off a leading intensity word such as "сильный", giving the label and the
                 // rest; with none, both are the whole input.
-                string freeWord = ExtractBaseWord(word, out string freeWordProc);
+                string baseWord = ExtractBaseWord(word, out string degree);
                 // Emotional variants are built only for keys that contain "c", and only when
                 // doEmotions is set.
                 if (key.Contains("c") && doEmotions)
@@ -51,14 +51,13 @@ namespace dictionary
                     }
                     if (emotVar != null)
                     {
-                        foreach (Tuple<string,string> embposh in emotVar) {
-                            var emot = embposh;
-                            var e1 = emot.Item1;
-                            var e2 = emot.Item2;
-                            if ((e1 == word) || ($"{e2} {entry.Value}" == $"{freeWordProc} {freeWord}"))
+                        foreach (Tuple<string,string> emotion in emotVar) {
+                            var emotionKey = emotion.Item1;
+                            var emotionValue = emotion.Item2;
+                            if ((emotionKey == word) || ($"{emotionValue} {entry.Value}" == $"{degree} {baseWord}"))
                             {
-                                humanResults.Add($"{e2} {entry.Value}");
-                                zekResults.Add(e1);
+                                humanResults.Add($"{emotionValue} {entry.Value}");
+                                zekResults.Add(emotionKey);
                                 index++;
                             }
                         }
@@ -69,7 +68,7 @@ namespace dictionary
                 {
                     // Keys are matched against the stripped base word and glosses against the
                     // intensity label, which equals the input when no label is present.
-                    if (key.Contains(freeWord) || value.Contains(freeWordProc))
+                    if (key.Contains(baseWord) || value.Contains(degree))
                     {
                         humanResults.Add(entry.Value);
                         zekResults.Add(entry.Key);
@@ -77,15 +76,14 @@ namespace dictionary
                     }
                     if (emotVar != null)
                     {
-                        foreach (Tuple<string, string> embposh in emotVar)
+                        foreach (Tuple<string, string> emotion in emotVar)
                         {
-                            var emot = embposh;
-                            var e1 = emot.Item1;
-                            var e2 = emot.Item2;
-                            if (e1.Contains(word) || ($"{e2} {entry.Value}".Contains(freeWordProc) && $"{e2} {entry.Value}".Contains(freeWord)))
+                            var emotionKey = emotion.Item1;
+                            var emotionValue = emotion.Item2;
+                            if (emotionKey.Contains(word) || ($"{emotionValue} {entry.Value}".Contains(degree) && $"{emotionValue} {entry.Value}".Contains(baseWord)))
                             {
-                                humanResults.Add($"{e2} {entry.Value}");
-                                zekResults.Add(e1);
+                                humanResults.Add($"{emotionValue} {entry.Value}");
+                                zekResults.Add(emotionKey);
                                 index++;
                             }
                         }
@@ -165,7 +163,7 @@ namespace dictionary
         /// Uses the first form whose regex matches, so "очень ..." phrases must be checked before
         /// the plain forms that their text could otherwise satisfy.
         /// </summary>
-        private static string ExtractBaseWord(string word, out string str)
+        private static string ExtractBaseWord(string word, out string degree)
         {
             Dictionary<string, string> emotTypes = new Dictionary<string, string>
             {
@@ -187,13 +185,13 @@ namespace dictionary
             {
                 if (Regex.IsMatch(word, $"^{emotionalForm.Key}\\s+"))
                 {
-                    str = emotionalForm.Value;
+                    degree = emotionalForm.Value;
                     word = Regex.Replace(word, $"^{emotionalForm.Key}\\s+", "").Trim();
                     return word;
                 }
             }
 
-            str = word;
+            degree = word;
             return word;
         }
     }
