@@ -320,8 +320,8 @@ class Program
 
     static void AddTranslation()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод слова на языке зэкерис
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
@@ -329,7 +329,7 @@ class Program
             string zekerisWord = Console.ReadLine();
 
             // Выход
-            if (zekerisWord.ToLower() == "exit") { willExit = false; }
+            if (zekerisWord.ToLower() == "exit") { toContinue = false; }
             else if (zekerisWord == "") { continue; }
             else
             {
@@ -510,15 +510,15 @@ class Program
 
     static void DeterminePartOfSpeech()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Ввод слова от пользователя
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
             string word = Console.ReadLine();
 
             // Выход
-            if (word.ToLower() == "exit") { willExit = false; }
+            if (word.ToLower() == "exit") { toContinue = false; }
             else
             {
 
@@ -539,34 +539,34 @@ class Program
 
     static void TranslateWords()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             Console.WriteLine("\n[?]     Введите слово для перевода (или 'exit' для возврата)");
             Console.WriteLine("        Добавьте символ '+' в начале слова для точного поиска:\n");
             string word = Console.ReadLine();
 
             // Выход
-            if (word.ToLower() == "exit") { willExit = false; }
+            if (word.ToLower() == "exit") { toContinue = false; }
             else
             {
                 var dictionary = LoadDictionary(dictionaryFile);
 
                 // Поиск слова в словаре
                 var foundResult = FindTranslations(word, dictionary);
-                var translationResults = foundResult.Item1;
-                var countResults = foundResult.Item2;
+                var translationsZek = foundResult.Item1;
+                var translationsRus = foundResult.Item2;
 
                 // Проверяем, есть ли найденные результаты
-                if (translationResults.Count == 0)
+                if (translationsZek.Count == 0)
                 {
                     Console.WriteLine("\n[E]     Слово не найдено в словаре.");
                 }
                 else
                 {
                     // Печать результатов
-                    Console.WriteLine($"\n[R]     Найдено результатов: {translationResults.Count}");
-                    for (int i = 0; i < translationResults.Count; i++) { Console.WriteLine($"[{i + 1}]     {translationResults[i]} = {countResults[i]}"); }
+                    Console.WriteLine($"\n[R]     Найдено результатов: {translationsZek.Count}");
+                    for (int i = 0; i < translationsZek.Count; i++) { Console.WriteLine($"[{i + 1}]     {translationsZek[i]} = {translationsRus[i]}"); }
                 }
             }
         }
@@ -574,8 +574,8 @@ class Program
 
     static void MorphAnalizator()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод слова на языке зэкерис
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
@@ -583,7 +583,7 @@ class Program
             string zekerisWord = Console.ReadLine();
 
             // Выход
-            if (zekerisWord.ToLower() == "exit") { willExit = false; }
+            if (zekerisWord.ToLower() == "exit") { toContinue = false; }
             else if (zekerisWord == "") { continue; }
             else
             {
@@ -622,8 +622,8 @@ class Program
 
     static void PhraseTranslator()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод фразы
             Console.WriteLine("[?]     Введите фразу на зэкерисском языке:");
@@ -631,7 +631,7 @@ class Program
             string zekerisPhrase = Console.ReadLine();
 
             // Выход
-            if (zekerisPhrase == "exit") { willExit = false; break; }
+            if (zekerisPhrase == "exit") { toContinue = false; break; }
             else
             {
                 string phraseTranslation = TranslatePhrase(zekerisPhrase);
@@ -641,7 +641,7 @@ class Program
                 Console.Write("[RUS]>  ");
                 string russianPhrase = Console.ReadLine();
                 if (russianPhrase == "cancel") { continue; }
-                else if (russianPhrase == "exit") { willExit = false; break; }
+                else if (russianPhrase == "exit") { toContinue = false; break; }
                 
                 Console.WriteLine("[i]     Пара записана\n");
 
@@ -654,17 +654,17 @@ class Program
 
     static void Rhyme()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // The cursor is recorded before the input so that the echoed line can be overwritten
             // with the labelled sentence. The cursor is then restored below it.
             int cursorTop1 = Console.CursorTop;
             int cursorLeft1 = Console.CursorLeft;
-            string letter = Console.ReadLine();
+            string sentence = Console.ReadLine();
 
             // Выход
-            if (letter == "exit") { willExit = false; break; }
+            if (sentence == "exit") { toContinue = false; break; }
             else
             {
                 int cursorTop2 = Console.CursorTop;
@@ -672,14 +672,14 @@ class Program
 
                 Console.SetCursorPosition(cursorLeft1, cursorTop1);
 
-                Console.Write("Предложение: " + letter);
+                Console.Write("Предложение: " + sentence);
 
                 Console.SetCursorPosition(cursorLeft2, cursorTop2);
 
                 // Преобразует
-                string symbol = Symbol.Voice(letter);
+                string structure = Symbol.Voice(sentence);
 
-                Console.WriteLine("Структура:   " + symbol);
+                Console.WriteLine("Структура:   " + structure);
 
                 Console.WriteLine(" ");
             }
@@ -692,10 +692,10 @@ class Program
         var dictionary = LoadDictionary(dictionaryFile);
 
         // Words are split on single spaces only, so doubled spaces produce empty words.
-        string[] zekWordss = zekPhrase.Split(' ');
+        string[] zekWords = zekPhrase.Split(' ');
         List<string> phraseTranslation = new List<string>();
 
-        foreach (string zekWord in zekWordss)
+        foreach (string zekWord in zekWords)
         {
 
             // Получение списка префиксов, корня и суффиксов
@@ -1240,8 +1240,8 @@ class Program
             if (newLines[i].Count > 0)
             {
                 // Ищем строку таблицы, куда нужно вставить новые строки
-                bool headerByte = false;
-                bool catigoryByte = false;
+                bool isInTable = false;
+                bool isInSection = false;
                 // Tracks the current "###" section. New rows go in front of the first non-'|' line
                 // after that section's table header, which places them at the end of the table.
                 for (int j = 0; j < updatedLines.Count; j++)
@@ -1252,26 +1252,26 @@ class Program
                         int cathegory = GetTableIndexFromPartOfSpeech(line);
                         if (cathegory == i) 
                         {
-                            catigoryByte = true;
+                            isInSection = true;
                         }
                         else
                         {
-                            catigoryByte = false;
+                            isInSection = false;
                         }
                     }
-                    if (catigoryByte && line.StartsWith("| Слово"))
+                    if (isInSection && line.StartsWith("| Слово"))
                     {
-                        headerByte = true;
+                        isInTable = true;
                     }
 
-                    if (headerByte && !line.StartsWith("|"))
+                    if (isInTable && !line.StartsWith("|"))
                     {
                         updatedLines.InsertRange(j, newLines[i]);
-                        headerByte = false;
+                        isInTable = false;
                         break;
                     }
                 }
-                if (headerByte) { updatedLines.AddRange(newLines[i]); }
+                if (isInTable) { updatedLines.AddRange(newLines[i]); }
             }
         }
 

@@ -430,17 +430,17 @@ namespace dictionary
             {
                 Console.WriteLine("[?]     Введите фразу на зэкерисском языке:");
                 Console.Write("[ZEK]>  ");
-                string zekWord = Console.ReadLine()!;
+                string zekPhrase = Console.ReadLine()!;
 
                 // Only exact lower-case "exit" leaves; "cancel" at the adapted prompt skips
                 // writing but keeps the loop.
-                if (zekWord == "exit")
+                if (zekPhrase == "exit")
                 {
                     toContinue = false;
                     return;
                 }
 
-                string transl = instance.TranslatePhrase(zekWord);
+                string transl = instance.TranslatePhrase(zekPhrase);
                 Console.WriteLine("[R]     Дословный перевод: \n        " + transl);
 
                 Console.WriteLine("[?]     Введите адаптированный перевод:");
@@ -459,7 +459,7 @@ namespace dictionary
                 }
                 Console.WriteLine("[i]     Пара записана\n");
 
-                string line = "| " + zekWord + " | " + transl + " | " + adapt + " |\n";
+                string line = "| " + zekPhrase + " | " + transl + " | " + adapt + " |\n";
 
                 File.AppendAllText("Разметка.md", line);
             }
@@ -498,19 +498,19 @@ namespace dictionary
 
                 var rhymes = gen.RhymeGen(query, dictionary);
                 List<string> rhymedWordsStructure = rhymes.Item1;
-                List<string> rhymedWordsEnglish = rhymes.Item2;
+                List<string> rhymedWordsZekeris = rhymes.Item2;
                 List<string> rhymedWordsRussian = rhymes.Item3;
-                if (rhymedWordsEnglish.Count > 0)
+                if (rhymedWordsZekeris.Count > 0)
                 {
 
                     // The 60% in the text matches the 0.6 threshold inside Rhyme.RhymeGen and has
                     // to be changed along with it.
-                    Console.WriteLine("[R]     vvv Найдены рифмы (не менее 60% соответствия): " + rhymedWordsEnglish.Count + "\n");
-                    for (int i = 0; i < rhymedWordsEnglish.Count; i++)
+                    Console.WriteLine("[R]     vvv Найдены рифмы (не менее 60% соответствия): " + rhymedWordsZekeris.Count + "\n");
+                    for (int i = 0; i < rhymedWordsZekeris.Count; i++)
                     {
-                        Console.WriteLine("[" + rhymedWordsStructure[i] + "]     " + rhymedWordsEnglish[i] + " = " + rhymedWordsRussian[i]);
+                        Console.WriteLine("[" + rhymedWordsStructure[i] + "]     " + rhymedWordsZekeris[i] + " = " + rhymedWordsRussian[i]);
                     }
-                    Console.WriteLine("\n[R]     ^^^ Найдены рифмы (не менее 60% соответствия): " + rhymedWordsEnglish.Count + "\n");
+                    Console.WriteLine("\n[R]     ^^^ Найдены рифмы (не менее 60% соответствия): " + rhymedWordsZekeris.Count + "\n");
 
                     
                 }
