@@ -18,7 +18,7 @@ namespace dictionary
         {
             casesBin = "";
             reverseCasesBin = "";
-            string keepVars = Word();
+            string sentence = Word();
             // Each Word call makes its own Random, so words generated within the same clock tick
             // can repeat the same choices.
             Random rnd = new Random();
@@ -26,10 +26,10 @@ namespace dictionary
             {
                 if (rnd.NextDouble() < 0.5)
                 {
-                    keepVars += " " + Word();
+                    sentence += " " + Word();
                 }
             }
-            return keepVars;
+            return sentence;
         }
         /// <summary>
         /// Picks a random dictionary word and attaches affixes by part of speech; nouns and
@@ -48,7 +48,7 @@ namespace dictionary
 
             // Находим случайное слово
             Tuple<List<string>, List<string>> translations = t.FindTranslations("", dictionary, true);
-            List<string> zekMat = translations.Item1;
+            List<string> zekWords = translations.Item1;
 
             List<string> cases = s.caseDictionary.Keys.ToList();
             List<string> prefixes = s.prefixesDictionary.Keys.ToList();
@@ -56,7 +56,7 @@ namespace dictionary
             List<string> causes = s.causalDictionary.Keys.ToList();
             List<string> endings = s.endingsDictionary.Keys.ToList();
 
-            string yourWord = zekMat[rnd.Next(zekMat.Count)];
+            string yourWord = zekWords[rnd.Next(zekWords.Count)];
 
             // Определяем часть речи
             string partOfSpeech = tb.DeterminePartOfSpeech(yourWord, dictionary);
@@ -137,19 +137,19 @@ namespace dictionary
         }
 
         /// <summary>
-        /// Keeps each item independently, at 0.1 for items in toTake, 1 for "ok" and 0.25
+        /// Keeps each item independently, at 0.1 for items in rareItems, 1 for "ok" and 0.25
         /// otherwise, then keeps at most maxCount picked at random. The result stays in list order,
         /// or reversed when the list starts with "ok". A maxCount of 0 or an empty list gives "".
         /// </summary>
         private string AppendOrderedSubsetEqualChance(List<string> orderedList, int maxCount, Random rnd)
         {
-            var toTake = new HashSet<string> { "e", "u", "i", "ke", "we", "ne", "gze", "he", "hi", "hu", "le", "li", "lu", "me", "mi", "mu", "je"};
+            var rareItems = new HashSet<string> { "e", "u", "i", "ke", "we", "ne", "gze", "he", "hi", "hu", "le", "li", "lu", "me", "mi", "mu", "je"};
             var list = new List<KeyValuePair<int, string>>();
             for (int i=0; i<orderedList.Count; i++)
             {
                 string s = orderedList[i];
                 double chance = 0.25;
-                if (toTake.Contains(s))
+                if (rareItems.Contains(s))
                     chance = 0.1;
                 if (s == "ok")
                 {

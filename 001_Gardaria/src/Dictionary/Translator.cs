@@ -97,7 +97,7 @@ namespace dictionary
         /// <summary>
         /// Each space-separated word becomes a backslash followed by its parts in a fixed order:
         /// (prefixes) [cases] [cause] &lt;ending&gt; *root*, then a part-of-speech tag for
-        /// emotional roots, then {attitude}.
+        /// roots not found with their own ending, then {attitude}.
         /// </summary>
         public string TranslatePhrase(string zekPhrase) // Перевод фразы с нейм на естественный язык
         {
@@ -108,47 +108,47 @@ namespace dictionary
             Morpheme.Translate mtrans = new Morpheme.Translate();
             string[] zekStrings = zekPhrase.Split(' ');
             List<string> humanStrings = new List<string>(); ;
-            foreach (string s in zekStrings)
+            foreach (string zekString in zekStrings)
             {
-                var calc = mext.ExtractAffixes(s.ToLower(), dictionary);
-                var zekrut = calc.Item1;
-                var prefixes = calc.Item2;
-                var cases = calc.Item3;
-                var zek1 = calc.Item4;
-                var zek2 = calc.Item5;
-                var zek3 = calc.Item6;
+                var affixes = mext.ExtractAffixes(zekString.ToLower(), dictionary);
+                var root = affixes.Item1;
+                var prefixes = affixes.Item2;
+                var cases = affixes.Item3;
+                var causalSuffix = affixes.Item4;
+                var speachEnd = affixes.Item5;
+                var relationEnd = affixes.Item6;
                 string prefixesTrans = mtrans.TranslatePrefixes(prefixes);
-                bool isEmotionalRoot = false;
-                string zekrutTrans = mtrans.TranslateRoot(zekrut, zek2, dictionary, out isEmotionalRoot);
-                string causalTrans = mtrans.TranslateCuasal(zek1);
-                string relationTrans = mtrans.TranslateRelation(zek3);
+                bool isReqireSpeach = false;
+                string rootTrans = mtrans.TranslateRoot(root, speachEnd, dictionary, out isReqireSpeach);
+                string causalTrans = mtrans.TranslateCuasal(causalSuffix);
+                string relationTrans = mtrans.TranslateRelation(relationEnd);
                 var casesData = mtrans.TranslateCaseSuffixes(cases);
-                string endingsTrans = mtrans.TranslateEnding(zek2);
+                string endingsTrans = mtrans.TranslateEnding(speachEnd);
                 string humString = ($"");
                 if (!string.IsNullOrEmpty(prefixesTrans)) humString += $"({prefixesTrans}) ";
                 if (!string.IsNullOrEmpty(casesData.Item1)) humString += $"[{casesData.Item1}] ";
                 if (!string.IsNullOrEmpty(causalTrans)) humString += $"[{causalTrans}] ";
                 if (!string.IsNullOrEmpty(endingsTrans)) humString += $"<{endingsTrans}> ";
-                humString += $"*{zekrutTrans}* ";
-                if (isEmotionalRoot)
+                humString += $"*{rootTrans}* ";
+                if (isReqireSpeach)
                 {
                     // The "DEBUG" prefix lengthens the string past one character, so only the
                     // ending decides the class and the pronoun branch is never taken.
-                    var emotPart = tb.DeterminePartOfSpeech("DEBUG"+zek2, dictionary);
-                    switch (emotPart)
+                    var partOfSpeech = tb.DeterminePartOfSpeech("DEBUG"+speachEnd, dictionary);
+                    switch (partOfSpeech)
                     {
                         case "существительное":
                         case "существительное (имя собственное)":
-                            emotPart = "сущ."; 
+                            partOfSpeech = "сущ."; 
                             break;
                         case "глагол":
-                            emotPart = "глаг.";
+                            partOfSpeech = "глаг.";
                             break;
                         case "прилагательное":
-                            emotPart = "прил.";
+                            partOfSpeech = "прил.";
                             break;
                     }
-                    humString += $"({emotPart}) ";
+                    humString += $"({partOfSpeech}) ";
                 }
                 if (!string.IsNullOrEmpty(relationTrans)) humString += $"{{{relationTrans}}} ";
                 string toAdd = @"\ " + humString;
