@@ -1551,7 +1551,6 @@ class Program
             NonModWord = word.Substring(1).ToLower(); // Значение для поиска без символа '+'
         }
 
-        int i = 1;
         foreach (var kvp in dictionary)
         {
             string key = kvp.Key.ToLower();
@@ -1573,7 +1572,6 @@ class Program
                 {
                     translations.Add(kvp.Value);
                     words.Add(kvp.Key);
-                    i++;
                 }
 
                 // Проверка слов в эмоциях
@@ -1587,7 +1585,6 @@ class Program
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
                             words.Add(emotionKey);
-                            i++;
                         }
                     }
                 }
@@ -1601,7 +1598,6 @@ class Program
                 {
                     translations.Add(kvp.Value);
                     words.Add(kvp.Key);
-                    i++;
                 }
 
                 // Проверка слов в эмоциях
@@ -1616,7 +1612,6 @@ class Program
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
                             words.Add(emotionKey);
-                            i++;
                         }
                     }
                 }

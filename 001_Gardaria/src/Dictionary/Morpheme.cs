@@ -350,7 +350,6 @@ namespace dictionary
             /// </summary>
             public string TranslateRoot(string root, string speachEnd, Dictionary<string, string> dictionary, out bool isReqireSpeach)
             {
-                Storage storage = new Storage();
                 Translator translator = new Translator();
                 // Part of speech is judged from the ending alone, with "debug" as a filler stem.
                 // Any verb ending is normalised to "e".

@@ -47,24 +47,24 @@ namespace dictionary {
         /// </summary>
         public readonly Dictionary<string, Tuple<string, string>> caseDictionary = new Dictionary<string, Tuple<string, string>>
                 {
-                    { "ok", Tuple.Create<string, string>("кого? что?", "пассив. п.") },
-                    { "ah", Tuple.Create<string, string>("более", "больш. п.") },
-                    { "ig", Tuple.Create<string, string>("менее", "меньш. п.") },
-                    { "ev", Tuple.Create<string, string>("это(т)", "указ. п.") },
-                    { "ab", Tuple.Create<string, string>("когда?", "врем. п.") },
-                    { "ih", Tuple.Create<string, string>("как? сколько?", "свойств. п.") },
-                    { "en", Tuple.Create<string, string>("с", "совмест. п.") },
-                    { "if", Tuple.Create<string, string>("после", "послед. п.") },
-                    { "ox", Tuple.Create<string, string>("до", "предыд. п.") },
-                    { "om", Tuple.Create<string, string>("к", "направ. п.") },
-                    { "ob", Tuple.Create<string, string>("от", "относ. п.") },
-                    { "uj", Tuple.Create<string, string>("на чём?", "местн. п.") },
-                    { "ep", Tuple.Create<string, string>("в", "вмест. п.") },
-                    { "il", Tuple.Create<string, string>("на кого?", "целев. п.") },
-                    { "ir", Tuple.Create<string, string>("из-за кого?", "причин. п.") },
-                    { "us", Tuple.Create<string, string>("кому? чему?", "дат. п.") },
-                    { "et", Tuple.Create<string, string>("чей?", "принадлеж. п.") },
-                    { "uz", Tuple.Create<string, string>("который", "признак. п.") }
+                    { "ok", Tuple.Create("кого? что?", "пассив. п.") },
+                    { "ah", Tuple.Create("более", "больш. п.") },
+                    { "ig", Tuple.Create("менее", "меньш. п.") },
+                    { "ev", Tuple.Create("это(т)", "указ. п.") },
+                    { "ab", Tuple.Create("когда?", "врем. п.") },
+                    { "ih", Tuple.Create("как? сколько?", "свойств. п.") },
+                    { "en", Tuple.Create("с", "совмест. п.") },
+                    { "if", Tuple.Create("после", "послед. п.") },
+                    { "ox", Tuple.Create("до", "предыд. п.") },
+                    { "om", Tuple.Create("к", "направ. п.") },
+                    { "ob", Tuple.Create("от", "относ. п.") },
+                    { "uj", Tuple.Create("на чём?", "местн. п.") },
+                    { "ep", Tuple.Create("в", "вмест. п.") },
+                    { "il", Tuple.Create("на кого?", "целев. п.") },
+                    { "ir", Tuple.Create("из-за кого?", "причин. п.") },
+                    { "us", Tuple.Create("кому? чему?", "дат. п.") },
+                    { "et", Tuple.Create("чей?", "принадлеж. п.") },
+                    { "uz", Tuple.Create("который", "признак. п.") }
                 };
 
         /// <summary>

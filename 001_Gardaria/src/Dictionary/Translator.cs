@@ -25,7 +25,6 @@ namespace dictionary
                 exactMatch = true;
                 word = word.Substring(1); // Удаляем '+' из строки
             }
-            int index = 1;
             foreach (var entry in dictionary)
             {
                 string key = entry.Key;
@@ -47,7 +46,6 @@ namespace dictionary
                     {
                         humanResults.Add(entry.Value);
                         zekResults.Add(entry.Key);
-                        index++;
                     }
                     if (emotVar != null)
                     {
@@ -58,7 +56,6 @@ namespace dictionary
                             {
                                 humanResults.Add($"{emotionValue} {entry.Value}");
                                 zekResults.Add(emotionKey);
-                                index++;
                             }
                         }
                     }
@@ -72,7 +69,6 @@ namespace dictionary
                     {
                         humanResults.Add(entry.Value);
                         zekResults.Add(entry.Key);
-                        index++;
                     }
                     if (emotVar != null)
                     {
@@ -84,7 +80,6 @@ namespace dictionary
                             {
                                 humanResults.Add($"{emotionValue} {entry.Value}");
                                 zekResults.Add(emotionKey);
-                                index++;
                             }
                         }
                     }
