@@ -802,7 +802,7 @@ class Program
         string speachEnd = "";
         string relationEnd = "";
 
-        bool isEmotion = false;
+        bool isVerb = false;
 
         // Извлекаем суффиксы-отношения с конца слова
         foreach (var rel in relationList)
@@ -822,7 +822,7 @@ class Program
         if (partOfSpeech == "глагол" || partOfSpeech == "прилагательное")
         {
             speachEnd = ExtractTypicalEnding(ref word);
-            if (partOfSpeech == "глагол") { isEmotion = true; }
+            if (partOfSpeech == "глагол") { isVerb = true; }
         }
 
         // Проверяем, есть точное совпадение корня в словаре с необходимым суффиксом
@@ -912,7 +912,7 @@ class Program
                     string tempWordRootEnd = tempWord.Substring(index + 1);
                     // Verbs take one causal suffix; all other words take case suffixes, which can
                     // stack and are stripped from the end.
-                    if (isEmotion)
+                    if (isVerb)
                     {
                         foreach (var causalKey in causalList)
                         {
@@ -979,7 +979,7 @@ class Program
             }
 
             // Вычитаем все падежные суффиксы
-            if (isEmotion)
+            if (isVerb)
             {
                 foreach (var causalKey in causalList)
                 {
