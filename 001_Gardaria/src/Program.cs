@@ -320,8 +320,8 @@ class Program
 
     static void AddTranslation()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод слова на языке зэкерис
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
@@ -329,7 +329,7 @@ class Program
             string zekerisWord = Console.ReadLine();
 
             // Выход
-            if (zekerisWord.ToLower() == "exit") { willExit = false; }
+            if (zekerisWord.ToLower() == "exit") { toContinue = false; }
             else if (zekerisWord == "") { continue; }
             else
             {
@@ -510,15 +510,15 @@ class Program
 
     static void DeterminePartOfSpeech()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Ввод слова от пользователя
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
             string word = Console.ReadLine();
 
             // Выход
-            if (word.ToLower() == "exit") { willExit = false; }
+            if (word.ToLower() == "exit") { toContinue = false; }
             else
             {
 
@@ -539,34 +539,34 @@ class Program
 
     static void TranslateWords()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             Console.WriteLine("\n[?]     Введите слово для перевода (или 'exit' для возврата)");
             Console.WriteLine("        Добавьте символ '+' в начале слова для точного поиска:\n");
             string word = Console.ReadLine();
 
             // Выход
-            if (word.ToLower() == "exit") { willExit = false; }
+            if (word.ToLower() == "exit") { toContinue = false; }
             else
             {
                 var dictionary = LoadDictionary(dictionaryFile);
 
                 // Поиск слова в словаре
                 var foundResult = FindTranslations(word, dictionary);
-                var translationResults = foundResult.Item1;
-                var countResults = foundResult.Item2;
+                var translationsZek = foundResult.Item1;
+                var translationsRus = foundResult.Item2;
 
                 // Проверяем, есть ли найденные результаты
-                if (translationResults.Count == 0)
+                if (translationsZek.Count == 0)
                 {
                     Console.WriteLine("\n[E]     Слово не найдено в словаре.");
                 }
                 else
                 {
                     // Печать результатов
-                    Console.WriteLine($"\n[R]     Найдено результатов: {translationResults.Count}");
-                    for (int i = 0; i < translationResults.Count; i++) { Console.WriteLine($"[{i + 1}]     {translationResults[i]} = {countResults[i]}"); }
+                    Console.WriteLine($"\n[R]     Найдено результатов: {translationsZek.Count}");
+                    for (int i = 0; i < translationsZek.Count; i++) { Console.WriteLine($"[{i + 1}]     {translationsZek[i]} = {translationsRus[i]}"); }
                 }
             }
         }
@@ -574,8 +574,8 @@ class Program
 
     static void MorphAnalizator()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод слова на языке зэкерис
             Console.WriteLine("\n[?]     Введите слово на Зэкерисском языке (или 'exit' для возврата):\n");
@@ -583,7 +583,7 @@ class Program
             string zekerisWord = Console.ReadLine();
 
             // Выход
-            if (zekerisWord.ToLower() == "exit") { willExit = false; }
+            if (zekerisWord.ToLower() == "exit") { toContinue = false; }
             else if (zekerisWord == "") { continue; }
             else
             {
@@ -622,8 +622,8 @@ class Program
 
     static void PhraseTranslator()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // Запрос на ввод фразы
             Console.WriteLine("[?]     Введите фразу на зэкерисском языке:");
@@ -631,7 +631,7 @@ class Program
             string zekerisPhrase = Console.ReadLine();
 
             // Выход
-            if (zekerisPhrase == "exit") { willExit = false; break; }
+            if (zekerisPhrase == "exit") { toContinue = false; break; }
             else
             {
                 string phraseTranslation = TranslatePhrase(zekerisPhrase);
@@ -641,7 +641,7 @@ class Program
                 Console.Write("[RUS]>  ");
                 string russianPhrase = Console.ReadLine();
                 if (russianPhrase == "cancel") { continue; }
-                else if (russianPhrase == "exit") { willExit = false; break; }
+                else if (russianPhrase == "exit") { toContinue = false; break; }
                 
                 Console.WriteLine("[i]     Пара записана\n");
 
@@ -654,17 +654,17 @@ class Program
 
     static void Rhyme()
     {
-        bool willExit = true;
-        while (willExit)
+        bool toContinue = true;
+        while (toContinue)
         {
             // The cursor is recorded before the input so that the echoed line can be overwritten
             // with the labelled sentence. The cursor is then restored below it.
             int cursorTop1 = Console.CursorTop;
             int cursorLeft1 = Console.CursorLeft;
-            string letter = Console.ReadLine();
+            string sentence = Console.ReadLine();
 
             // Выход
-            if (letter == "exit") { willExit = false; break; }
+            if (sentence == "exit") { toContinue = false; break; }
             else
             {
                 int cursorTop2 = Console.CursorTop;
@@ -672,14 +672,14 @@ class Program
 
                 Console.SetCursorPosition(cursorLeft1, cursorTop1);
 
-                Console.Write("Предложение: " + letter);
+                Console.Write("Предложение: " + sentence);
 
                 Console.SetCursorPosition(cursorLeft2, cursorTop2);
 
                 // Преобразует
-                string symbol = Symbol.Voice(letter);
+                string structure = Symbol.Voice(sentence);
 
-                Console.WriteLine("Структура:   " + symbol);
+                Console.WriteLine("Структура:   " + structure);
 
                 Console.WriteLine(" ");
             }
@@ -692,10 +692,10 @@ class Program
         var dictionary = LoadDictionary(dictionaryFile);
 
         // Words are split on single spaces only, so doubled spaces produce empty words.
-        string[] zekWordss = zekPhrase.Split(' ');
+        string[] zekWords = zekPhrase.Split(' ');
         List<string> phraseTranslation = new List<string>();
 
-        foreach (string zekWord in zekWordss)
+        foreach (string zekWord in zekWords)
         {
 
             // Получение списка префиксов, корня и суффиксов
@@ -768,7 +768,7 @@ class Program
     /// Removes and returns the first listed ending that the string ends with, or returns an empty
     /// string. The two-letter imperative endings come first in the list.
     /// </summary>
-    static string ExtractTypicalEnding(ref string str)
+    static string ExtractTypicalEnding(ref string word)
     {
         List<string> TypicalEnds = new List<string> 
         {
@@ -777,9 +777,9 @@ class Program
 
         foreach (var typicalEnd in TypicalEnds)
         {
-            if (str.EndsWith(typicalEnd))
+            if (word.EndsWith(typicalEnd))
             {
-                str = str.Substring(0, str.Length - typicalEnd.Length);
+                word = word.Substring(0, word.Length - typicalEnd.Length);
                 return typicalEnd;
             }
         }
@@ -802,7 +802,7 @@ class Program
         string speachEnd = "";
         string relationEnd = "";
 
-        bool isEmotion = false;
+        bool isVerb = false;
 
         // Извлекаем суффиксы-отношения с конца слова
         foreach (var rel in relationList)
@@ -822,7 +822,7 @@ class Program
         if (partOfSpeech == "глагол" || partOfSpeech == "прилагательное")
         {
             speachEnd = ExtractTypicalEnding(ref word);
-            if (partOfSpeech == "глагол") { isEmotion = true; }
+            if (partOfSpeech == "глагол") { isVerb = true; }
         }
 
         // Проверяем, есть точное совпадение корня в словаре с необходимым суффиксом
@@ -846,9 +846,8 @@ class Program
             // Collects every dictionary key that occurs inside the word as a candidate root. For
             // verbs and adjectives the final vowel is removed so that the key matches the stem.
             // Emotion keys also contribute any degree variant that contains the word.
-            foreach (var Key in dictionary.Keys)
+            foreach (var rootKey in dictionary.Keys)
             {
-                string rootKey = Key;
                 string lowerRootKey = rootKey.ToLower();
                 if (word.Contains(lowerRootKey))
                 {
@@ -880,10 +879,9 @@ class Program
             rootsList = rootsList.OrderByDescending(r => r.Length).ToList();
 
             // Проверяем каждый подходящий корень на возможный перевод
-            foreach (var rootKey in rootsList)
+            foreach (var lowerRootKey in rootsList)
             {
                 // Вычитаем корень из слова
-                string lowerRootKey = rootKey;
                 string tempWord = word;
                 int index = tempWord.IndexOf(lowerRootKey);
                 if (index != -1)
@@ -901,9 +899,8 @@ class Program
                     string tempWordRootStart = tempWord.Substring(0, index);
                     // Prefixes are matched in dictionary order, and each one is removed at most
                     // once from the front.
-                    foreach (var prefix in prefixesList)
+                    foreach (var prefixKey in prefixesList)
                     {
-                        string prefixKey = prefix;
                         if (tempWordRootStart.StartsWith(prefixKey))
                         {
                             prefixesRoot.Add(prefixKey);
@@ -915,11 +912,10 @@ class Program
                     string tempWordRootEnd = tempWord.Substring(index + 1);
                     // Verbs take one causal suffix; all other words take case suffixes, which can
                     // stack and are stripped from the end.
-                    if (isEmotion)
+                    if (isVerb)
                     {
-                        foreach (var causal in causalList)
+                        foreach (var causalKey in causalList)
                         {
-                            string causalKey = causal;
                             if (tempWordRootEnd.EndsWith(causalKey))
                             {
                                 causalSuffixRoot = causalKey;
@@ -930,9 +926,8 @@ class Program
                     }
                     else
                     {
-                        foreach (var suffix in caseList)
+                        foreach (var suffixKey in caseList)
                         {
-                            string suffixKey = suffix;
                             if (tempWordRootEnd.EndsWith(suffixKey))
                             {
                                 suffixesRoot.Add(suffixKey);
@@ -968,9 +963,8 @@ class Program
             }
 
             // Вычитаем все префиксы
-            foreach (var prefix in prefixesList)
+            foreach (var prefixKey in prefixesList)
             {
-                string prefixKey = prefix;
                 if (word.StartsWith(prefixKey))
                 {
                     prefixes.Add(prefixKey);
@@ -985,11 +979,10 @@ class Program
             }
 
             // Вычитаем все падежные суффиксы
-            if (isEmotion)
+            if (isVerb)
             {
-                foreach (var causal in causalList)
+                foreach (var causalKey in causalList)
                 {
-                    string causalKey = causal;
                     if (word.EndsWith(causalKey))
                     {
                         causalSuffix = causalKey;
@@ -1000,9 +993,8 @@ class Program
             }
             else
             {
-                foreach (var suffix in caseList)
+                foreach (var suffixKey in caseList)
                 {
-                    string suffixKey = suffix;
                     if (word.EndsWith(suffixKey))
                     {
                         word = word.Substring(0, word.Length - suffixKey.Length);
@@ -1045,9 +1037,8 @@ class Program
                 }
 
                 string wordTemp = prefix + word;
-                foreach (var Key in dictionary.Keys)
+                foreach (var rootKey in dictionary.Keys)
                 {
-                    string rootKey = Key;
                     if (rootKey.Contains("c"))
                     {
                         var emotions = GenerateEmotionVariants(rootKey);
@@ -1249,8 +1240,8 @@ class Program
             if (newLines[i].Count > 0)
             {
                 // Ищем строку таблицы, куда нужно вставить новые строки
-                bool headerByte = false;
-                bool catigoryByte = false;
+                bool isInTable = false;
+                bool isInSection = false;
                 // Tracks the current "###" section. New rows go in front of the first non-'|' line
                 // after that section's table header, which places them at the end of the table.
                 for (int j = 0; j < updatedLines.Count; j++)
@@ -1261,26 +1252,26 @@ class Program
                         int cathegory = GetTableIndexFromPartOfSpeech(line);
                         if (cathegory == i) 
                         {
-                            catigoryByte = true;
+                            isInSection = true;
                         }
                         else
                         {
-                            catigoryByte = false;
+                            isInSection = false;
                         }
                     }
-                    if (catigoryByte && line.StartsWith("| Слово"))
+                    if (isInSection && line.StartsWith("| Слово"))
                     {
-                        headerByte = true;
+                        isInTable = true;
                     }
 
-                    if (headerByte && !line.StartsWith("|"))
+                    if (isInTable && !line.StartsWith("|"))
                     {
                         updatedLines.InsertRange(j, newLines[i]);
-                        headerByte = false;
+                        isInTable = false;
                         break;
                     }
                 }
-                if (headerByte) { updatedLines.AddRange(newLines[i]); }
+                if (isInTable) { updatedLines.AddRange(newLines[i]); }
             }
         }
 
@@ -1397,10 +1388,10 @@ class Program
         }
         else if (root1 == root2) { return false; }
 
-        string rootVowel1 = root1.Remove(vowelP1, 1);
-        string rootVowel2 = root2.Remove(vowelP2, 1);
+        string strippedRoot1 = root1.Remove(vowelP1, 1);
+        string strippedRoot2 = root2.Remove(vowelP2, 1);
 
-        return rootVowel1 == rootVowel2;
+        return strippedRoot1 == strippedRoot2;
     }
 
     /// <summary>
@@ -1548,7 +1539,7 @@ class Program
     static Tuple<List<string>, List<string>> FindTranslations(string word, Dictionary<string, string> dictionary)
     {
         var translations = new List<string>();
-        var count = new List<string>();
+        var words = new List<string>();
 
         string NonModWord = word.ToLower();
 
@@ -1560,29 +1551,27 @@ class Program
             NonModWord = word.Substring(1).ToLower(); // Значение для поиска без символа '+'
         }
 
-        int i = 1;
         foreach (var kvp in dictionary)
         {
-            string translation = kvp.Key.ToLower();
-            string count1 = kvp.Value.ToLower();
+            string key = kvp.Key.ToLower();
+            string value = kvp.Value.ToLower();
 
             List<Tuple<string, string>> foundEmotions = null;
 
             // Splits a Russian degree phrase from the query, for example "очень сильный страх"
-            // gives str "очень сильн." and returns "страх". That lets the query match the
+            // gives the degree "очень сильн." and returns "страх". That lets the query match the
             // generated "очень сильн. страх".
-            string bagoNonmodWord = ExtractBaseWord(NonModWord, out string strNonmodWord);
-            if (translation.Contains("c")) { foundEmotions = GenerateEmotionVariants(translation); }
+            string baseWord = ExtractBaseWord(NonModWord, out string degree);
+            if (key.Contains("c")) { foundEmotions = GenerateEmotionVariants(key); }
             if (exactRequest)
             {
                 // Точное значение
 
                 // Проверка слова в ключе
-                if (translation == NonModWord || count1 == NonModWord)
+                if (key == NonModWord || value == NonModWord)
                 {
                     translations.Add(kvp.Value);
-                    count.Add(kvp.Key);
-                    i++;
+                    words.Add(kvp.Key);
                 }
 
                 // Проверка слов в эмоциях
@@ -1592,11 +1581,10 @@ class Program
                     {
                         string emotionKey = emotion.Item1;
                         string emotionValue = emotion.Item2;
-                        if (emotionKey == NonModWord || ((emotionValue + " " + kvp.Value) == strNonmodWord + " " + bagoNonmodWord))
+                        if (emotionKey == NonModWord || ((emotionValue + " " + kvp.Value) == degree + " " + baseWord))
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
-                            count.Add(emotionKey);
-                            i++;
+                            words.Add(emotionKey);
                         }
                     }
                 }
@@ -1606,11 +1594,10 @@ class Program
                 // Вхождение
 
                 // Проверка слова в ключе
-                if (translation.Contains(bagoNonmodWord) || count1.Contains(strNonmodWord))
+                if (key.Contains(baseWord) || value.Contains(degree))
                 {
                     translations.Add(kvp.Value);
-                    count.Add(kvp.Key);
-                    i++;
+                    words.Add(kvp.Key);
                 }
 
                 // Проверка слов в эмоциях
@@ -1621,17 +1608,16 @@ class Program
                         string emotionKey = emotion.Item1;
                         string emotionValue = emotion.Item2;
 
-                        if (emotionKey.Contains(NonModWord) || ((emotionValue + " " + kvp.Value).Contains(strNonmodWord) && (emotionValue + " " + kvp.Value).Contains(bagoNonmodWord)))
+                        if (emotionKey.Contains(NonModWord) || ((emotionValue + " " + kvp.Value).Contains(degree) && (emotionValue + " " + kvp.Value).Contains(baseWord)))
                         {
                             translations.Add(emotionValue + " " + kvp.Value);
-                            count.Add(emotionKey);
-                            i++;
+                            words.Add(emotionKey);
                         }
                     }
                 }
             }
         }
-        return Tuple.Create(count, translations);
+        return Tuple.Create(words, translations);
     }
 
     /// <summary>
@@ -1659,9 +1645,9 @@ class Program
     /// <summary>
     /// The regex is anchored at the start and requires whitespace after the degree word. A query
     /// that is only a degree word, or has no degree word, is returned unchanged and is also placed
-    /// in str.
+    /// in degree.
     /// </summary>
-    static string ExtractBaseWord(string word, out string str)
+    static string ExtractBaseWord(string word, out string degree)
     {
         var levelMappings = new Dictionary<string, string>
         {
@@ -1683,13 +1669,13 @@ class Program
         {
             if (Regex.IsMatch(word, "^" + kvp.Key + "\\s+"))
             {
-                str = kvp.Value;
+                degree = kvp.Value;
                 word = Regex.Replace(word, "^" + kvp.Key + "\\s+", "").Trim();
                 return word;
             }
         }
 
-        str = word;
+        degree = word;
         return word;
     }
 
@@ -1809,12 +1795,12 @@ class Program
             return "";
         }
     }
-    static string TranslateRelation(string causalSuffix)
+    static string TranslateRelation(string relationEnd)
     {
-        string translatedCausalSuffix;
-        if (relationDictionary.TryGetValue(causalSuffix, out translatedCausalSuffix))
+        string translatedRelationEnd;
+        if (relationDictionary.TryGetValue(relationEnd, out translatedRelationEnd))
         {
-            return translatedCausalSuffix;
+            return translatedRelationEnd;
         }
         else
         {

@@ -26,12 +26,12 @@ namespace dictionary
                 bool isVerb = false;
 
                 // Изъятие окончаний взаимодействия
-                foreach (string str in relationSuffixes)
+                foreach (string relationSuffix in relationSuffixes)
                 {
-                    if (word.EndsWith(str))
+                    if (word.EndsWith(relationSuffix))
                     {
-                        extractedRelationSuffix = str;
-                        word = word.Substring(0, word.Length - str.Length);
+                        extractedRelationSuffix = relationSuffix;
+                        word = word.Substring(0, word.Length - relationSuffix.Length);
                         break;
                     }
                 }
@@ -64,10 +64,9 @@ namespace dictionary
                 //Поиск и изъятие корня из слова
                 List<string> roots = new List<string>();
 
-                foreach (string str in dictionary.Keys)
+                foreach (string key in dictionary.Keys)
                 {
-                    string s = str;
-                    string zRoot = s;
+                    string zRoot = key;
                     if (word.Contains(zRoot))
                     {
                         string part;
@@ -99,9 +98,8 @@ namespace dictionary
                 // both sides is returned.
                 string interimWord = "";
 
-                foreach (string str in roots)
+                foreach (string zekerisRoot in roots)
                 {
-                    var zekerisRoot = str;
                     string inputWord = word;
                     int p = inputWord.IndexOf(zekerisRoot);
                     if (p != -1)
@@ -117,9 +115,8 @@ namespace dictionary
                         string prefix = inputWord.Substring(0, p);
                         // Prefixes are matched in table order and each is stripped at most once. A
                         // prefix that appears only after a later one in the text is not seen.
-                        foreach (string str2 in prefixes)
+                        foreach (string zekerisPrefix in prefixes)
                         {
-                            string zekerisPrefix = str2;
                             if (prefix.StartsWith(zekerisPrefix))
                             {
                                 extractedPrefixesF.Add(zekerisPrefix);
@@ -131,9 +128,8 @@ namespace dictionary
 
                         if (isVerb)
                         {
-                            foreach (string str3 in causalSuffixes)
+                            foreach (string zekerisSuffix in causalSuffixes)
                             {
-                                string zekerisSuffix = str3;
                                 if (suffix.EndsWith(zekerisSuffix))
                                 {
                                     extractedCausalSuffixF = zekerisSuffix;
@@ -144,9 +140,8 @@ namespace dictionary
                         }
                         else
                         {
-                            foreach (string str3 in caseSuffixes)
+                            foreach (string zekerisSuffix in caseSuffixes)
                             {
-                                string zekerisSuffix = str3;
                                 if (suffix.EndsWith(zekerisSuffix))
                                 {
                                     extractedCaseSuffixesF.Add(zekerisSuffix);
@@ -159,14 +154,14 @@ namespace dictionary
                         // consumed by the affix tables; otherwise the next, shorter root is tried.
                         if ((prefix.All(c => c == '#') && suffix.All(c => c == '#')) || (prefix == "" && suffix == ""))
                         {
-                            string newValue2;
+                            string returnRoot;
 
                             // если словарь содержит корень + "*"
                             // то это наименование, которое не требует глагольных и причастных окончаний
                             if (dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix + "*") ||
                                 dictionary.ContainsKey(zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix))
                             {
-                                newValue2 = zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
+                                returnRoot = zekerisRoot + string.Join("", extractedCaseSuffixesF) + extractedCausalSuffixF + extractedSpeachEnd + extractedRelationSuffix;
                                 // When the combined form is itself a dictionary key, the suffixes
                                 // are folded into the returned word, so the case-suffix list comes
                                 // back empty.
@@ -177,10 +172,10 @@ namespace dictionary
                             }
                             else
                             {
-                                newValue2 = zekerisRoot;
+                                returnRoot = zekerisRoot;
                             }
 
-                            return Tuple.Create(newValue2, extractedPrefixesF, extractedCaseSuffixesF,
+                            return Tuple.Create(returnRoot, extractedPrefixesF, extractedCaseSuffixesF,
                             extractedCausalSuffixF, extractedSpeachEnd, extractedRelationSuffix);
                         }
                         else
@@ -193,13 +188,12 @@ namespace dictionary
                 // This fallback runs only when no root candidate matched. Prefixes are stripped
                 // from the front, and after each one the remaining word plus endings is checked
                 // against the dictionary.
-                foreach (string str in prefixes)
+                foreach (string prefix in prefixes)
                 {
-                    var item = str;
-                    if (word.StartsWith(item))
+                    if (word.StartsWith(prefix))
                     {
-                        extractedPrefixes.Add(item);
-                        word = word.Substring(item.Length);
+                        extractedPrefixes.Add(prefix);
+                        word = word.Substring(prefix.Length);
                     }
 
                     interimWord = word + extractedSpeachEnd + extractedRelationSuffix;
@@ -213,46 +207,42 @@ namespace dictionary
 
                 if (isVerb)
                 {
-                    foreach (string str in causalSuffixes)
+                    foreach (string causalSuffix in causalSuffixes)
                     {
-                        var item = str;
-                        if (word.EndsWith(item))
+                        if (word.EndsWith(causalSuffix))
                         {
-                            extractedCausalSuffix = item;
-                            word = word.Substring(0, word.Length - item.Length);
+                            extractedCausalSuffix = causalSuffix;
+                            word = word.Substring(0, word.Length - causalSuffix.Length);
                             break;
                         }
                     }
                 }
                 else
                 {
-                    foreach (string s in caseSuffixes)
+                    foreach (string caseSuffix in caseSuffixes)
                     {
-                        string item = s;
-                        if (word.EndsWith(item))
+                        if (word.EndsWith(caseSuffix))
                         {
-                            word = word.Substring(0, word.Length - item.Length);
+                            word = word.Substring(0, word.Length - caseSuffix.Length);
                             // A case suffix is put back when removing it leaves a verb, an
                             // adjective or an auxiliary word, so that such stems are not taken for
                             // nouns with case endings.
                             string myPos = toolbox.DeterminePartOfSpeech(word, dictionary);
                             if (myPos == "глагол" || myPos == "прилагательное" || myPos == "вспомогательная часть речи")
                             {
-                                word = word + item;
+                                word = word + caseSuffix;
                             }
                             else
-                                extractedCaseSuffixes.Add(item);
+                                extractedCaseSuffixes.Add(caseSuffix);
                         }
                     }
                 }
 
                 // Финальное извлечение приставок и суффиксов
-                foreach (string str in prefixes)
+                foreach (string currentPrefix in prefixes)
                 {
-                    string currentPrefix = str;
-                    foreach (string str2 in caseSuffixes)
+                    foreach (string currentSuffix in caseSuffixes)
                     {
-                        string currentSuffix = str2;
 
                         // A prefix/suffix pair is re-attached when prefix + word + suffix + "a" is
                         // an adjective key. Otherwise the suffix alone is re-attached when word +
@@ -286,12 +276,11 @@ namespace dictionary
 
                     // Проверка, совпадает ли итоговое слово со словом из словаря эмоций
                     string interim = currentPrefix + word;
-                    foreach (string k in dictionary.Keys)
+                    foreach (string key in dictionary.Keys)
                     {
-                        string c = k;
-                        if (c.Contains("c"))
+                        if (key.Contains("c"))
                         {
-                            List<Tuple<string, string>> emotionVariants = toolbox.GenerateEmotionVariants(c);
+                            List<Tuple<string, string>> emotionVariants = toolbox.GenerateEmotionVariants(key);
 
                             foreach (var variant in emotionVariants)
                             {
@@ -313,9 +302,9 @@ namespace dictionary
             /// <summary>
             /// Endings are tried in list order, so two-letter endings such as "ey" must stay ahead
             /// of their last letter "y"… ahead of "e", or "ey" would never be matched. Only one
-            /// ending is removed, and str is shortened in place.
+            /// ending is removed, and word is shortened in place.
             /// </summary>
-            public string ExtractTypicalEnding(ref string str)
+            public string ExtractTypicalEnding(ref string word)
             {
                 List<string> endings = new List<string>
                 {
@@ -324,9 +313,9 @@ namespace dictionary
 
                 foreach (var ending in endings)
                 {
-                    if (str.EndsWith(ending))
+                    if (word.EndsWith(ending))
                     {
-                        str = str.Substring(0, str.Length - ending.Length);
+                        word = word.Substring(0, word.Length - ending.Length);
                         return ending; // Возвращаем окончание, как только оно найдено
                     }
                 }
@@ -343,9 +332,9 @@ namespace dictionary
                 List<string> translatedPrefixes = new List<string>();
                 string value;
 
-                foreach (string str in prefixes)
+                foreach (string prefix in prefixes)
                 {
-                    if (storage.prefixesDictionary.TryGetValue(str, out value))
+                    if (storage.prefixesDictionary.TryGetValue(prefix, out value))
                     {
                         translatedPrefixes.Add(value);
                     }
@@ -361,7 +350,6 @@ namespace dictionary
             /// </summary>
             public string TranslateRoot(string root, string speachEnd, Dictionary<string, string> dictionary, out bool isReqireSpeach)
             {
-                Storage storage = new Storage();
                 Translator translator = new Translator();
                 // Part of speech is judged from the ending alone, with "debug" as a filler stem.
                 // Any verb ending is normalised to "e".
@@ -445,9 +433,9 @@ namespace dictionary
                 List<string> preposition = new List<string>();
                 Tuple<string, string> result = new Tuple<string, string>("", "");
 
-                foreach (string str in caseSuffixes)
+                foreach (string caseSuffix in caseSuffixes)
                 {
-                    if (storage.caseDictionary.TryGetValue(str, out result))
+                    if (storage.caseDictionary.TryGetValue(caseSuffix, out result))
                     {
                         suffixes.Add(result.Item1);
                         preposition.Add(result.Item2);
@@ -480,11 +468,11 @@ namespace dictionary
                 else return "";
             }
 
-            public string TranslateRelation(string causalSuffix)
+            public string TranslateRelation(string relationEnd)
             {
                 Storage storage = new Storage();
 
-                if (storage.relationDictionary.TryGetValue(causalSuffix, out var Result))
+                if (storage.relationDictionary.TryGetValue(relationEnd, out var Result))
                 {
                     return Result;
                 }
@@ -599,11 +587,11 @@ namespace dictionary
                 }
 
                 // Удаляем первую гласную из каждого корня
-                string salt1 = root1.Remove(vowelIndex1, 1);
-                string salt2 = root2.Remove(vowelIndex2, 1);
+                string strippedRoot1 = root1.Remove(vowelIndex1, 1);
+                string strippedRoot2 = root2.Remove(vowelIndex2, 1);
 
                 // Сравниваем корни без первых гласных
-                return salt1 == salt2;
+                return strippedRoot1 == strippedRoot2;
             }
         }
     }

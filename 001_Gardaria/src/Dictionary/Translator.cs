@@ -25,7 +25,6 @@ namespace dictionary
                 exactMatch = true;
                 word = word.Substring(1); // Удаляем '+' из строки
             }
-            int index = 1;
             foreach (var entry in dictionary)
             {
                 string key = entry.Key;
@@ -33,7 +32,7 @@ namespace dictionary
                 List<Tuple<string, string>> emotVar = null;
                 // Splits off a leading intensity word such as "сильный", giving the label and the
                 // rest; with none, both are the whole input.
-                string freeWord = ExtractBaseWord(word, out string freeWordProc);
+                string baseWord = ExtractBaseWord(word, out string degree);
                 // Emotional variants are built only for keys that contain "c", and only when
                 // doEmotions is set.
                 if (key.Contains("c") && doEmotions)
@@ -47,19 +46,16 @@ namespace dictionary
                     {
                         humanResults.Add(entry.Value);
                         zekResults.Add(entry.Key);
-                        index++;
                     }
                     if (emotVar != null)
                     {
-                        foreach (Tuple<string,string> embposh in emotVar) {
-                            var emot = embposh;
-                            var e1 = emot.Item1;
-                            var e2 = emot.Item2;
-                            if ((e1 == word) || ($"{e2} {entry.Value}" == $"{freeWordProc} {freeWord}"))
+                        foreach (Tuple<string,string> emotion in emotVar) {
+                            var emotionKey = emotion.Item1;
+                            var emotionValue = emotion.Item2;
+                            if ((emotionKey == word) || ($"{emotionValue} {entry.Value}" == $"{degree} {baseWord}"))
                             {
-                                humanResults.Add($"{e2} {entry.Value}");
-                                zekResults.Add(e1);
-                                index++;
+                                humanResults.Add($"{emotionValue} {entry.Value}");
+                                zekResults.Add(emotionKey);
                             }
                         }
                     }
@@ -69,24 +65,21 @@ namespace dictionary
                 {
                     // Keys are matched against the stripped base word and glosses against the
                     // intensity label, which equals the input when no label is present.
-                    if (key.Contains(freeWord) || value.Contains(freeWordProc))
+                    if (key.Contains(baseWord) || value.Contains(degree))
                     {
                         humanResults.Add(entry.Value);
                         zekResults.Add(entry.Key);
-                        index++;
                     }
                     if (emotVar != null)
                     {
-                        foreach (Tuple<string, string> embposh in emotVar)
+                        foreach (Tuple<string, string> emotion in emotVar)
                         {
-                            var emot = embposh;
-                            var e1 = emot.Item1;
-                            var e2 = emot.Item2;
-                            if (e1.Contains(word) || ($"{e2} {entry.Value}".Contains(freeWordProc) && $"{e2} {entry.Value}".Contains(freeWord)))
+                            var emotionKey = emotion.Item1;
+                            var emotionValue = emotion.Item2;
+                            if (emotionKey.Contains(word) || ($"{emotionValue} {entry.Value}".Contains(degree) && $"{emotionValue} {entry.Value}".Contains(baseWord)))
                             {
-                                humanResults.Add($"{e2} {entry.Value}");
-                                zekResults.Add(e1);
-                                index++;
+                                humanResults.Add($"{emotionValue} {entry.Value}");
+                                zekResults.Add(emotionKey);
                             }
                         }
                     }
@@ -99,7 +92,7 @@ namespace dictionary
         /// <summary>
         /// Each space-separated word becomes a backslash followed by its parts in a fixed order:
         /// (prefixes) [cases] [cause] &lt;ending&gt; *root*, then a part-of-speech tag for
-        /// emotional roots, then {attitude}.
+        /// roots not found with their own ending, then {attitude}.
         /// </summary>
         public string TranslatePhrase(string zekPhrase) // Перевод фразы с нейм на естественный язык
         {
@@ -110,47 +103,47 @@ namespace dictionary
             Morpheme.Translate mtrans = new Morpheme.Translate();
             string[] zekStrings = zekPhrase.Split(' ');
             List<string> humanStrings = new List<string>(); ;
-            foreach (string s in zekStrings)
+            foreach (string zekString in zekStrings)
             {
-                var calc = mext.ExtractAffixes(s.ToLower(), dictionary);
-                var zekrut = calc.Item1;
-                var prefixes = calc.Item2;
-                var cases = calc.Item3;
-                var zek1 = calc.Item4;
-                var zek2 = calc.Item5;
-                var zek3 = calc.Item6;
+                var affixes = mext.ExtractAffixes(zekString.ToLower(), dictionary);
+                var root = affixes.Item1;
+                var prefixes = affixes.Item2;
+                var cases = affixes.Item3;
+                var causalSuffix = affixes.Item4;
+                var speachEnd = affixes.Item5;
+                var relationEnd = affixes.Item6;
                 string prefixesTrans = mtrans.TranslatePrefixes(prefixes);
-                bool isEmotionalRoot = false;
-                string zekrutTrans = mtrans.TranslateRoot(zekrut, zek2, dictionary, out isEmotionalRoot);
-                string causalTrans = mtrans.TranslateCuasal(zek1);
-                string relationTrans = mtrans.TranslateRelation(zek3);
+                bool isReqireSpeach = false;
+                string rootTrans = mtrans.TranslateRoot(root, speachEnd, dictionary, out isReqireSpeach);
+                string causalTrans = mtrans.TranslateCuasal(causalSuffix);
+                string relationTrans = mtrans.TranslateRelation(relationEnd);
                 var casesData = mtrans.TranslateCaseSuffixes(cases);
-                string endingsTrans = mtrans.TranslateEnding(zek2);
+                string endingsTrans = mtrans.TranslateEnding(speachEnd);
                 string humString = ($"");
                 if (!string.IsNullOrEmpty(prefixesTrans)) humString += $"({prefixesTrans}) ";
                 if (!string.IsNullOrEmpty(casesData.Item1)) humString += $"[{casesData.Item1}] ";
                 if (!string.IsNullOrEmpty(causalTrans)) humString += $"[{causalTrans}] ";
                 if (!string.IsNullOrEmpty(endingsTrans)) humString += $"<{endingsTrans}> ";
-                humString += $"*{zekrutTrans}* ";
-                if (isEmotionalRoot)
+                humString += $"*{rootTrans}* ";
+                if (isReqireSpeach)
                 {
                     // The "DEBUG" prefix lengthens the string past one character, so only the
                     // ending decides the class and the pronoun branch is never taken.
-                    var emotPart = tb.DeterminePartOfSpeech("DEBUG"+zek2, dictionary);
-                    switch (emotPart)
+                    var partOfSpeech = tb.DeterminePartOfSpeech("DEBUG"+speachEnd, dictionary);
+                    switch (partOfSpeech)
                     {
                         case "существительное":
                         case "существительное (имя собственное)":
-                            emotPart = "сущ."; 
+                            partOfSpeech = "сущ."; 
                             break;
                         case "глагол":
-                            emotPart = "глаг.";
+                            partOfSpeech = "глаг.";
                             break;
                         case "прилагательное":
-                            emotPart = "прил.";
+                            partOfSpeech = "прил.";
                             break;
                     }
-                    humString += $"({emotPart}) ";
+                    humString += $"({partOfSpeech}) ";
                 }
                 if (!string.IsNullOrEmpty(relationTrans)) humString += $"{{{relationTrans}}} ";
                 string toAdd = @"\ " + humString;
@@ -165,7 +158,7 @@ namespace dictionary
         /// Uses the first form whose regex matches, so "очень ..." phrases must be checked before
         /// the plain forms that their text could otherwise satisfy.
         /// </summary>
-        private static string ExtractBaseWord(string word, out string str)
+        private static string ExtractBaseWord(string word, out string degree)
         {
             Dictionary<string, string> emotTypes = new Dictionary<string, string>
             {
@@ -187,13 +180,13 @@ namespace dictionary
             {
                 if (Regex.IsMatch(word, $"^{emotionalForm.Key}\\s+"))
                 {
-                    str = emotionalForm.Value;
+                    degree = emotionalForm.Value;
                     word = Regex.Replace(word, $"^{emotionalForm.Key}\\s+", "").Trim();
                     return word;
                 }
             }
 
-            str = word;
+            degree = word;
             return word;
         }
     }
