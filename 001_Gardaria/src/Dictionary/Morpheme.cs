@@ -300,9 +300,8 @@ namespace dictionary
             }
 
             /// <summary>
-            /// Endings are tried in list order, so two-letter endings such as "ey" must stay ahead
-            /// of their last letter "y"… ahead of "e", or "ey" would never be matched. Only one
-            /// ending is removed, and word is shortened in place.
+            /// Endings are tried in list order, so two-letter endings such as "ey" stay ahead of
+            /// the one-letter ones. Only one ending is removed, and word is shortened in place.
             /// </summary>
             public string ExtractTypicalEnding(ref string word)
             {
