@@ -64,9 +64,9 @@ namespace Gardaria.GarbeVex
             Storage.Put("CurrentPage", PageInfo.HomePage.ToSettingString());
 
             MainContentPage = new MainPage();
-            var masterDetailPage = new NavigationPage(MainContentPage);
+            var navigationPage = new NavigationPage(MainContentPage);
 
-            MainPage = masterDetailPage;
+            MainPage = navigationPage;
         }
 
         public static void SearchText(string text, bool isDeepLink = false)

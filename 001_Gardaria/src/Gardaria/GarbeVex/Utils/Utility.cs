@@ -268,11 +268,11 @@ namespace Gardaria.GarbeVex.Utils {
         }
 
         public static string GetTextFileResource(string fileName) {
-            var assemblyName = typeof(Utility).GetTypeInfo().Assembly;
+            var assembly = typeof(Utility).GetTypeInfo().Assembly;
             // Resources are looked up by the manifest name "Dictionary.Assets.<fileName>". A file
             // placed elsewhere, or not marked as an embedded resource, throws here.
             var resourceLocation = "Dictionary" + ".Assets." + fileName;
-            var stream = assemblyName.GetManifestResourceStream(resourceLocation);
+            var stream = assembly.GetManifestResourceStream(resourceLocation);
             if (stream == null) {
                 throw new Exception("Resource " + resourceLocation + " not found [GetTextFileResource].");
             }

@@ -15,8 +15,8 @@ namespace Gardaria.GarbeVex.ViewModels
         {
             // The flag is true when width is less than height, so portrait counts here; the header
             // is shown in that case, on tablets, or whenever height exceeds 450.
-            bool isOrientationLandscape = width < height;
-            _showHeader = isOrientationLandscape || Device.Idiom == TargetIdiom.Tablet || height > 450;
+            bool isOrientationPortrait = width < height;
+            _showHeader = isOrientationPortrait || Device.Idiom == TargetIdiom.Tablet || height > 450;
             OnPropertyChanged("ShowHeader");
         }
 
