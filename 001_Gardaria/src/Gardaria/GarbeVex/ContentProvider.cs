@@ -366,8 +366,7 @@ namespace Gardaria.GarbeVex
 
         public static async Task<int> GetWordIndexAsync(PageInfo page)
         {
-            var index = await App.Database.GetWordIndexAsync(page.Word, false);
-            return index;
+            return await App.Database.GetWordIndexAsync(page.Word, false);
         }
 
         public static async Task<GlobalIndex> GetSimilarWordIndexAsync(PageInfo page)
@@ -391,8 +390,7 @@ namespace Gardaria.GarbeVex
 
         private static string GetTestWordForm(string word, int removal, string additional)
         {
-            string testWord = word.Substring(0, word.Length - removal) + additional;
-            return testWord;
+            return word.Substring(0, word.Length - removal) + additional;
         }
 
         public static async Task<GlobalIndex> GetMorphIndexAsync(string word)

@@ -183,18 +183,15 @@ namespace Gardaria.GarbeVex.Utils {
         }
 
         public static string UrlDecodeWord(string word) {
-            string decoded = UrlDecode(word);
-            return decoded;
+            return UrlDecode(word);
         }
 
         public static string UrlEncodeWord(string word) {
-            string wordPrepared = word;
-            return WebUtility.UrlEncode(wordPrepared);
+            return WebUtility.UrlEncode(word);
         }
 
         public static string GetPageShareUrl(PageInfo page) {
-            string urlFr = AppConfig.ShareUrlPrefix;
-            return string.Format(urlFr, UrlEncodeWord(page.Word));
+            return string.Format(AppConfig.ShareUrlPrefix, UrlEncodeWord(page.Word));
         }
 
         public static string GetPageShareMessage(PageInfo page) {
@@ -328,8 +325,7 @@ namespace Gardaria.GarbeVex.Utils {
             }
             // The non-greedy match stops at the first closing quote, so each href value is encoded
             // on its own.
-            string result = Regex.Replace(js, "href=\"(.*?)\"", m => "href=\"" + WebUtility.UrlEncode(m.Groups[1].Value) + "\"");
-            return result;
+            return Regex.Replace(js, "href=\"(.*?)\"", m => "href=\"" + WebUtility.UrlEncode(m.Groups[1].Value) + "\"");
         }
 
         public static string GetAppVersion() {
