@@ -588,8 +588,8 @@ namespace Gardaria.GarbeVex
                 {
                     _localHomepage = Utility.GetTextFileResource("LocalHomepage.html");
                     _localHomepage = _localHomepage.Replace("\"openSearchCode\"", Utility.GetOpenSearchCode());
-                    _localHomepage = _localHomepage.Replace("%name%", "Veterinary Dictionary");
-                    _localHomepage = _localHomepage.Replace("%description%", "Search tens of thousands of terms in a comprehensive and authoritative dictionary of veterinary medicine, including entries on large and small animals, anatomy, illnesses, symptoms, treatment methods, tests and procedures, plus images and more.");
+                    _localHomepage = _localHomepage.Replace("%name%", AppConfig.AppTitleShort);
+                    _localHomepage = _localHomepage.Replace("%description%", AppConfig.AppDescription);
                     _localHomepage = _localHomepage.Replace("%typeWordHere%", Utility.GetSearchBarPlaceholder());
                     // The year is fixed when the page is first built, because the result is
                     // cached.

@@ -205,7 +205,7 @@ namespace Gardaria.GarbeVex.Utils {
 
         public static string GetAppShareMessage()
         {
-            return string.Format("{0} for {1}: {2}", "Veterinary Dictionary by Gardaria", GetPlatformName(), GetAppInAppStoreUrl());
+            return string.Format("{0} for {1}: {2}", AppConfig.AppTitleFull, GetPlatformName(), GetAppInAppStoreUrl());
         }
 
         public static string GetAppInAppStoreUrl()
@@ -219,12 +219,12 @@ namespace Gardaria.GarbeVex.Utils {
 
         public static string GetFeedbackSubject()
         {
-            return string.Format("{0} {1} feedback", "Veterinary Dictionary", Environment.Current.AppVersion);
+            return string.Format("{0} {1} feedback", AppConfig.AppTitleShort, Environment.Current.AppVersion);
         }
 
         public static string GetFeedbackMessage()
         {
-            return string.Format("\n\n{0} {1}: {2} {3} / {4}", "Veterinary Dictionary by Gardaria", Environment.Current.AppVersion, GetPlatformName(), Environment.Current.OsVersion, Environment.Current.DeviceName);
+            return string.Format("\n\n{0} {1}: {2} {3} / {4}", AppConfig.AppTitleFull, Environment.Current.AppVersion, GetPlatformName(), Environment.Current.OsVersion, Environment.Current.DeviceName);
         }
 
         public static void ShareApp() {
