@@ -35,25 +35,25 @@ namespace Gardaria.GarbeVex.DataModels
 
             foreach (var acronym in acronyms)
             {
-                if ((acronym.Category & 1) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.MostCommon) > 0)
                     most += 1;
 
-                if ((acronym.Category & 2) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.Technology) > 0)
                     tech += 1;
 
-                if ((acronym.Category & 4) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.GovernmentAndMilitary) > 0)
                     gov += 1;
 
-                if ((acronym.Category & 8) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.ScienceAndMedicine) > 0)
                     science += 1;
 
-                if ((acronym.Category & 16) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.Organizations) > 0)
                     org += 1;
 
-                if ((acronym.Category & 32) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.SlangOrJargon) > 0)
                     slang += 1;
 
-                if ((acronym.Category & 64) > 0)
+                if ((acronym.Category & (int)AcronymCategoryEnum.Business) > 0)
                     bussiness += 1;
             }
 
