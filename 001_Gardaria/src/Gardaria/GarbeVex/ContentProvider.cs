@@ -605,7 +605,7 @@ namespace Gardaria.GarbeVex
         public static string GetOfflineContentDesciption(ContentInfo content)
         {
             // A description is produced only on iOS. Other platforms always get an empty string.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 return "";
             }

@@ -23,12 +23,12 @@ namespace Gardaria.GarbeVex.Utils
         public async Task PushModalAsync(Page page)
         {
             // Modal transitions are animated only on iOS.
-            await MainPage.Navigation.PushModalAsync(page, Device.RuntimePlatform == "iOS");
+            await MainPage.Navigation.PushModalAsync(page, Device.RuntimePlatform == Device.iOS);
         }
         
         public async Task<Page> PopModalAsync()
         {
-            return await MainPage.Navigation.PopModalAsync(Device.RuntimePlatform == "iOS");
+            return await MainPage.Navigation.PopModalAsync(Device.RuntimePlatform == Device.iOS);
         }
 
         public void OpenBookmarks()

@@ -505,7 +505,7 @@ namespace Gardaria.GarbeVex.ViewModels
             OnPropertyChanged("BookmarkIcon");
             Core.Infrastructure.OnPageOpened();
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 if (CurrentPage.SearchMode == SearchMode.Regular)
                 {
@@ -786,7 +786,7 @@ namespace Gardaria.GarbeVex.ViewModels
         {
             IsAdsVisible = !Settings.IsRemoveAdsBought;
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 //we need to have some delay otherwise it will crash on XamarinStore init
                 await System.Threading.Tasks.Task.Delay(5000);
@@ -900,7 +900,7 @@ namespace Gardaria.GarbeVex.ViewModels
                 ApplyFontSize(Settings.FontSize);
                 CheckBrokenLinks();
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     if (CurrentPage != null && !CurrentPage.IsHomepage() && CurrentPage.SearchMode == SearchMode.Regular)
                     {
@@ -956,7 +956,7 @@ namespace Gardaria.GarbeVex.ViewModels
                      * because description is title by default, so it can contain some spaces and other garbage
                      * Android ShareItem update code also located here: we need description for deep links */
                     if (!_pageProcessed && 
-                        Device.RuntimePlatform == "iOS" && 
+                        Device.RuntimePlatform == Device.iOS && 
                         CurrentPage != null && 
                         !CurrentPage.IsHomepage() && 
                         !CurrentPage.IsSpecial && 
@@ -976,7 +976,7 @@ namespace Gardaria.GarbeVex.ViewModels
 
         void UpdateInfoToolbarForiOS()
         {
-            if (Device.RuntimePlatform != "iOS") return;
+            if (Device.RuntimePlatform != Device.iOS) return;
 
             OnPropertyChanged(nameof(IsStayOffline));
             OnPropertyChanged(nameof(StayOfflineToolbarItemCaption));
@@ -1196,14 +1196,14 @@ namespace Gardaria.GarbeVex.ViewModels
 
             var js = Utility.FindInPageScript;
             int top = 0;
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 // The top margin moves the page content down so the find-in-page panel does not
                 // cover it: 50px on the homepage, 40px for acronyms on iOS and for all other
                 // Android pages, 20px for other iOS pages.
                 top = CurrentPage.IsHomepage() ? 50 : Utility.IsAcronyms() ? 40 : 20;
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 top = CurrentPage.IsHomepage() ? 50 : 40;
             }
