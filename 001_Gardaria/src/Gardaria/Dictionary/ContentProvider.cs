@@ -359,19 +359,19 @@ namespace Gardaria.Dictionary {
         {
             // Lower-cases, trims and strips diacritics before looking up. The exact form is tried
             // first, and the morphology rules run only when it is not found.
-            var mWord = Utility.RemoveDiacritics(page.Word.ToLower().Trim());
-            var wordIndex = await App.Database.GetWordIndexAsync(mWord, page.LangFrom, false);
+            var matchingForm = Utility.RemoveDiacritics(page.Word.ToLower().Trim());
+            var wordIndex = await App.Database.GetWordIndexAsync(matchingForm, page.LangFrom, false);
 
             if (wordIndex == -1)
             {
-                GlobalIndex morphedWord = await GetMorphIndexAsync(mWord, page.LangFrom);
+                GlobalIndex morphedWord = await GetMorphIndexAsync(matchingForm, page.LangFrom);
                 if (morphedWord != null) return morphedWord;
             }
             if(wordIndex != -1)
             {
                 return new GlobalIndex {
                     Id = wordIndex,
-                    Word = mWord
+                    Word = matchingForm
                 };
             }
 

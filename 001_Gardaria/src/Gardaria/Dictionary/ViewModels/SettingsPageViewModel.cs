@@ -120,14 +120,14 @@ namespace Gardaria.Dictionary.ViewModels
 			    },
 				p =>
 				{
-				    var homeInstance = true;
-				    var savedInstance = Storage.Get("CurrentPage", string.Empty);
-				    if (!string.IsNullOrWhiteSpace(savedInstance))
+				    var result = true;
+				    var currentPage = Storage.Get("CurrentPage", string.Empty);
+				    if (!string.IsNullOrWhiteSpace(currentPage))
 				    {
-				        homeInstance = !PageInfo.FromSettingsString(savedInstance).IsHomepage();
+				        result = !PageInfo.FromSettingsString(currentPage).IsHomepage();
 				    }
 
-				    return homeInstance;
+				    return result;
 				});
 
 			RemoveAdsCommand = new Command(
