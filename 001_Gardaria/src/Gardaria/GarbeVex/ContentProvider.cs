@@ -366,8 +366,7 @@ namespace Gardaria.GarbeVex
 
         public static async Task<int> GetWordIndexAsync(PageInfo page)
         {
-            var index = await App.Database.GetWordIndexAsync(page.Word, false);
-            return index;
+            return await App.Database.GetWordIndexAsync(page.Word, false);
         }
 
         public static async Task<GlobalIndex> GetSimilarWordIndexAsync(PageInfo page)
@@ -391,8 +390,7 @@ namespace Gardaria.GarbeVex
 
         private static string GetTestWordForm(string word, int removal, string additional)
         {
-            string testWord = word.Substring(0, word.Length - removal) + additional;
-            return testWord;
+            return word.Substring(0, word.Length - removal) + additional;
         }
 
         public static async Task<GlobalIndex> GetMorphIndexAsync(string word)
@@ -590,8 +588,8 @@ namespace Gardaria.GarbeVex
                 {
                     _localHomepage = Utility.GetTextFileResource("LocalHomepage.html");
                     _localHomepage = _localHomepage.Replace("\"openSearchCode\"", Utility.GetOpenSearchCode());
-                    _localHomepage = _localHomepage.Replace("%name%", "Veterinary Dictionary");
-                    _localHomepage = _localHomepage.Replace("%description%", "Search tens of thousands of terms in a comprehensive and authoritative dictionary of veterinary medicine, including entries on large and small animals, anatomy, illnesses, symptoms, treatment methods, tests and procedures, plus images and more.");
+                    _localHomepage = _localHomepage.Replace("%name%", AppConfig.AppTitleShort);
+                    _localHomepage = _localHomepage.Replace("%description%", AppConfig.AppDescription);
                     _localHomepage = _localHomepage.Replace("%typeWordHere%", Utility.GetSearchBarPlaceholder());
                     // The year is fixed when the page is first built, because the result is
                     // cached.
@@ -607,7 +605,7 @@ namespace Gardaria.GarbeVex
         public static string GetOfflineContentDesciption(ContentInfo content)
         {
             // A description is produced only on iOS. Other platforms always get an empty string.
-            if (Device.RuntimePlatform != "iOS")
+            if (Device.RuntimePlatform != Device.iOS)
             {
                 return "";
             }

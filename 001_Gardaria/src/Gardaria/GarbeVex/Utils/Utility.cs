@@ -183,18 +183,15 @@ namespace Gardaria.GarbeVex.Utils {
         }
 
         public static string UrlDecodeWord(string word) {
-            string decoded = UrlDecode(word);
-            return decoded;
+            return UrlDecode(word);
         }
 
         public static string UrlEncodeWord(string word) {
-            string wordPrepared = word;
-            return WebUtility.UrlEncode(wordPrepared);
+            return WebUtility.UrlEncode(word);
         }
 
         public static string GetPageShareUrl(PageInfo page) {
-            string urlFr = AppConfig.ShareUrlPrefix;
-            return string.Format(urlFr, UrlEncodeWord(page.Word));
+            return string.Format(AppConfig.ShareUrlPrefix, UrlEncodeWord(page.Word));
         }
 
         public static string GetPageShareMessage(PageInfo page) {
@@ -208,7 +205,7 @@ namespace Gardaria.GarbeVex.Utils {
 
         public static string GetAppShareMessage()
         {
-            return string.Format("{0} for {1}: {2}", "Veterinary Dictionary by Gardaria", GetPlatformName(), GetAppInAppStoreUrl());
+            return string.Format("{0} for {1}: {2}", AppConfig.AppTitleFull, GetPlatformName(), GetAppInAppStoreUrl());
         }
 
         public static string GetAppInAppStoreUrl()
@@ -222,12 +219,12 @@ namespace Gardaria.GarbeVex.Utils {
 
         public static string GetFeedbackSubject()
         {
-            return string.Format("{0} {1} feedback", "Veterinary Dictionary", Environment.Current.AppVersion);
+            return string.Format("{0} {1} feedback", AppConfig.AppTitleShort, Environment.Current.AppVersion);
         }
 
         public static string GetFeedbackMessage()
         {
-            return string.Format("\n\n{0} {1}: {2} {3} / {4}", "Veterinary Dictionary by Gardaria", Environment.Current.AppVersion, GetPlatformName(), Environment.Current.OsVersion, Environment.Current.DeviceName);
+            return string.Format("\n\n{0} {1}: {2} {3} / {4}", AppConfig.AppTitleFull, Environment.Current.AppVersion, GetPlatformName(), Environment.Current.OsVersion, Environment.Current.DeviceName);
         }
 
         public static void ShareApp() {
@@ -268,11 +265,11 @@ namespace Gardaria.GarbeVex.Utils {
         }
 
         public static string GetTextFileResource(string fileName) {
-            var assemblyName = typeof(Utility).GetTypeInfo().Assembly;
+            var assembly = typeof(Utility).GetTypeInfo().Assembly;
             // Resources are looked up by the manifest name "Dictionary.Assets.<fileName>". A file
             // placed elsewhere, or not marked as an embedded resource, throws here.
             var resourceLocation = "Dictionary" + ".Assets." + fileName;
-            var stream = assemblyName.GetManifestResourceStream(resourceLocation);
+            var stream = assembly.GetManifestResourceStream(resourceLocation);
             if (stream == null) {
                 throw new Exception("Resource " + resourceLocation + " not found [GetTextFileResource].");
             }
@@ -328,8 +325,7 @@ namespace Gardaria.GarbeVex.Utils {
             }
             // The non-greedy match stops at the first closing quote, so each href value is encoded
             // on its own.
-            string result = Regex.Replace(js, "href=\"(.*?)\"", m => "href=\"" + WebUtility.UrlEncode(m.Groups[1].Value) + "\"");
-            return result;
+            return Regex.Replace(js, "href=\"(.*?)\"", m => "href=\"" + WebUtility.UrlEncode(m.Groups[1].Value) + "\"");
         }
 
         public static string GetAppVersion() {
